@@ -1,0 +1,1695 @@
+/*
+ * Builds a nested settings menu from static page builders. BuildMainPanel adds one sub-menu to the
+ * menu it is given, hangs eight child sub-menus off it, and passes each child, or the parent
+ * itself, to a Build...Page method. Nearly every entry follows one shape: a default read from a
+ * typed dictionary in SettingsManager.SettingsStore when the page is built, a slider whose setter
+ * writes a static field on another class and whose getter reads it back, and a compact reset
+ * button that writes the captured default and calls Refresh. SettingsMenu holds no state of its
+ * own; everything lives in the static fields the lambdas touch.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Core;
+using App.Ui;
+using Localization;
+using MelonLoader;
+using UnityEngine;
+
+namespace App.Menu
+{
+    /// <summary>
+    /// Every member is static. The class derives from HotkeyBinder but reaches Origin, MainControl
+    /// and MergeKeys through the type name, and nothing here creates an instance.
+    /// </summary>
+    public class SettingsMenu : HotkeyBinder
+    {
+        /// <summary>
+        /// Fills the sub-menu it adds to a. The eight children take the slots 0,0 through 0,7 in
+        /// creation order. Three of them (withMenu4, withMenu5 and withMenu3) are shared by several
+        /// builders, so each builder's entries follow the previous builder's on the same PagedMenu,
+        /// in the call order written here. Nothing checks for an earlier call, so each call builds
+        /// the whole tree again.
+        /// </summary>
+        public static void BuildMainPanel(PagedMenu a)
+        {
+            // withMenu7 is the root for everything below. Every remaining builder receives either
+            // withMenu7 or one of its children.
+            var withMenu7 = a.AddSubMenu(Strings.fqy(), 3, 0, Strings.fqz(), null, true, true);
+
+            BuildMovementPage(withMenu7.AddSubMenu(Strings.fra(), 0, 0, Strings.frb(), null, true, true));
+
+            // The four limit builders share this sub-menu. Each one ends with FillPage and then
+            // its own Descriptions entry, so the sub-menu holds avatar, component, physics and
+            // dynamics entries in that order. Swapping these calls changes the order the user
+            // sees.
+            var withMenu4 =
+                withMenu7.AddSubMenu(Strings.frc(), 0, 1, Strings.frd(), null, true, true);
+            BuildAvatarLimitsPage(withMenu4);
+            BuildComponentLimitsPage(withMenu4);
+            BuildPhysicsLimitsPage(withMenu4);
+            BuildDynamicsLimitsPage(withMenu4);
+
+            // The preview sub-menu gets the player preview page first and then the preview camera
+            // page. Both end with FillPage.
+            var withMenu5 =
+                withMenu7.AddSubMenu(Strings.fre(), 0, 2, Strings.frf(), null, true, true);
+            BuildPreviewPage(withMenu5);
+            BuildPreviewCameraPage(withMenu5);
+            // The camera switcher page has a child of its own and is the only builder passed to
+            // it.
+            BuildCameraSwitcherPage(withMenu7.AddSubMenu(Strings.frg(), 0, 3, Strings.frh(), null, true, true));
+
+            BuildEventGuardPage(withMenu7.AddSubMenu(Strings.fri(), 0, 4, Strings.frj(), null, true, true));
+
+            BuildHighlightColorsPage(withMenu7.AddSubMenu(Strings.frk(), 0, 5, Strings.frl(), null, true, true));
+
+            // The clipping, lens and toggle builders share this sub-menu. None of the three calls
+            // FillPage; each one only appends its own description, unlike the limit builders
+            // above.
+            var withMenu3 =
+                withMenu7.AddSubMenu(Strings.frm(), 0, 6, Strings.frn(), null, true, true);
+            BuildCameraClippingPage(withMenu3);
+            BuildCameraLensPage(withMenu3);
+            BuildCameraTogglesPage(withMenu3);
+
+            BuildMirrorPage(withMenu7.AddSubMenu(Strings.fro(), 0, 7, Strings.frp(), null, true, true));
+
+            // The root's description is added before FillPage. Each page builder does the reverse
+            // and adds its description after its own FillPage.
+            withMenu7.Descriptions.Add(Strings.frq());
+
+            withMenu7.FillPage();
+
+            // The interface and nameplate builders write straight into withMenu7 after its
+            // FillPage. Their sliders therefore come after the sub-menu buttons instead of inside
+            // a child.
+            BuildInterfacePage(withMenu7);
+
+            BuildNameplatePage(withMenu7);
+        }
+
+        /// <summary>
+        /// Builds four slider-and-reset pairs. The first two write MovementTuner fields and call
+        /// ApplyMovementSpeeds after every change. The last two write CameraEffects fields and call
+        /// nothing afterwards. This builder makes no FillPage call.
+        /// </summary>
+        static void BuildMovementPage(PagedMenu a)
+        {
+            // The default is read once, here, and captured by both the slider settings and the
+            // reset lambda. Later edits to FloatSettings do not reach this page until it is built
+            // again. The range scales with the default: a stored 6 gives 2 to 24 in steps of 2.
+            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bry];
+            // The setter writes the field before it calls ApplyMovementSpeeds, so that call runs
+            // when the field already holds the slider's value.
+            a.AddSlider(Strings.frr(), s =>
+                {
+                    MovementTuner.alternateStrafeSpeed = s;
+                    MovementTuner.ApplyMovementSpeeds();
+                }, Strings.frs(), () => MovementTuner.alternateStrafeSpeed,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val, MinValue = val / 3f, MaxValue = val * 4, WholeNumbers = false, Step = 2f},
+                SharedEnums.ToggleState.Default);
+            // The reset writes the captured default and reapplies it the same way the slider does.
+            // It then calls Refresh(true) so the page shows the restored value. The label is built
+            // once: the description string followed by ColorUtil.acg of the default, with false,
+            // as for every float default on this page.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                MovementTuner.alternateStrafeSpeed = val;
+                MovementTuner.ApplyMovementSpeeds();
+                a.Refresh(true);
+            }, Strings.frt() + ColorUtil.acg(val, false), SharedEnums.ToggleState.Compact);
+
+            // This range runs from a third of the default to four times it, in steps of 1. For
+            // example, a stored 3 gives 1 to 12.
+            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.brx];
+            a.AddSlider(Strings.fru(), s =>
+                {
+                    MovementTuner.cmd = s;
+                    MovementTuner.ApplyMovementSpeeds();
+                }, Strings.frv(), () => MovementTuner.cmd,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val2, MinValue = val2 / 3f, MaxValue = val2 * 4, WholeNumbers = false, Step = 1f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                MovementTuner.cmd = val2;
+                MovementTuner.ApplyMovementSpeeds();
+                a.Refresh(true);
+            }, Strings.frw() + ColorUtil.acg(val2, false), SharedEnums.ToggleState.Compact);
+
+            // val3 and val4 use a wider band than the movement pair, a quarter to six times the
+            // default. A stored 8 gives 2 to 48 in steps of 2. The setter only stores into
+            // CameraEffects.cgd, so any visible effect depends on CameraEffects reading that field
+            // itself.
+            var val3 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.brz];
+            a.AddSlider(Strings.frx(), s => CameraEffects.cgd = s, Strings.fry(), () => CameraEffects.cgd,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val3, MinValue = val3 / 4, MaxValue = val3 * 6, WholeNumbers = false, Step = 2f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraEffects.cgd = val3;
+                a.Refresh(true);
+            }, Strings.frz() + ColorUtil.acg(val3, false), SharedEnums.ToggleState.Compact);
+
+            // This pair mirrors the previous one for cge: same quarter-to-six-times band, step 2,
+            // and no call after the write.
+            var val4 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsa];
+            a.AddSlider(Strings.fsa(), s => CameraEffects.cge = s, Strings.fsb(), () => CameraEffects.cge,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val4, MinValue = val4 / 4, MaxValue = val4 * 6, WholeNumbers = false, Step = 2f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraEffects.cge = val4;
+                a.Refresh(true);
+            }, Strings.fsc() + ColorUtil.acg(val4, false), SharedEnums.ToggleState.Compact);
+
+            // The page ends with its description only. Entries are never closed with FillPage
+            // here.
+            a.Descriptions.Add(Strings.fsd());
+        }
+
+        /// <summary>
+        /// Builds six integer limits on AvatarOptimizer. Each default comes from IntSettings and is
+        /// widened to float to fit SliderSettings. The setter and the reset cast it back with
+        /// (int), which truncates toward zero, so 1234.9 becomes 1234. Every range runs from 0 to
+        /// six times the default.
+        /// </summary>
+        static void BuildAvatarLimitsPage(PagedMenu a)
+        {
+            // Example: a stored limit of 5000 with Step 1000 gives a slider from 0 to 30000.
+            // MinValue is 0, so the slider can hand AvatarOptimizer a zero limit.
+            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bpy];
+            // WholeNumbers is not set on these sliders, so the widget's float may carry a
+            // fraction. The (int) cast drops it before the field is written. No apply call
+            // follows, so AvatarOptimizer picks up the new limit on its own.
+            a.AddSlider(Strings.fse(),
+                s => AvatarOptimizer.maxParticles = (int) s, Strings.fsf(), () => AvatarOptimizer.maxParticles,
+                new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 6, Step = 1000f},
+                SharedEnums.ToggleState.Default);
+            // The reset label passes true to ColorUtil.acg, as every IntSettings-based default in
+            // the limit builders does. Float defaults pass false.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxParticles = (int) val;
+                a.Refresh(true);
+            }, Strings.fsg() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+
+            // The particle-system limit moves in steps of 25. A stored 50 spans 0 to 300 in twelve
+            // steps.
+            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bpz];
+            a.AddSlider(Strings.fsh(),
+                s => AvatarOptimizer.maxParticleSystems = (int) s, Strings.fsi(), () => AvatarOptimizer.maxParticleSystems,
+                new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 6, Step = 25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxParticleSystems = (int) val2;
+                a.Refresh(true);
+            }, Strings.fsj() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+
+            // The polygon limit uses the coarsest step on the page, 10000. A stored 70000 spans 0
+            // to 420000 in forty-two steps.
+            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqa];
+            a.AddSlider(Strings.fsk(),
+                s => AvatarOptimizer.maxPolygons = (int) s, Strings.fsl(), () => AvatarOptimizer.maxPolygons,
+                new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 6, Step = 10000f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxPolygons = (int) val3;
+                a.Refresh(true);
+            }, Strings.fsm() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+
+            // Mesh filters, materials and audio sources below repeat the same shape with steps of
+            // 25, 25 and 15. Only the field and the string getters change.
+            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqb];
+            a.AddSlider(Strings.fsn(),
+                s => AvatarOptimizer.maxMeshFilters = (int) s, Strings.fso(), () => AvatarOptimizer.maxMeshFilters,
+                new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 6, Step = 25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxMeshFilters = (int) val4;
+                a.Refresh(true);
+            }, Strings.fsp() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+
+            float val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqc];
+            a.AddSlider(Strings.fsq(),
+                s => AvatarOptimizer.maxMaterials = (int) s, Strings.fsr(), () => AvatarOptimizer.maxMaterials,
+                new SliderWidget.SliderSettings {DefaultValue = val5, MinValue = 0f, MaxValue = val5 * 6, Step = 25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxMaterials = (int) val5;
+                a.Refresh(true);
+            }, Strings.fss() + ColorUtil.acg(val5, true), SharedEnums.ToggleState.Compact);
+
+            // Example for the audio-source limit: a stored 30 gives 0 to 180 in steps of 15.
+            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqd];
+            a.AddSlider(Strings.fst(),
+                s => AvatarOptimizer.maxAudioSources = (int) s, Strings.fsu(), () => AvatarOptimizer.maxAudioSources,
+                new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 6, Step = 15f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxAudioSources = (int) val6;
+                a.Refresh(true);
+            }, Strings.fsv() + ColorUtil.acg(val6, true), SharedEnums.ToggleState.Compact);
+            // FillPage comes before Descriptions.Add here and in the other three limit builders.
+            // Keep that pairing when adding entries, so the next builder on the same sub-menu
+            // starts after this one's entries.
+            a.FillPage();
+            a.Descriptions.Add(Strings.fsw());
+        }
+
+        /// <summary>
+        /// Builds five integer limits whose ranges reach ten times the default, plus one float
+        /// value written to ModuleFour.ue with fixed bounds. The integer entries use the same cast,
+        /// truncation and reset pattern as the avatar limits.
+        /// </summary>
+        static void BuildComponentLimitsPage(PagedMenu a)
+        {
+            // Example: a stored 20 with Step 5 gives 0 to 200, forty positions.
+            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqe];
+            a.AddSlider(Strings.fsx(),
+                s => AvatarOptimizer.maxAnimatorBones = (int) s, Strings.fsy(), () => AvatarOptimizer.maxAnimatorBones,
+                new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 10, Step = 5f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxAnimatorBones = (int) val;
+                a.Refresh(true);
+            }, Strings.fsz() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+
+            // The collision-body limit uses step 10. A stored 15 spans 0 to 150.
+            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqf];
+            a.AddSlider(Strings.fta(),
+                s => AvatarOptimizer.maxCollisionBodies = (int) s, Strings.ftb(), () => AvatarOptimizer.maxCollisionBodies,
+                new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxCollisionBodies = (int) val2;
+                a.Refresh(true);
+            }, Strings.ftc() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+
+            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqg];
+            a.AddSlider(Strings.ftd(),
+                s => AvatarOptimizer.maxLightBudget = (int) s, Strings.fte(), () => AvatarOptimizer.maxLightBudget,
+                new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 10, Step = 5f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxLightBudget = (int) val3;
+                a.Refresh(true);
+            }, Strings.ftf() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+
+            // The physics-transform limit uses step 100. A stored 300 spans 0 to 3000 in thirty
+            // steps.
+            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqh];
+            a.AddSlider(Strings.ftg(),
+                s => AvatarOptimizer.maxPhysicsTransforms = (int) s, Strings.fth(), () => AvatarOptimizer.maxPhysicsTransforms,
+                new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 10, Step = 100f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxPhysicsTransforms = (int) val4;
+                a.Refresh(true);
+            }, Strings.fti() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+
+            // This value comes from FloatSettings and reaches ModuleFour.ue without a cast. Its
+            // bounds are fixed at 0 to 24 in steps of 0.2, not a multiple of the default, so the
+            // default only sets where the slider starts.
+            var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsg];
+            // The getter lambda is passed before the description string here, the opposite of
+            // every other AddSlider call in this file. Keep this argument order as it stands, or
+            // move both arguments together, when editing the call.
+            a.AddSlider(Strings.ftj(),
+                s => ModuleFour.ue = s, () => ModuleFour.ue, Strings.ftk(),
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val5, MinValue = 0f, MaxValue = 24f, WholeNumbers = false, Step = 0.2f},
+                SharedEnums.ToggleState.Default);
+            // The reset only stores val5 back into ModuleFour.ue and refreshes. No apply call
+            // follows, as with the slider itself.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                ModuleFour.ue = val5;
+                a.Refresh(true);
+            }, Strings.ftl() + ColorUtil.acg(val5, false), SharedEnums.ToggleState.Compact);
+
+            // The last limit on this page also reaches ten times its default, in steps of 10. A
+            // stored 12 spans 0 to 120.
+            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqo];
+            a.AddSlider(Strings.ftm(),
+                s => AvatarOptimizer.maxDynamicBoneRate = (int) s, Strings.ftn(), () => AvatarOptimizer.maxDynamicBoneRate,
+                new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 10, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxDynamicBoneRate = (int) val6;
+                a.Refresh(true);
+            }, Strings.fto() + ColorUtil.acg(val6, true), SharedEnums.ToggleState.Compact);
+            a.FillPage();
+            a.Descriptions.Add(Strings.ftp());
+        }
+
+        /// <summary>
+        /// Builds six integer limits. The first reaches five times its default and the others ten
+        /// times. The cast, truncation and reset behaviour matches the other limit pages.
+        /// </summary>
+        static void BuildPhysicsLimitsPage(PagedMenu a)
+        {
+            // Example: a stored 10 with Step 10 gives 0 to 50, only five positions above zero.
+            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqi];
+            a.AddSlider(Strings.ftq(),
+                s => AvatarOptimizer.maxClothCount = (int) s, Strings.ftr(), () => AvatarOptimizer.maxClothCount,
+                new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 5, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxClothCount = (int) val;
+                a.Refresh(true);
+            }, Strings.fts() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+
+            // The vertex limit steps by 10000. A stored 20000 spans 0 to 200000 in twenty steps.
+            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqj];
+            a.AddSlider(Strings.ftt(),
+                s => AvatarOptimizer.maxClothVertices = (int) s, Strings.ftu(), () => AvatarOptimizer.maxClothVertices,
+                new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, Step = 10000f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxClothVertices = (int) val2;
+                a.Refresh(true);
+            }, Strings.ftv() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+
+            // The solver-frequency limit steps by 10. A stored 30 spans 0 to 300.
+            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqk];
+            a.AddSlider(Strings.ftw(),
+                s => AvatarOptimizer.maxClothSolverFrequency = (int) s, Strings.ftx(), () => AvatarOptimizer.maxClothSolverFrequency,
+                new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 10, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxClothSolverFrequency = (int) val3;
+                a.Refresh(true);
+            }, Strings.fty() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+
+            // The constraint limit steps by 5. A stored 20 spans 0 to 200 in forty steps.
+            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bql];
+            a.AddSlider(Strings.ftz(),
+                s => AvatarOptimizer.maxConstraints = (int) s, Strings.fua(), () => AvatarOptimizer.maxConstraints,
+                new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 10, Step = 5f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxConstraints = (int) val4;
+                a.Refresh(true);
+            }, Strings.fub() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+
+            // The rigidbody limit steps by 100. A stored 200 spans 0 to 2000.
+            float val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqm];
+            a.AddSlider(Strings.fuc(),
+                s => AvatarOptimizer.maxRigidbodies = (int) s, Strings.fud(), () => AvatarOptimizer.maxRigidbodies,
+                new SliderWidget.SliderSettings {DefaultValue = val5, MinValue = 0f, MaxValue = val5 * 10, Step = 100f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxRigidbodies = (int) val5;
+                a.Refresh(true);
+            }, Strings.fue() + ColorUtil.acg(val5, true), SharedEnums.ToggleState.Compact);
+
+            // val6 * 10f is the only multiplier here written as a float literal. The result
+            // matches val6 * 10, because val6 is already a float.
+            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqn];
+            a.AddSlider(Strings.fuf(),
+                s => AvatarOptimizer.maxTransforms = (int) s, Strings.fug(), () => AvatarOptimizer.maxTransforms,
+                new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 10f, Step = 100f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxTransforms = (int) val6;
+                a.Refresh(true);
+            }, Strings.fuh() + ColorUtil.acg(val6, true), SharedEnums.ToggleState.Compact);
+            a.FillPage();
+            a.Descriptions.Add(Strings.fui());
+        }
+
+        /// <summary>
+        /// Builds four integer limits at five times their defaults, followed by an on/off toggle
+        /// for ModuleFour.ub.
+        /// </summary>
+        static void BuildDynamicsLimitsPage(PagedMenu a)
+        {
+            // Example: a stored 8 with Step 5 gives 0 to 40, eight positions.
+            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqp];
+            a.AddSlider(Strings.fuj(),
+                s => AvatarOptimizer.maxIkIterations = (int) s, Strings.fuk(), () => AvatarOptimizer.maxIkIterations,
+                new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 5, Step = 5f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxIkIterations = (int) val;
+                a.Refresh(true);
+            }, Strings.ful() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+
+            // The light-count limit also steps by 5. A stored 4 gives a maximum of 20, which only
+            // four steps of 5 cover.
+            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqq];
+            a.AddSlider(Strings.fum(),
+                s => AvatarOptimizer.maxLightCount = (int) s, Strings.fun(), () => AvatarOptimizer.maxLightCount,
+                new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 5, Step = 5f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxLightCount = (int) val2;
+                a.Refresh(true);
+            }, Strings.fuo() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+
+            // Colliders and animators below step by 10 with the same five-times range. A stored 20
+            // spans 0 to 100.
+            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqr];
+            a.AddSlider(Strings.fup(),
+                s => AvatarOptimizer.maxColliders = (int) s, Strings.fuq(), () => AvatarOptimizer.maxColliders,
+                new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 5, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxColliders = (int) val3;
+                a.Refresh(true);
+            }, Strings.fur() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+
+            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqs];
+            a.AddSlider(Strings.fus(),
+                s => AvatarOptimizer.maxAnimators = (int) s, Strings.fut(), () => AvatarOptimizer.maxAnimators,
+                new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 5, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                AvatarOptimizer.maxAnimators = (int) val4;
+                a.Refresh(true);
+            }, Strings.fuu() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+
+            // Both the on and the off action set ModuleFour.ub and then call ModuleFour.ui(), so
+            // ui always runs after the flag has changed. The third lambda reads ub back to show
+            // the current state.
+            a.AddToggle(Strings.fuv(), () =>
+                {
+                    ModuleFour.ub = true;
+                    ModuleFour.ui();
+                }, Strings.fuw(), () =>
+                {
+                    ModuleFour.ub = false;
+                    ModuleFour.ui();
+                }, Strings.fux(),
+                () => ModuleFour.ub,
+                true, true);
+            // FillPage and the description close this page, as on the other limit pages.
+            a.FillPage();
+            a.Descriptions.Add(Strings.fuy());
+        }
+
+        /// <summary>
+        /// Builds the player preview entries: preview size, orthographic size, panel X and Y, and a
+        /// first-person toggle with a hotkey.
+        /// </summary>
+        static void BuildPreviewPage(PagedMenu a)
+        {
+            // WholeNumbers is true, but the bounds are float expressions. A stored 300 gives 100
+            // to 1800 in steps of 50, and val / 3 can be fractional, so 100 gives 33.33.
+            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bse];
+            // Each change stores PreviewSize and then calls ResizePreviews. The reset below
+            // repeats both steps in the same order.
+            a.AddSlider(Strings.fuz(), s =>
+                {
+                    PlayerPreview.PreviewSize = s;
+                    PlayerPreview.ResizePreviews();
+                }, Strings.fva(), () => PlayerPreview.PreviewSize,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val, MinValue = val / 3, MaxValue = val * 6, WholeNumbers = true, Step = 50f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.PreviewSize = val;
+                PlayerPreview.ResizePreviews();
+                a.Refresh(true);
+            }, Strings.fvb() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+
+            // The minimum is pinned at 0.01 rather than derived from the default, so the slider
+            // never reaches zero. The top is four times the default: a stored 1.5 gives 0.01 to 6
+            // in steps of 0.1.
+            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsd];
+            // Each change starts a fresh PlayerPreview.DestroyRoutine through
+            // MelonCoroutines.Start. Dragging starts one coroutine per reported value, and nothing
+            // here waits for or stops an earlier one.
+            a.AddSlider(Strings.fvc(), s =>
+                {
+                    PlayerPreview.OrthographicSize = s;
+                    MelonCoroutines.Start(PlayerPreview.DestroyRoutine());
+                }, Strings.fvd(), () => PlayerPreview.OrthographicSize,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val2, MinValue = 0.01f, MaxValue = val2 * 4, WholeNumbers = false, Step = 0.1f},
+                SharedEnums.ToggleState.Default);
+            // The reset follows the slider's sequence: store the default, start DestroyRoutine,
+            // then refresh the page.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.OrthographicSize = val2;
+                MelonCoroutines.Start(PlayerPreview.DestroyRoutine());
+                a.Refresh(true);
+            }, Strings.fve() + ColorUtil.acg(val2, false), SharedEnums.ToggleState.Compact);
+
+            // One Vector3 from Vector3Settings supplies both panel defaults; only its x and y are
+            // used. Each axis range is symmetric about zero, with the default at its top end. A
+            // stored x of 400 gives -400 to 400, so the default is also the maximum.
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsn];
+            // The setter writes one component of PlayerPreview.PanelPosition and calls nothing
+            // afterwards, so the panel moves only when PlayerPreview next reads the field.
+            a.AddSlider(Strings.fvf(), s => PlayerPreview.PanelPosition.x = s, Strings.fvg(), () => PlayerPreview.PanelPosition.x,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.x, MinValue = -vector.x, MaxValue = vector.x, WholeNumbers = true, Step = 50f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.PanelPosition.x = vector.x;
+                a.Refresh(true);
+            }, Strings.fvh() + ColorUtil.acg(vector.x, true), SharedEnums.ToggleState.Compact);
+
+            // The Y axis repeats the X pattern: the range runs from minus the stored y to plus it,
+            // in steps of 50.
+            a.AddSlider(Strings.fvi(), s => PlayerPreview.PanelPosition.y = s, Strings.fvj(), () => PlayerPreview.PanelPosition.y,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.y, MinValue = -vector.y, MaxValue = vector.y, WholeNumbers = true, Step = 50f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.PanelPosition.y = vector.y;
+                a.Refresh(true);
+            }, Strings.fvk() + ColorUtil.acg(vector.y, true), SharedEnums.ToggleState.Compact);
+            // This is the only hotkey on this page. The keys M and V go through
+            // HotkeyBinder.MergeKeys and are passed after two nulls, the same call shape used by
+            // the mirror toggles and the interface reset buttons.
+            a.AddToggle(Strings.fvl(), () => PlayerPreview.FirstPerson = true, Strings.fvm(), () => PlayerPreview.FirstPerson = false, Strings.fvn(), () => PlayerPreview.FirstPerson, true, true, null, null,
+                HotkeyBinder.MergeKeys(new List<KeyCode>() {KeyCode.M, KeyCode.V}));
+            a.FillPage();
+            a.Descriptions.Add(Strings.fvo());
+        }
+
+        /// <summary>
+        /// Builds three offset sliders interleaved with three rotation sliders, X, Y and Z in turn,
+        /// all writing PlayerPreview.CameraOffset and CameraRotation components.
+        /// </summary>
+        static void BuildPreviewCameraPage(PagedMenu a)
+        {
+            // The offsets use fixed bounds of -12 to 12 in steps of 0.2, whatever the stored
+            // vector holds. Only the starting value comes from it.
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsm];
+            a.AddSlider(Strings.fvp(), s => PlayerPreview.CameraOffset.x = s, Strings.fvq(), () => PlayerPreview.CameraOffset.x,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.x, MinValue = -12f, MaxValue = 12f, WholeNumbers = false, Step = 0.2f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.CameraOffset.x = vector.x;
+                a.Refresh(true);
+            }, Strings.fvr() + ColorUtil.acg(vector.x, false), SharedEnums.ToggleState.Compact);
+
+            // The rotation defaults come from the x, y and z of a stored Quaternion and are used
+            // here as plain numbers; w is never read. The sliders run 0 to 360 in whole steps of
+            // 15, which gives 24 positions.
+            var quaternion = SettingsManager.SettingsStore.QuaternionSettings[SettingsManager.SettingsStore.bss];
+            // On this page the rotation labels pass true to ColorUtil.acg and the offset labels
+            // pass false, matching each slider's WholeNumbers setting.
+            a.AddSlider(Strings.fvs(), s => PlayerPreview.CameraRotation.x = s, Strings.fvt(), () => PlayerPreview.CameraRotation.x,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = quaternion.x, MinValue = 0f, MaxValue = 360f, WholeNumbers = true, Step = 15f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.CameraRotation.x = quaternion.x;
+                a.Refresh(true);
+            }, Strings.fvu() + ColorUtil.acg(quaternion.x, true), SharedEnums.ToggleState.Compact);
+
+            // The Y offset is placed between the X and Y rotations, so the page alternates offset
+            // and rotation per axis. Keep that order if more axes are added.
+            a.AddSlider(Strings.fvv(), s => PlayerPreview.CameraOffset.y = s, Strings.fvw(), () => PlayerPreview.CameraOffset.y,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.y, MinValue = -12f, MaxValue = 12f, WholeNumbers = false, Step = 0.2f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.CameraOffset.y = vector.y;
+                a.Refresh(true);
+            }, Strings.fvx() + ColorUtil.acg(vector.y, false), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.fvy(), s => PlayerPreview.CameraRotation.y = s, Strings.fvz(), () => PlayerPreview.CameraRotation.y,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = quaternion.y, MinValue = 0f, MaxValue = 360f, WholeNumbers = true, Step = 15f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.CameraRotation.y = quaternion.y;
+                a.Refresh(true);
+            }, Strings.fwa() + ColorUtil.acg(quaternion.y, true), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.fwb(), s => PlayerPreview.CameraOffset.z = s, Strings.fwc(), () => PlayerPreview.CameraOffset.z,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.z, MinValue = -12f, MaxValue = 12f, WholeNumbers = false, Step = 0.2f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.CameraOffset.z = vector.z;
+                a.Refresh(true);
+            }, Strings.fwd() + ColorUtil.acg(vector.z, false), SharedEnums.ToggleState.Compact);
+
+            // The Z rotation closes the page with the same 0 to 360 range and step 15.
+            a.AddSlider(Strings.fwe(), s => PlayerPreview.CameraRotation.z = s, Strings.fwf(), () => PlayerPreview.CameraRotation.z,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = quaternion.z, MinValue = 0f, MaxValue = 360f, WholeNumbers = true, Step = 15f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PlayerPreview.CameraRotation.z = quaternion.z;
+                a.Refresh(true);
+            }, Strings.fwg() + ColorUtil.acg(quaternion.z, true), SharedEnums.ToggleState.Compact);
+            a.FillPage();
+            a.Descriptions.Add(Strings.fwh());
+        }
+
+        /// <summary>
+        /// Builds the same offset-and-rotation layout as the preview camera page, but for
+        /// CameraSwitcher. All bounds here are fixed and tighter than on the preview camera page.
+        /// </summary>
+        static void BuildCameraSwitcherPage(PagedMenu a)
+        {
+            // The offset bounds differ per axis: X runs -2 to 2, Y -1.5 to 1.5 and Z -3 to 3, all
+            // in steps of 0.25. X therefore has 16 steps and Y 12.
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bso];
+            a.AddSlider(Strings.fwi(), s => CameraSwitcher.CameraOffset.x = s, Strings.fwj(), () => CameraSwitcher.CameraOffset.x,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.x, MinValue = -2f, MaxValue = 2f, WholeNumbers = false, Step = 0.25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraSwitcher.CameraOffset.x = vector.x;
+                a.Refresh(true);
+            }, Strings.fwk() + ColorUtil.acg(vector.x, false), SharedEnums.ToggleState.Compact);
+
+            // Rotation defaults come from a separate stored Quaternion. Each rotation slider runs
+            // -45 to 45 in whole steps of 15, seven positions counting zero.
+            var quaternion = SettingsManager.SettingsStore.QuaternionSettings[SettingsManager.SettingsStore.bst];
+            a.AddSlider(Strings.fwl(), s => CameraSwitcher.CameraRotation.x = s, Strings.fwm(), () => CameraSwitcher.CameraRotation.x,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = quaternion.x, MinValue = -45f, MaxValue = 45f, WholeNumbers = true, Step = 15f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraSwitcher.CameraRotation.x = quaternion.x;
+                a.Refresh(true);
+            }, Strings.fwn() + ColorUtil.acg(quaternion.x, true), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.fwo(), s => CameraSwitcher.CameraOffset.y = s, Strings.fwp(), () => CameraSwitcher.CameraOffset.y,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.y, MinValue = -1.5f, MaxValue = 1.5f, WholeNumbers = false, Step = 0.25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraSwitcher.CameraOffset.y = vector.y;
+                a.Refresh(true);
+            }, Strings.fwq() + ColorUtil.acg(vector.y, false), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.fwr(), s => CameraSwitcher.CameraRotation.y = s, Strings.fws(), () => CameraSwitcher.CameraRotation.y,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = quaternion.y, MinValue = -45f, MaxValue = 45f, WholeNumbers = true, Step = 15f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraSwitcher.CameraRotation.y = quaternion.y;
+                a.Refresh(true);
+            }, Strings.fwt() + ColorUtil.acg(quaternion.y, true), SharedEnums.ToggleState.Compact);
+
+            // The Z offset has the widest range on this page, 24 steps of 0.25 from -3 to 3.
+            a.AddSlider(Strings.fwu(), s => CameraSwitcher.CameraOffset.z = s, Strings.fwv(), () => CameraSwitcher.CameraOffset.z,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.z, MinValue = -3f, MaxValue = 3f, WholeNumbers = false, Step = 0.25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraSwitcher.CameraOffset.z = vector.z;
+                a.Refresh(true);
+            }, Strings.fww() + ColorUtil.acg(vector.z, false), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.fwx(), s => CameraSwitcher.CameraRotation.z = s, Strings.fwy(), () => CameraSwitcher.CameraRotation.z,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = quaternion.z, MinValue = -45f, MaxValue = 45f, WholeNumbers = true, Step = 15f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraSwitcher.CameraRotation.z = quaternion.z;
+                a.Refresh(true);
+            }, Strings.fwz() + ColorUtil.acg(quaternion.z, true), SharedEnums.ToggleState.Compact);
+            a.FillPage();
+            a.Descriptions.Add(Strings.fxa());
+        }
+
+        /// <summary>
+        /// Builds the event-limit entries: four numeric thresholds on EventGuard, two flags, and a
+        /// custom-data size. None of the setters calls anything after the write.
+        /// </summary>
+        static void BuildEventGuardPage(PagedMenu a)
+        {
+            // MaxEventsPerWindow and MinEventGapSeconds are floats from FloatSettings. Both start
+            // at zero and reach ten times the default. A gap default of 0.5 gives 0 to 5 in steps
+            // of 0.1.
+            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsh];
+            a.AddSlider(Strings.fxb(), s => EventGuard.MaxEventsPerWindow = s, Strings.fxc(), () => EventGuard.MaxEventsPerWindow,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val, MinValue = 0f, MaxValue = val * 10, WholeNumbers = false, Step = 5f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                EventGuard.MaxEventsPerWindow = val;
+                a.Refresh(true);
+            }, Strings.fxd() + ColorUtil.acg(val, false), SharedEnums.ToggleState.Compact);
+
+            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsi];
+            a.AddSlider(Strings.fxe(), s => EventGuard.MinEventGapSeconds = s, Strings.fxf(), () => EventGuard.MinEventGapSeconds,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, WholeNumbers = false, Step = 0.1f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                EventGuard.MinEventGapSeconds = val2;
+                a.Refresh(true);
+            }, Strings.fxg() + ColorUtil.acg(val2, false), SharedEnums.ToggleState.Compact);
+
+            // val3 and val4 are ints read from IntSettings, so the resets assign them with no
+            // cast, while the sliders still go through (int) s. The product in MaxValue is
+            // computed in int and only then becomes the float bound.
+            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqt];
+            a.AddSlider(Strings.fxh(),
+                s => EventGuard.MaxStringLength = (int) s, Strings.fxi(), () => EventGuard.MaxStringLength,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 5, WholeNumbers = true, Step = 25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                EventGuard.MaxStringLength = val3;
+                a.Refresh(true);
+            }, Strings.fxj() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+
+            // MaxByteArrayLength reaches a hundred times its default, the widest multiplier on
+            // this page. A stored 500 gives 0 to 50000 in steps of 50.
+            var val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqu];
+            a.AddSlider(Strings.fxk(),
+                s => EventGuard.MaxByteArrayLength = (int) s, Strings.fxl(), () => EventGuard.MaxByteArrayLength,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 100, WholeNumbers = true, Step = 50f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                EventGuard.MaxByteArrayLength = val4;
+                a.Refresh(true);
+            }, Strings.fxm() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+
+            // The long description is three localized strings joined with Environment.NewLine, so
+            // it shows as three lines. The on and off lambdas only set BlockSpecialCodes, so the
+            // change applies wherever EventGuard next reads the flag.
+            a.AddToggle(Strings.fxn(), () => EventGuard.BlockSpecialCodes = true, Strings.fxo(), () => EventGuard.BlockSpecialCodes = false, Strings.fxp() + Environment.NewLine + Strings.fxq() + Environment.NewLine + Strings.fxr(),
+                () => EventGuard.BlockSpecialCodes, true, true);
+
+            // The logging flag follows the same shape: one setter per state and a getter that
+            // reads LogBlockedEvents.
+            a.AddToggle(Strings.fxs(), () => EventGuard.LogBlockedEvents = true, Strings.fxt(), () => EventGuard.LogBlockedEvents = false, Strings.fxu(),
+                () => EventGuard.LogBlockedEvents, true, true);
+
+            var val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqv];
+            // The minimum is a fixed 3000 instead of zero, and no Step is given, so
+            // SliderSettings' own default step applies. The top is a hundred times the stored
+            // value, computed in int.
+            a.AddSlider(Strings.fxv(),
+                s => EventGuard.MaxCustomDataSize = (int) s, Strings.fxw(), () => EventGuard.MaxCustomDataSize,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val5, MinValue = 3000f, MaxValue = val5 * 100, WholeNumbers = true},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                EventGuard.MaxCustomDataSize = val5;
+                a.Refresh(true);
+            }, Strings.fxx() + ColorUtil.acg(val5, true), SharedEnums.ToggleState.Compact);
+
+            a.FillPage();
+            a.Descriptions.Add(Strings.fxy());
+        }
+
+        /// <summary>
+        /// Builds twelve colour entries, one per SharedEnums.InputPhase key, split into two groups
+        /// of six by two FillPage calls, each followed by its own description.
+        /// </summary>
+        static void BuildHighlightColorsPage(PagedMenu a)
+        {
+            // Each entry works on one key of PlayerHighlights.ColorOverrides. OnColorChanged
+            // stores the picked colour through ColorUtil.aci. OnClick puts back that phase's
+            // BaseColors value through the same conversion. GetColor reads .Value, so the key must
+            // already hold a value when the entry is drawn. All twelve entries share the title fyb
+            // and the description fyc.
+            a.AddKeybind(Strings.fxz(), Strings.fya(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Local]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyd(), Strings.fye(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Nuisance]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyf(), Strings.fyg(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Visitor]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyh(), Strings.fyi(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.NewUser]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyj(), Strings.fyk(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.User]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyl(), Strings.fym(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Known]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known].Value
+            }, true, true);
+            // This first FillPage closes the six entries Local through Known and attaches the
+            // description fcy. The next six entries follow after it.
+            a.FillPage();
+            a.Descriptions.Add(Strings.fcy());
+
+            // Trusted through Blocked follow the same shape. A new phase needs its key in both
+            // ColorOverrides and BaseColors, since the entry indexes both, and it must sit before
+            // the final FillPage to join this group.
+            a.AddKeybind(Strings.fyn(), Strings.fyo(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Trusted]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyp(), Strings.fyq(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Veteran]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyr(), Strings.fys(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Legend]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyt(), Strings.fyu(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Muted]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyv(), Strings.fyw(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Friend]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend].Value
+            }, true, true);
+
+            a.AddKeybind(Strings.fyx(), Strings.fyy(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked] = ColorUtil.aci(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Blocked]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked].Value
+            }, true, true);
+            // The second FillPage closes Trusted through Blocked and adds the page's closing
+            // description.
+            a.FillPage();
+            a.Descriptions.Add(Strings.fyz());
+        }
+
+        /// <summary>
+        /// Builds the interface entries: the frame-rate cap, the base font size, the X and Y of
+        /// HotkeyBinder.Origin, the cursor frame index and the cursor colour. BuildMainPanel calls
+        /// it on withMenu7 itself.
+        /// </summary>
+        static void BuildInterfacePage(PagedMenu a)
+        {
+            // val is an int. The bounds are fixed at 30 to 400 in steps of 50, independent of the
+            // stored default. The setter truncates with (int) before ApplyFrameRateSettings runs.
+            var val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqx];
+            a.AddSlider(Strings.fza(), s =>
+                {
+                    FrameRateSettings.cappedFrameRate = (int) s;
+                    FrameRateSettings.ApplyFrameRateSettings();
+                }, Strings.fzb(), () => FrameRateSettings.cappedFrameRate,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val, MinValue = 30f, MaxValue = 400f, WholeNumbers = true, Step = 50f},
+                SharedEnums.ToggleState.Default);
+            // The reset repeats the slider's two steps, assigning the int default directly, before
+            // it refreshes the page.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                FrameRateSettings.cappedFrameRate = val;
+                FrameRateSettings.ApplyFrameRateSettings();
+                a.Refresh(true);
+            }, Strings.fzc() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+
+            // The font-size bounds come from the default through float division. A stored 40 gives
+            // 8 to 200 in steps of 10. Changes only store baseFontSize and trigger nothing from
+            // here.
+            var val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqw];
+            a.AddSlider(Strings.fzd(), s => NameplateManager.baseFontSize = (int) s, Strings.fze(), () => NameplateManager.baseFontSize,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val2, MinValue = val2 / 5f, MaxValue = val2 * 5f, WholeNumbers = true, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                NameplateManager.baseFontSize = val2;
+                a.Refresh(true);
+            }, Strings.fzf() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+
+            // X and Y share one stored Vector3. Only the starting values come from it: X spans
+            // -2100 to 0 and Y spans -1260 to 0, both in steps of 100.
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsp];
+            // After writing one component, the setter passes the whole Origin pair to
+            // MainControl.SetButtonPosition. Moving one axis therefore re-sends the other axis
+            // unchanged.
+            a.AddSlider(Strings.fzg(), s =>
+                {
+                    HotkeyBinder.Origin.x = s;
+                    HotkeyBinder.MainControl.SetButtonPosition(HotkeyBinder.Origin.x, HotkeyBinder.Origin.y);
+                }, Strings.fzh(), () => HotkeyBinder.Origin.x,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.x, MinValue = -2100f, MaxValue = 0f, WholeNumbers = false, Step = 100f},
+                SharedEnums.ToggleState.Default);
+            // Both origin reset buttons pass the same Left Control and M combination through
+            // MergeKeys. The sliders carry no hotkey. The reset restores the captured default,
+            // repositions the control, and then refreshes.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                HotkeyBinder.Origin.x = vector.x;
+                HotkeyBinder.MainControl.SetButtonPosition(HotkeyBinder.Origin.x, HotkeyBinder.Origin.y);
+                a.Refresh(true);
+            }, Strings.fzi() + ColorUtil.acg(vector.x, false), SharedEnums.ToggleState.Compact, true, true, null, null,
+                HotkeyBinder.MergeKeys(new List<KeyCode>() {KeyCode.LeftControl, KeyCode.M}));
+
+            a.AddSlider(Strings.fzj(), s =>
+                {
+                    HotkeyBinder.Origin.y = s;
+                    HotkeyBinder.MainControl.SetButtonPosition(HotkeyBinder.Origin.x, HotkeyBinder.Origin.y);
+                }, Strings.fzk(), () => HotkeyBinder.Origin.y,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.y, MinValue = -1260f, MaxValue = 0f, WholeNumbers = false, Step = 100f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                HotkeyBinder.Origin.y = vector.y;
+                HotkeyBinder.MainControl.SetButtonPosition(HotkeyBinder.Origin.x, HotkeyBinder.Origin.y);
+                a.Refresh(true);
+            }, Strings.fzl() + ColorUtil.acg(vector.y, false), SharedEnums.ToggleState.Compact, true, true, null, null,
+                HotkeyBinder.MergeKeys(new List<KeyCode>() {KeyCode.LeftControl, KeyCode.M}));
+
+            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqy];
+            // Each change stores the int frame index and starts UpdateCursorAnimation as a new
+            // coroutine. The range is a fixed 0 to 200 in steps of 1.
+            a.AddSlider(Strings.fzm(),
+                s =>
+                {
+                    NameplateManager.cursorFrameIndex = (int) s;
+                    MelonCoroutines.Start(NameplateManager.UpdateCursorAnimation());
+                }, Strings.fzn(), () => NameplateManager.cursorFrameIndex,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val3, MinValue = 0f, MaxValue = 200f, WholeNumbers = true, Step = 1f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                NameplateManager.cursorFrameIndex = val3;
+                MelonCoroutines.Start(NameplateManager.UpdateCursorAnimation());
+                a.Refresh(true);
+            }, Strings.fzo() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+
+            // Unlike the highlight entries, GetColor returns cursorColor directly with no .Value.
+            // Each colour change also restarts UpdateCursorAnimation so the running animation uses
+            // the new value.
+            a.AddKeybind(Strings.fzp(), Strings.fzq(), new EntryDetails
+            {
+                Title = Strings.fyb(), Description = Strings.fyc(),
+                OnColorChanged = s =>
+                {
+                    NameplateManager.cursorColor = ColorUtil.aci(s);
+                    MelonCoroutines.Start(NameplateManager.UpdateCursorAnimation());
+                },
+                OnClick = () =>
+                {
+                    // The reset uses the fixed Color.cyan instead of a value from the settings
+                    // store, so this entry has no stored default to edit.
+                    NameplateManager.cursorColor = Color.cyan;
+                    MelonCoroutines.Start(NameplateManager.UpdateCursorAnimation());
+                },
+                GetColor = () => NameplateManager.cursorColor
+            }, true, true);
+            a.FillPage();
+            a.Descriptions.Add(Strings.fzr());
+        }
+
+        /// <summary>
+        /// Builds two NameplateManager distance ranges, two PerformanceLimiter integers and two
+        /// LightBoost values. BuildMainPanel adds this directly to withMenu7, after the interface
+        /// page.
+        /// </summary>
+        static void BuildNameplatePage(PagedMenu a)
+        {
+            // Both distance sliders use fixed bounds of 0 to 150 in steps of 1. Each change only
+            // stores the field.
+            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsj];
+            a.AddSlider(Strings.fzs(), s => NameplateManager.autoDistanceRange = s, Strings.fzt(), () => NameplateManager.autoDistanceRange,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val, MinValue = 0f, MaxValue = 150f, WholeNumbers = false, Step = 1f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                NameplateManager.autoDistanceRange = val;
+                a.Refresh(true);
+            }, Strings.fzu() + ColorUtil.acg(val, false), SharedEnums.ToggleState.Compact);
+
+            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsk];
+            a.AddSlider(Strings.fzv(), s => NameplateManager.distanceHideRange = s, Strings.fzw(), () => NameplateManager.distanceHideRange,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val2, MinValue = 0f, MaxValue = 150f, WholeNumbers = false, Step = 1f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                NameplateManager.distanceHideRange = val2;
+                a.Refresh(true);
+            }, Strings.fzx() + ColorUtil.acg(val2, false), SharedEnums.ToggleState.Compact);
+
+            // PerformanceLimiter.abs and maxFrameRate are ints from IntSettings with fixed bounds
+            // of 0 to 600 in steps of 10. This maxFrameRate is written separately from
+            // FrameRateSettings.cappedFrameRate on the interface page, and nothing here links the
+            // two.
+            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqz];
+            a.AddSlider(Strings.fzy(),
+                s => PerformanceLimiter.abs = (int) s, Strings.fzz(), () => PerformanceLimiter.abs,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val3, MinValue = 0f, MaxValue = 600f, WholeNumbers = true, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PerformanceLimiter.abs = val3;
+                a.Refresh(true);
+            }, Strings.gaa() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+
+            var val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bra];
+            a.AddSlider(Strings.gab(),
+                s => PerformanceLimiter.maxFrameRate = (int) s, Strings.gac(), () => PerformanceLimiter.maxFrameRate,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val4, MinValue = 0f, MaxValue = 600f, WholeNumbers = true, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                PerformanceLimiter.maxFrameRate = val4;
+                a.Refresh(true);
+            }, Strings.gad() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+
+            var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsb];
+            // The light-boost sliders can only lower the value: the minimum is a quarter of the
+            // default and the maximum is the default itself. A stored 2 gives 0.5 to 2 in steps of
+            // 0.5. Each change starts ApplyLightBoost(false) as a new coroutine.
+            a.AddSlider(Strings.gae(),
+                s =>
+                {
+                    LightBoost.Intensity = s;
+                    MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
+                }, Strings.gaf(), () => LightBoost.Intensity,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val5, MinValue = val5 / 4, MaxValue = val5, WholeNumbers = false, Step = 0.5f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                LightBoost.Intensity = val5;
+                MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
+                a.Refresh(true);
+            }, Strings.gag() + ColorUtil.acg(val5, false), SharedEnums.ToggleState.Compact);
+
+            // The range slider follows the intensity slider's shape. A stored 40 gives 10 to 40 in
+            // steps of 10, only three steps down from the default.
+            var val6 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsc];
+            a.AddSlider(Strings.gah(),
+                s =>
+                {
+                    LightBoost.Range = s;
+                    MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
+                }, Strings.gai(), () => LightBoost.Range,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = val6, MinValue = val6 / 4, MaxValue = val6, WholeNumbers = false, Step = 10f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                LightBoost.Range = val6;
+                MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
+                a.Refresh(true);
+            }, Strings.gaj() + ColorUtil.acg(val6, false), SharedEnums.ToggleState.Compact);
+            a.FillPage();
+            a.Descriptions.Add(Strings.gak());
+        }
+
+        /// <summary>
+        /// Builds the mirror entries: two scale axes, three follow-offset axes, and the pickup and
+        /// follow toggles, both with hotkeys. This builder makes no FillPage call.
+        /// </summary>
+        static void BuildMirrorPage(PagedMenu a)
+        {
+            // vector holds the default scale and offset holds the default follow offset. Both are
+            // read once and captured by the reset lambdas.
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsr];
+            var offset = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsq];
+
+            // Scale changes only store baseScale and call nothing afterwards, while every
+            // follow-offset change calls PositionMirror at once. X scale steps by 0.5 and Y by
+            // 0.25 across the same 0.25 to 10 range.
+            a.AddSlider(Strings.gal(), s => MirrorManager.baseScale.x = s, Strings.gam(), () => MirrorManager.baseScale.x,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.x, MinValue = 0.25f, MaxValue = 10f, WholeNumbers = false, Step = 0.5f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                MirrorManager.baseScale.x = vector.x;
+                a.Refresh(true);
+            }, Strings.gan() + ColorUtil.acg(vector.x, false), SharedEnums.ToggleState.Compact);
+
+            // The offset axes share fixed bounds of -2 to 2 in steps of 0.25. The stored offset
+            // only sets the starting value.
+            a.AddSlider(Strings.gao(), s =>
+                {
+                    MirrorManager.followOffset.x = s;
+                    MirrorManager.PositionMirror();
+                }, Strings.gap(), () => MirrorManager.followOffset.x,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = offset.x, MinValue = -2f, MaxValue = 2f, WholeNumbers = false, Step = 0.25f},
+                SharedEnums.ToggleState.Default);
+            // The offset resets call Refresh before PositionMirror, the reverse of the order used
+            // by the other resets that have an apply step. Both steps still run on every press.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                MirrorManager.followOffset.x = offset.x;
+                a.Refresh(true);
+                MirrorManager.PositionMirror();
+            }, Strings.gaq() + ColorUtil.acg(offset.x, false), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.gar(), s => MirrorManager.baseScale.y = s, Strings.gas(), () => MirrorManager.baseScale.y,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = vector.y, MinValue = 0.25f, MaxValue = 10f, WholeNumbers = false, Step = 0.25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                MirrorManager.baseScale.y = vector.y;
+                a.Refresh(true);
+            }, Strings.gat() + ColorUtil.acg(vector.y, false), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.gau(), s =>
+                {
+                    MirrorManager.followOffset.y = s;
+                    MirrorManager.PositionMirror();
+                }, Strings.gav(), () => MirrorManager.followOffset.y,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = offset.y, MinValue = -2f, MaxValue = 2f, WholeNumbers = false, Step = 0.25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                MirrorManager.followOffset.y = offset.y;
+                a.Refresh(true);
+                MirrorManager.PositionMirror();
+            }, Strings.gaw() + ColorUtil.acg(offset.y, false), SharedEnums.ToggleState.Compact);
+
+            // The pickup and follow toggles only set their flag. Their hotkeys are M plus P and M
+            // plus E, merged through HotkeyBinder.MergeKeys.
+            a.AddToggle(Strings.gax(), () => MirrorManager.pickupEnabled = true, Strings.gay(), () => MirrorManager.pickupEnabled = false, Strings.gaz(),
+                () => MirrorManager.pickupEnabled, true, true, null, null,
+                HotkeyBinder.MergeKeys(new List<KeyCode>() {KeyCode.M, KeyCode.P}));
+
+            a.AddToggle(Strings.gba(), () => MirrorManager.followEnabled = true, Strings.gbb(), () => MirrorManager.followEnabled = false, Strings.gbc(),
+                () => MirrorManager.followEnabled, true, true, null, null,
+                HotkeyBinder.MergeKeys(new List<KeyCode>() {KeyCode.M, KeyCode.E}));
+
+            // The Z offset is placed after the two toggles rather than beside X and Y. It uses the
+            // same bounds and the same PositionMirror call.
+            a.AddSlider(Strings.gbd(), s =>
+                {
+                    MirrorManager.followOffset.z = s;
+                    MirrorManager.PositionMirror();
+                }, Strings.gbe(), () => MirrorManager.followOffset.z,
+                new SliderWidget.SliderSettings
+                    {DefaultValue = offset.z, MinValue = -2f, MaxValue = 2f, WholeNumbers = false, Step = 0.25f},
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                MirrorManager.followOffset.z = offset.z;
+                a.Refresh(true);
+                MirrorManager.PositionMirror();
+            }, Strings.gbf() + ColorUtil.acg(offset.z, false), SharedEnums.ToggleState.Compact);
+            a.Descriptions.Add(Strings.gbg());
+        }
+
+        /// <summary>
+        /// Builds the clipping entries. Unlike the earlier pages, defaults come from
+        /// CameraTweaks.DefaultStates and edits go to CameraTweaks.ActiveStates, both indexed by
+        /// DefaultOption.Main. Every write is followed by ScheduleCameraApply(false).
+        /// </summary>
+        static void BuildCameraClippingPage(PagedMenu a)
+        {
+            // Assigning .se on an indexed entry compiles only because the stored values are a
+            // reference type, so the slider edits that stored object in place. The bounds are
+            // fixed at 100 to 10000 in steps of 100.
+            a.AddSlider(Strings.gbh(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].se = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gbi(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].se,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].se, MinValue = 100f,
+                    MaxValue = 10000f, WholeNumbers = false, Step = 100f
+                },
+                SharedEnums.ToggleState.Default);
+            // The reset reads DefaultStates when it is pressed, not when the page is built. A
+            // later change there is picked up by the reset, while the label text and the slider's
+            // DefaultValue keep the build-time figure.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].se = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].se;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gbj() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].se, false), SharedEnums.ToggleState.Compact);
+
+            // This slider has the smallest bounds on the page, 0.0005 to 0.3 in steps of 0.005,
+            // with its default taken from DefaultStates.
+            a.AddSlider(Strings.gbk(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sf = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gbl(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sf,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sf, MinValue = 0.0005f,
+                    MaxValue = 0.3f, WholeNumbers = false, Step = 0.005f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sf = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sf;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gbm() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sf, false), SharedEnums.ToggleState.Compact);
+
+            // This one runs 10 to 150 in steps of 5.
+            a.AddSlider(Strings.gbn(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sg = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gbo(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sg,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sg, MinValue = 10f,
+                    MaxValue = 150f, WholeNumbers = false, Step = 5f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sg = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sg;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gbp() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sg, false), SharedEnums.ToggleState.Compact);
+
+            // This one runs 1 to 4 in steps of 0.1, thirty positions.
+            a.AddSlider(Strings.gbq(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sh = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gbr(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sh,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sh, MinValue = 1f,
+                    MaxValue = 4f, WholeNumbers = false, Step = 0.1f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sh = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sh;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gbs() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sh, false), SharedEnums.ToggleState.Compact);
+
+            // This is the only whole-number slider on the page, and its range starts at -1: twelve
+            // positions from -1 to 10.
+            a.AddSlider(Strings.gbt(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].si = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gbu(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].si,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].si, MinValue = -1f,
+                    MaxValue = 10f, WholeNumbers = true, Step = 1f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].si = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].si;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gbv() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].si, false), SharedEnums.ToggleState.Compact);
+            // The page ends with its description and no FillPage, like the other two builders on
+            // this sub-menu.
+            a.Descriptions.Add(Strings.gbw());
+        }
+
+        /// <summary>
+        /// Builds seven lens sliders on the same ActiveStates entry, each followed by
+        /// ScheduleCameraApply(false), with resets that read DefaultStates when pressed.
+        /// </summary>
+        static void BuildCameraLensPage(PagedMenu a)
+        {
+            // Whole numbers from 1 to 200 in steps of 10.
+            a.AddSlider(Strings.gbx(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sj = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gby(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sj,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sj, MinValue = 1f,
+                    MaxValue = 200f, WholeNumbers = true, Step = 10f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sj = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sj;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gbz() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sj, false), SharedEnums.ToggleState.Compact);
+
+            // Whole numbers from 1 to 100 in steps of 1.
+            a.AddSlider(Strings.gca(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sk = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gcb(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sk,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sk, MinValue = 1f,
+                    MaxValue = 100f, WholeNumbers = true, Step = 1f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sk = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sk;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gcc() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sk, false), SharedEnums.ToggleState.Compact);
+
+            // 0.01 to 0.2 in steps of 0.01, nineteen steps.
+            a.AddSlider(Strings.gcd(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sl = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gce(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sl,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sl, MinValue = 0.01f,
+                    MaxValue = 0.2f, WholeNumbers = false, Step = 0.01f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sl = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sl;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gcf() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sl, false), SharedEnums.ToggleState.Compact);
+
+            // sm.x and sm.y are written as components of the sm field on the stored entry. This
+            // works in place because the entry is a reference object that holds sm as a field.
+            // Both axes span 10 to 100 in whole steps of 1.
+            a.AddSlider(Strings.gcg(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.x = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gch(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.x,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.x, MinValue = 10f,
+                    MaxValue = 100f, WholeNumbers = true, Step = 1f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.x = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.x;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gci() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.x, false), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.gcj(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.y = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gck(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.y,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.y, MinValue = 10f,
+                    MaxValue = 100f, WholeNumbers = true, Step = 1f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.y = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.y;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gcl() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.y, false), SharedEnums.ToggleState.Compact);
+
+            // The sn components span 0 to 0.2 in steps of 0.01, twenty positions each, and unlike
+            // the sm axes they can reach zero.
+            a.AddSlider(Strings.gcm(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.x = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gcn(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.x,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.x, MinValue = 0f,
+                    MaxValue = 0.2f, WholeNumbers = false, Step = 0.01f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.x = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.x;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gco() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.x, false), SharedEnums.ToggleState.Compact);
+
+            a.AddSlider(Strings.gcp(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.y = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gcq(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.y,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.y, MinValue = 0f,
+                    MaxValue = 0.2f, WholeNumbers = false, Step = 0.01f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.y = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.y;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gcr() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.y, false), SharedEnums.ToggleState.Compact);
+            a.Descriptions.Add(Strings.gcs());
+        }
+
+        /// <summary>
+        /// Builds two sliders and seven on/off toggles on the same ActiveStates entry. Every change
+        /// calls ScheduleCameraApply(false).
+        /// </summary>
+        static void BuildCameraTogglesPage(PagedMenu a)
+        {
+            // The slider value goes through int into Camera.GateFitMode. Its bounds are the
+            // smallest and largest enum values, found with Enum.GetValues and LINQ Min and Max, so
+            // they follow whatever members the enum defines.
+            a.AddSlider(Strings.gct(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sv = (Camera.GateFitMode) (int) s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gcu(), () => (int) CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sv,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = (int) CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sv,
+                    MinValue = (int) Enum.GetValues(typeof(Camera.GateFitMode)).Cast<Camera.GateFitMode>().Min(),
+                    MaxValue = (int) Enum.GetValues(typeof(Camera.GateFitMode)).Cast<Camera.GateFitMode>().Max(),
+                    WholeNumbers = true, Step = 1f
+                },
+                SharedEnums.ToggleState.Default);
+            // The reset label passes the default enum to string.Format with gcv, so it shows the
+            // member's name, while the other labels append ColorUtil.acg output.
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sv = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sv;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, string.Format(Strings.gcv(), CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sv), SharedEnums.ToggleState.Compact);
+
+            // The getter and the default read sw.Value, while the setter assigns the float
+            // directly. The reset copies the whole default value, not just its number.
+            a.AddSlider(Strings.gcw(), s =>
+                {
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sw = s;
+                    CameraTweaks.ScheduleCameraApply(false);
+                }, Strings.gcx(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sw.Value,
+                new SliderWidget.SliderSettings
+                {
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sw.Value, MinValue = 0f,
+                    MaxValue = 100f, WholeNumbers = false, Step = 0.5f
+                },
+                SharedEnums.ToggleState.Default);
+            a.AddButton(Strings.ffr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sw = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sw;
+                CameraTweaks.ScheduleCameraApply(false);
+                a.Refresh(true);
+            }, Strings.gcy() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sw.Value, false), SharedEnums.ToggleState.Compact);
+
+            // Every toggle on this page follows one shape. The on and off lambdas set one bool on
+            // the Main entry and then call ScheduleCameraApply(false), and the third lambda
+            // returns that bool. sp through su come first and so comes last.
+            a.AddToggle(Strings.gcz(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sp = true;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gda(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sp = false;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdb(), () =>
+            {
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sp;
+            }, true, true);
+
+            a.AddToggle(Strings.gdc(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sq = true;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdd(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sq = false;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gde(), () =>
+            {
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sq;
+            }, true, true);
+
+            a.AddToggle(Strings.gdf(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sr = true;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdg(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sr = false;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdh(), () =>
+            {
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sr;
+            }, true, true);
+
+            a.AddToggle(Strings.gdi(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].ss = true;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdj(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].ss = false;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdk(), () =>
+            {
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].ss;
+            }, true, true);
+
+            a.AddToggle(Strings.gdl(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].st = true;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdm(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].st = false;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdn(), () =>
+            {
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].st;
+            }, true, true);
+
+            a.AddToggle(Strings.gdo(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].su = true;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdp(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].su = false;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdq(), () =>
+            {
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].su;
+            }, true, true);
+
+            a.AddToggle(Strings.gdr(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].so = true;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gds(), () =>
+            {
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].so = false;
+                CameraTweaks.ScheduleCameraApply(false);
+            }, Strings.gdt(), () =>
+            {
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].so;
+            }, true, true);
+            // The closing description for the toggle entries. It is added without a FillPage, as
+            // in the clipping and lens builders.
+            a.Descriptions.Add(Strings.gdu());
+        }
+    }
+}
