@@ -146,11 +146,11 @@ namespace App.Core
         {
             nextRefreshTime = Time.time + 5f;
             var scene = SceneManager.GetActiveScene();
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearParticlesEnabled, SceneObjectManager.ObjectCategory.Particles, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearMeshesEnabled, SceneObjectManager.ObjectCategory.Meshes, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearAudioEnabled, SceneObjectManager.ObjectCategory.Audio, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearCollidersEnabled, SceneObjectManager.ObjectCategory.Colliders, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearLightsEnabled, SceneObjectManager.ObjectCategory.Lights, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearParticlesEnabled, SceneObjectManager.ObjectCategory.Pickup, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearMeshesEnabled, SceneObjectManager.ObjectCategory.Pedestal, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearAudioEnabled, SceneObjectManager.ObjectCategory.Video, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearCollidersEnabled, SceneObjectManager.ObjectCategory.Station, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearLightsEnabled, SceneObjectManager.ObjectCategory.Udon, scene));
             MelonCoroutines.Start(PickupProtection.RestorePickupsRoutine());
             yield break;
         }
@@ -881,7 +881,7 @@ namespace App.Core
         private static void ClearNameLabels(Player a)
         {
             if (NameplateManager.playerEntries.ContainsKey(a.Method_Internal_get_APIUser_0().id)) {
-                foreach (var label in NameplateManager.playerEntries[a.Method_Internal_get_APIUser_0().id].labels) {
+                foreach (var label in NameplateManager.playerEntries[a.Method_Internal_get_APIUser_0().id].StatLabels) {
                     label.text = string.Empty;
                 }
             }
@@ -894,7 +894,7 @@ namespace App.Core
         public static void SetNameLabel(Player a, int b, string c)
         {
             if (NameplateManager.playerEntries.ContainsKey(a.Method_Internal_get_APIUser_0().id)) {
-                NameplateManager.playerEntries[a.Method_Internal_get_APIUser_0().id].labels[b].text = Strings.NameLabelPrefix() + c;
+                NameplateManager.playerEntries[a.Method_Internal_get_APIUser_0().id].StatLabels[b].text = Strings.NameLabelPrefix() + c;
             }
         }
 

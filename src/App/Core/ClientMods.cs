@@ -148,16 +148,16 @@ namespace App.Core
 
             switch (this.WidgetKind)
             {
-                case SharedEnums.PanelMode.ew:
+                case SharedEnums.PanelMode.Button:
                     this.Root.gameObject.GetComponent<Button>().interactable = interactable;
                     break;
-                case SharedEnums.PanelMode.ey:
+                case SharedEnums.PanelMode.Slider:
                     this.Root.gameObject.GetComponentInChildren<Slider>().interactable = interactable;
                     break;
-                case SharedEnums.PanelMode.ex:
+                case SharedEnums.PanelMode.Toggle:
                     this.Root.gameObject.GetComponent<Button>().interactable = interactable;
                     break;
-                case SharedEnums.PanelMode.ez:
+                case SharedEnums.PanelMode.ColorPicker:
                     ((ColorPickerPanel)this).SetInteractable2(interactable);
                     break;
             }

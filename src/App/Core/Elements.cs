@@ -96,7 +96,7 @@ namespace App.Core
             this.Label = label;
             this.Tooltip = tooltip;
             this.Details = details;
-            this.Kind = SharedEnums.PanelMode.Details;
+            this.Kind = SharedEnums.PanelMode.ColorPicker;
             this.IsVisible = isVisible;
             this.IsPersistent = isPersistent;
         }

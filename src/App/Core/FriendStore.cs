@@ -55,7 +55,7 @@ namespace App.Core
             SaveFriends();
         }
 
-        private static void SaveFriends()
+        internal static void SaveFriends()
         {
             if (!loaded) return;
             File.WriteAllText(friendsPath, JsonConvert.SerializeObject(ListUtil.acg<friend>(friends), Formatting.Indented));

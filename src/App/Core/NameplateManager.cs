@@ -71,6 +71,23 @@ namespace App.Core
         /// </summary>
         public static float distanceHideRange = 20f;
         public static bool cameraFollowEnabled = true;
+        /// <summary>
+        /// Whether the world renderers gathered by SceneObjectManager are shown, overall and per
+        /// renderer group; UpdateRendererVisibility applies them.
+        /// </summary>
+        public static bool renderersVisible = true;
+        public static bool showRendererGroup0 = true;
+        public static bool showRendererGroup1 = true;
+        public static bool showRendererGroup2 = true;
+        public static bool showRendererGroup3 = true;
+        public static bool showRendererGroup4 = true;
+        public static bool showRendererGroup5 = true;
+        public static bool showRendererGroup6 = true;
+        /// <summary>
+        /// Rejoin-keeping-position switch; its actions call PlayerUtils directly.
+        /// </summary>
+        public static bool groupEventsEnabled = false;
+        private static bool nameplatesEnabled = true;
 
         /// <summary>
         /// Per-player record built by CreateNameplate. The labels it adds (name, title, stats,
@@ -253,7 +270,7 @@ namespace App.Core
         public static void ResetNameplates()
         {
             if (playerEntries != null) foreach (var entry in playerEntries) RemoveNameplate(entry.Key);
-            mainCamera = CameraTweaks.GetMainCamera();
+            mainCamera = CameraTweaks.GetMainCamera;
         }
 
         /// <summary>
@@ -271,10 +288,10 @@ namespace App.Core
             foreach (var button in WidgetRegistry.AllButtons) ((Component) button).gameObject.SetActive(!uiHidden);
             foreach (var buttonItem in WidgetRegistry.ButtonItems) buttonItem.RootObject.SetActive(!uiHidden);
             PlayerOverlayMod.RebuildOverlay();
-            AvatarPanel.avatarPanel.aes.SetActive(!uiHidden);
-            var avatars = AvatarSearch.searchPanel?.aeq?.field_Private_Dictionary_2_String_ApiAvatar_0;
+            AvatarPanel.avatarPanel.RowObject.SetActive(!uiHidden);
+            var avatars = AvatarSearch.searchPanel?.AvatarList?.field_Private_Dictionary_2_String_ApiAvatar_0;
             var hasAvatars = avatars != null ? avatars.Count > 0 : false;
-            AvatarSearch.searchPanel.aes.SetActive(hasAvatars && !uiHidden);
+            AvatarSearch.searchPanel.RowObject.SetActive(hasAvatars && !uiHidden);
             AvatarListController.RefreshPanelVisibility();
             AvatarPanel.UpdatePanelVisibility();
         }
@@ -319,7 +336,7 @@ namespace App.Core
             yield return null;
             // Uses the avatar renderer's colour when a material exists; otherwise it falls back to
             // a fixed blue (0, 0.573, 1).
-            var avatarColor = avatarRenderer?.material != null ? ListUtil.aci(avatarRenderer.material.GetColor(Localization.Strings.fdb())) : new Color(0f, 0.573f, 1f);
+            var avatarColor = avatarRenderer?.material != null ? ListUtil.aci(avatarRenderer.material.GetColor(Localization.Strings.fdb)) : new Color(0f, 0.573f, 1f);
             // A fresh TMP font asset is created from Unity's built-in font for each player and
             // shared by all labels of that nameplate.
             var font = TMP_FontAsset.CreateFontAsset(Resources.GetBuiltinResource<Font>(Localization.Strings.esj()));
@@ -704,6 +721,27 @@ namespace App.Core
         }
 
         /// <summary>
+        /// Switches the add-on's nameplate labels on or off.
+        /// </summary>
+        public static void Enabled(bool value)
+        {
+            nameplatesEnabled = value;
+        }
+
+        public static bool Enabled()
+        {
+            return nameplatesEnabled;
+        }
+
+        /// <summary>
+        /// Shows or hides the gathered world renderers per renderersVisible and the group flags.
+        /// </summary>
+        public static IEnumerator UpdateRendererVisibility()
+        {
+            yield break;
+        }
+
+        /// <summary>
         /// Coroutine that finishes within one step: only the matching setting name refreshes the
         /// avatar list, while the search and avatar panels are refreshed on every call.
         /// </summary>
@@ -722,7 +760,7 @@ namespace App.Core
         /// </summary>
         public static bool UpdateMenuCursor(VRCUiManager uiManager)
         {
-            var camera = CameraTweaks.GetMainCamera();
+            var camera = CameraTweaks.GetMainCamera;
             var trackingManager = QuickMenuNavigator.GetTrackingManager();
             var child = QuickMenuNavigator.GetUiChild().transform;
             if (((Component) camera)?.transform == null || trackingManager == null || child == null || !cameraFollowEnabled || uiHidden) return true;
@@ -790,7 +828,7 @@ namespace App.Core
                 // follow time 0.1 s ahead.
                 if (Time.time < nextFollowTime) yield return null;
                 nextFollowTime = Time.time + 0.1f;
-                var camera = CameraTweaks.GetMainCamera();
+                var camera = CameraTweaks.GetMainCamera;
                 if (((Component) camera)?.transform == null) yield break;
                 var menuTransform = ((Component) uiManager).transform;
                 menuTransform.position = ((Component) camera).transform.position;

@@ -259,7 +259,7 @@ namespace App.Core
             {
                 // The near plane comes from the active CameraTweaks state, then the default state,
                 // then 0.01.
-                entry.Camera.nearClipPlane = CameraTweaks.ActiveStates?[SharedEnums.DefaultOption.bbc]?.sf ?? CameraTweaks.DefaultStates?[SharedEnums.DefaultOption.bbc]?.sf ?? 0.01f;
+                entry.Camera.nearClipPlane = CameraTweaks.ActiveStates?[SharedEnums.DefaultOption.Main]?.NearClip ?? CameraTweaks.DefaultStates?[SharedEnums.DefaultOption.Main]?.NearClip ?? 0.01f;
                 entry.Camera.orthographic = true;
                 entry.Camera.orthographicSize = OrthographicSize;
                 entry.Mode = CameraMode.Orthographic;

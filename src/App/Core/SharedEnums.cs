@@ -8,37 +8,43 @@ namespace App.Core
     {
         public enum PanelMode
         {
-            Idle,
-            Loading,
-            Ready,
-            Failed
+            Button,
+            Toggle,
+            Slider,
+            Failed,
+            ColorPicker = Failed
         }
 
         public enum ToggleState
         {
-            Off,
-            On
+            Upper,
+            Lower,
+            Default = Upper,
+            Compact = Lower
         }
 
         public enum InputPhase
         {
-            Phase0,
-            Phase1,
-            Phase2,
-            Phase3,
-            Phase4,
-            Phase5,
-            Phase6,
-            Phase7,
-            Phase8,
-            Phase9,
-            Phase10,
-            Phase11
+            Visitor,
+            NewUser,
+            User,
+            Known,
+            Trusted,
+            Veteran,
+            Legendary,
+            Moderator,
+            Muted,
+            Blocked,
+            Friend,
+            Nuisance,
+            Legend = Legendary,
+            Local = Moderator
         }
 
         public enum DefaultOption
         {
-            Default
+            Default,
+            Main = Default
         }
     }
 }

@@ -320,9 +320,9 @@ namespace App.Menu
 
             // RefreshPanelVisibility runs right after listEnabled changes, in both directions.
             subMenu.AddToggle(
-                Strings.AvatarListOn(), () => { AvatarListController.listEnabled = true; AvatarListController.RefreshPanelVisibility(); },
-                Strings.AvatarListOff(), () => { AvatarListController.listEnabled = false; AvatarListController.RefreshPanelVisibility(); },
-                Strings.AvatarListInfo(), () => AvatarListController.listEnabled,
+                Strings.AvatarListOn(), () => { AvatarListController.hideAvatarsEnabled = true; AvatarListController.RefreshPanelVisibility(); },
+                Strings.AvatarListOff(), () => { AvatarListController.hideAvatarsEnabled = false; AvatarListController.RefreshPanelVisibility(); },
+                Strings.AvatarListInfo(), () => AvatarListController.hideAvatarsEnabled,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.D, KeyCode.L }));
 
             // The UI-hidden flag and ApplyUiHiddenState both live on NameplateManager, and the

@@ -329,7 +329,7 @@ namespace App.Menu
             // every other AddSlider call in this file. Keep this argument order as it stands, or
             // move both arguments together, when editing the call.
             a.AddSlider(Strings.ftj(),
-                s => ModuleFour.ue = s, () => ModuleFour.ue, Strings.ftk(),
+                s => ModuleFour.ue = s, Strings.ftk(), () => ModuleFour.ue,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val5, MinValue = 0f, MaxValue = 24f, WholeNumbers = false, Step = 0.2f},
                 SharedEnums.ToggleState.Default);
@@ -907,7 +907,7 @@ namespace App.Menu
             // This first FillPage closes the six entries Local through Known and attaches the
             // description fcy. The next six entries follow after it.
             a.FillPage();
-            a.Descriptions.Add(Strings.fcy());
+            a.Descriptions.Add(Strings.fcy);
 
             // Trusted through Blocked follow the same shape. A new phase needs its key in both
             // ColorOverrides and BaseColors, since the entry indexes both, and it must sit before
@@ -1295,17 +1295,17 @@ namespace App.Menu
         /// </summary>
         static void BuildCameraClippingPage(PagedMenu a)
         {
-            // Assigning .se on an indexed entry compiles only because the stored values are a
+            // Assigning .FarClip on an indexed entry compiles only because the stored values are a
             // reference type, so the slider edits that stored object in place. The bounds are
             // fixed at 100 to 10000 in steps of 100.
             a.AddSlider(Strings.gbh(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].se = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FarClip = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gbi(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].se,
+                }, Strings.gbi(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FarClip,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].se, MinValue = 100f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FarClip, MinValue = 100f,
                     MaxValue = 10000f, WholeNumbers = false, Step = 100f
                 },
                 SharedEnums.ToggleState.Default);
@@ -1314,88 +1314,88 @@ namespace App.Menu
             // DefaultValue keep the build-time figure.
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].se = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].se;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FarClip = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FarClip;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbj() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].se, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbj() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FarClip, false), SharedEnums.ToggleState.Compact);
 
             // This slider has the smallest bounds on the page, 0.0005 to 0.3 in steps of 0.005,
             // with its default taken from DefaultStates.
             a.AddSlider(Strings.gbk(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sf = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].NearClip = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gbl(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sf,
+                }, Strings.gbl(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].NearClip,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sf, MinValue = 0.0005f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].NearClip, MinValue = 0.0005f,
                     MaxValue = 0.3f, WholeNumbers = false, Step = 0.005f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sf = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sf;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].NearClip = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].NearClip;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbm() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sf, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbm() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].NearClip, false), SharedEnums.ToggleState.Compact);
 
             // This one runs 10 to 150 in steps of 5.
             a.AddSlider(Strings.gbn(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sg = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FieldOfView = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gbo(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sg,
+                }, Strings.gbo(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FieldOfView,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sg, MinValue = 10f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FieldOfView, MinValue = 10f,
                     MaxValue = 150f, WholeNumbers = false, Step = 5f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sg = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sg;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FieldOfView = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FieldOfView;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbp() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sg, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbp() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FieldOfView, false), SharedEnums.ToggleState.Compact);
 
             // This one runs 1 to 4 in steps of 0.1, thirty positions.
             a.AddSlider(Strings.gbq(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sh = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].Aspect = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gbr(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sh,
+                }, Strings.gbr(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].Aspect,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sh, MinValue = 1f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Aspect, MinValue = 1f,
                     MaxValue = 4f, WholeNumbers = false, Step = 0.1f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sh = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sh;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].Aspect = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Aspect;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbs() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sh, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbs() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Aspect, false), SharedEnums.ToggleState.Compact);
 
             // This is the only whole-number slider on the page, and its range starts at -1: twelve
             // positions from -1 to 10.
             a.AddSlider(Strings.gbt(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].si = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].Depth = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gbu(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].si,
+                }, Strings.gbu(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].Depth,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].si, MinValue = -1f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Depth, MinValue = -1f,
                     MaxValue = 10f, WholeNumbers = true, Step = 1f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].si = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].si;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].Depth = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Depth;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbv() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].si, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbv() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Depth, false), SharedEnums.ToggleState.Compact);
             // The page ends with its description and no FillPage, like the other two builders on
             // this sub-menu.
             a.Descriptions.Add(Strings.gbw());
@@ -1410,136 +1410,136 @@ namespace App.Menu
             // Whole numbers from 1 to 200 in steps of 10.
             a.AddSlider(Strings.gbx(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sj = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FocalLength = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gby(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sj,
+                }, Strings.gby(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FocalLength,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sj, MinValue = 1f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FocalLength, MinValue = 1f,
                     MaxValue = 200f, WholeNumbers = true, Step = 10f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sj = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sj;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FocalLength = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FocalLength;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbz() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sj, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbz() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FocalLength, false), SharedEnums.ToggleState.Compact);
 
             // Whole numbers from 1 to 100 in steps of 1.
             a.AddSlider(Strings.gca(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sk = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].StereoConvergence = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gcb(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sk,
+                }, Strings.gcb(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].StereoConvergence,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sk, MinValue = 1f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoConvergence, MinValue = 1f,
                     MaxValue = 100f, WholeNumbers = true, Step = 1f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sk = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sk;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].StereoConvergence = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoConvergence;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcc() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sk, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcc() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoConvergence, false), SharedEnums.ToggleState.Compact);
 
             // 0.01 to 0.2 in steps of 0.01, nineteen steps.
             a.AddSlider(Strings.gcd(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sl = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].StereoSeparation = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gce(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sl,
+                }, Strings.gce(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].StereoSeparation,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sl, MinValue = 0.01f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoSeparation, MinValue = 0.01f,
                     MaxValue = 0.2f, WholeNumbers = false, Step = 0.01f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sl = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sl;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].StereoSeparation = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoSeparation;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcf() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sl, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcf() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoSeparation, false), SharedEnums.ToggleState.Compact);
 
             // sm.x and sm.y are written as components of the sm field on the stored entry. This
             // works in place because the entry is a reference object that holds sm as a field.
             // Both axes span 10 to 100 in whole steps of 1.
             a.AddSlider(Strings.gcg(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.x = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].SensorSize.x = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gch(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.x,
+                }, Strings.gch(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].SensorSize.x,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.x, MinValue = 10f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.x, MinValue = 10f,
                     MaxValue = 100f, WholeNumbers = true, Step = 1f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.x = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.x;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].SensorSize.x = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.x;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gci() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gci() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.x, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.gcj(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.y = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].SensorSize.y = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gck(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.y,
+                }, Strings.gck(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].SensorSize.y,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.y, MinValue = 10f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.y, MinValue = 10f,
                     MaxValue = 100f, WholeNumbers = true, Step = 1f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sm.y = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.y;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].SensorSize.y = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.y;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcl() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sm.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcl() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.y, false), SharedEnums.ToggleState.Compact);
 
             // The sn components span 0 to 0.2 in steps of 0.01, twenty positions each, and unlike
             // the sm axes they can reach zero.
             a.AddSlider(Strings.gcm(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.x = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.x = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gcn(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.x,
+                }, Strings.gcn(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.x,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.x, MinValue = 0f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.x, MinValue = 0f,
                     MaxValue = 0.2f, WholeNumbers = false, Step = 0.01f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.x = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.x;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.x = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.x;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gco() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gco() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.x, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.gcp(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.y = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.y = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gcq(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.y,
+                }, Strings.gcq(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.y,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.y, MinValue = 0f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.y, MinValue = 0f,
                     MaxValue = 0.2f, WholeNumbers = false, Step = 0.01f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sn.y = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.y;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.y = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.y;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcr() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sn.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcr() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.y, false), SharedEnums.ToggleState.Compact);
             a.Descriptions.Add(Strings.gcs());
         }
 
@@ -1554,12 +1554,12 @@ namespace App.Menu
             // they follow whatever members the enum defines.
             a.AddSlider(Strings.gct(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sv = (Camera.GateFitMode) (int) s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].GateFit = (Camera.GateFitMode) (int) s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gcu(), () => (int) CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sv,
+                }, Strings.gcu(), () => (int) CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].GateFit,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = (int) CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sv,
+                    DefaultValue = (int) CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].GateFit,
                     MinValue = (int) Enum.GetValues(typeof(Camera.GateFitMode)).Cast<Camera.GateFitMode>().Min(),
                     MaxValue = (int) Enum.GetValues(typeof(Camera.GateFitMode)).Cast<Camera.GateFitMode>().Max(),
                     WholeNumbers = true, Step = 1f
@@ -1569,123 +1569,123 @@ namespace App.Menu
             // member's name, while the other labels append ColorUtil.acg output.
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sv = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sv;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].GateFit = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].GateFit;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, string.Format(Strings.gcv(), CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sv), SharedEnums.ToggleState.Compact);
+            }, string.Format(Strings.gcv(), CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].GateFit), SharedEnums.ToggleState.Compact);
 
             // The getter and the default read sw.Value, while the setter assigns the float
             // directly. The reset copies the whole default value, not just its number.
             a.AddSlider(Strings.gcw(), s =>
                 {
-                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sw = s;
+                    CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].TerrainScale = s;
                     CameraTweaks.ScheduleCameraApply(false);
-                }, Strings.gcx(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sw.Value,
+                }, Strings.gcx(), () => CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].TerrainScale.Value,
                 new SliderWidget.SliderSettings
                 {
-                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sw.Value, MinValue = 0f,
+                    DefaultValue = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].TerrainScale.Value, MinValue = 0f,
                     MaxValue = 100f, WholeNumbers = false, Step = 0.5f
                 },
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sw = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sw;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].TerrainScale = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].TerrainScale;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcy() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].sw.Value, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcy() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].TerrainScale.Value, false), SharedEnums.ToggleState.Compact);
 
             // Every toggle on this page follows one shape. The on and off lambdas set one bool on
             // the Main entry and then call ScheduleCameraApply(false), and the third lambda
             // returns that bool. sp through su come first and so comes last.
             a.AddToggle(Strings.gcz(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sp = true;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].UsePhysicalProperties = true;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gda(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sp = false;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].UsePhysicalProperties = false;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdb(), () =>
             {
-                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sp;
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].UsePhysicalProperties;
             }, true, true);
 
             a.AddToggle(Strings.gdc(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sq = true;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowHDR = true;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdd(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sq = false;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowHDR = false;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gde(), () =>
             {
-                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sq;
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowHDR;
             }, true, true);
 
             a.AddToggle(Strings.gdf(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sr = true;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowMSAA = true;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdg(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sr = false;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowMSAA = false;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdh(), () =>
             {
-                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].sr;
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowMSAA;
             }, true, true);
 
             a.AddToggle(Strings.gdi(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].ss = true;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowDynamicResolution = true;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdj(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].ss = false;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowDynamicResolution = false;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdk(), () =>
             {
-                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].ss;
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].AllowDynamicResolution;
             }, true, true);
 
             a.AddToggle(Strings.gdl(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].st = true;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].UseOcclusionCulling = true;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdm(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].st = false;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].UseOcclusionCulling = false;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdn(), () =>
             {
-                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].st;
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].UseOcclusionCulling;
             }, true, true);
 
             a.AddToggle(Strings.gdo(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].su = true;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LayerCullSpherical = true;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdp(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].su = false;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LayerCullSpherical = false;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdq(), () =>
             {
-                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].su;
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LayerCullSpherical;
             }, true, true);
 
             a.AddToggle(Strings.gdr(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].so = true;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].OverrideAspect = true;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gds(), () =>
             {
-                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].so = false;
+                CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].OverrideAspect = false;
                 CameraTweaks.ScheduleCameraApply(false);
             }, Strings.gdt(), () =>
             {
-                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].so;
+                return CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].OverrideAspect;
             }, true, true);
             // The closing description for the toggle entries. It is added without a FillPage, as
             // in the clipping and lens builders.

@@ -96,7 +96,7 @@ namespace App.Ui
 
         private static void CreateState()
         {
-            Camera camera = CameraTweaks.GetMainCamera();
+            Camera camera = CameraTweaks.GetMainCamera;
             if ((Object)camera == (Object)null)
             {
                 return;

@@ -22,20 +22,14 @@ namespace App.Ui
 {
     public class CameraTweaks : ModuleBase
     {
-        public override string ModuleName
+        public override string ModuleName()
         {
-            get
-            {
-                return Strings.fcw;
-            }
+            return Strings.fcw;
         }
 
-        public override string ModuleId
+        public override string ModuleId()
         {
-            get
-            {
-                return Strings.fcx;
-            }
+            return Strings.fcx;
         }
 
         /// <summary>
@@ -104,7 +98,7 @@ namespace App.Ui
 
             // Null-conditionals make this null when there is no active state, so only the main
             // camera is updated in that case.
-            Camera camera = CameraSwitcher.activeState?.ww?.GetComponentInChildren<Camera>();
+            Camera camera = CameraSwitcher.activeState?.CloneRoot?.GetComponentInChildren<Camera>();
             if (camera != null)
             {
                 if (UseAltSettings)

@@ -28,20 +28,14 @@ namespace App.Ui
         /// </summary>
         private static List<MethodInfo> cachedMethods;
 
-        public override string ModuleName
+        public override string ModuleName()
         {
-            get
-            {
-                return Strings.fcy;
-            }
+            return Strings.fcy;
         }
 
-        public override string ModuleId
+        public override string ModuleId()
         {
-            get
-            {
-                return Strings.fcz;
-            }
+            return Strings.fcz;
         }
 
         /// <summary>
@@ -217,7 +211,7 @@ namespace App.Ui
         {
             // Each entry has its own try block, so one failing nameplate does not stop the rest
             // from being coloured.
-            using (Dictionary<string, NameplateManager.NameplateEntry>.Enumerator enumerator = NameplateManager.playerEntries.GetEnumerator())
+            using (IEnumerator<KeyValuePair<string, NameplateManager.NameplateEntry>> enumerator = NameplateManager.playerEntries.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {

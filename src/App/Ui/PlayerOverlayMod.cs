@@ -181,13 +181,18 @@ namespace App.Ui
         public override void Begin()
         {
             RebuildOverlay();
-            PatchRegistry.Predicates.Add(new PatchRegistry.GameObjectPredicate((player) =>
+            PlayerEventHub.LeaveCallbacks.Add(new PlayerEventHub.PlayerCallback((player) =>
             {
                 MelonCoroutines.Start(RemovePlayerCoroutine(player));
             }));
-            PlayerEventHub.LeaveCallbacks.Add(new PlayerEventHub.PlayerCallback((player) =>
+            PlayerEventHub.JoinCallbacks.Add(new PlayerEventHub.PlayerCallback((player) =>
             {
                 MelonCoroutines.Start(AddPlayerCoroutine(player));
+            }));
+            PatchRegistry.Predicates.Add(new PatchRegistry.GameObjectPredicate((gameObject) =>
+            {
+                MelonCoroutines.Start(UpdateAvatarCoroutine(gameObject?.transform?.root?.GetComponentInChildren<Player>()));
+                return true;
             }));
             MelonCoroutines.Start(RefreshCoroutine());
         }

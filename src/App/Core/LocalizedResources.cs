@@ -1,0 +1,19 @@
+/*
+ * Reads the resources embedded in the add-on's assembly.
+ */
+using System.IO;
+using System.Reflection;
+
+namespace App.Core
+{
+    public static class LocalizedResources
+    {
+        /// <summary>
+        /// The cursor atlas image (PNG), read from the embedded resource.
+        /// </summary>
+        public static Stream GetBitmap()
+        {
+            return Assembly.GetExecutingAssembly().GetManifestResourceStream("App.Resources.CursorAtlas.png");
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace App.Core
+{
+    public static class PlayerShaderSwapper
+    {
+        public static bool ApplyToSelf;
+        public static bool ApplyToOthers;
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Core
+{
+    public static class ShutdownGuard
+    {
+        public static bool Enabled;
+    }
+}

@@ -1,0 +1,11 @@
+using App.Core;
+
+namespace App.Menu
+{
+    public static class HelpMenu
+    {
+        public static void BuildHelpMenu(PagedMenu menu)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using App.Core;
+
+namespace App.Menu
+{
+    public static class MenuActions
+    {
+        public static void BuildMenu(PagedMenu menu)
+        {
+        }
+    }
+}

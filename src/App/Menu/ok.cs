@@ -1,0 +1,11 @@
+using App.Core;
+
+namespace App.Menu
+{
+    public static class ok
+    {
+        public static void efc(PagedMenu menu)
+        {
+        }
+    }
+}

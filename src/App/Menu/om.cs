@@ -1,0 +1,11 @@
+using App.Core;
+
+namespace App.Menu
+{
+    public static class om
+    {
+        public static void egy(PagedMenu menu)
+        {
+        }
+    }
+}
