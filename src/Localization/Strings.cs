@@ -130,7 +130,7 @@ namespace Localization
         public static string exe() => "Avatar Search";
         public static string exf() => "Search Results";
         public static string exg() => "Search";
-        public static string exh() => "Wearer's Avatars";
+        public static string exh() => "Author's Avatars";
 
         public static string eyr() => "Please wait";
         public static string eys() => "You can search again in ";
@@ -433,9 +433,9 @@ namespace Localization
         public static string fxw() => "Largest serialized network event data in bytes";
         public static string fxx() => "Reset max event data to ";
         public static string fxy() => "Event Guard";
-        public static string fxz() => "Local Player";
+        public static string fxz() => "Moderator";
 
-        public static string fya() => "Highlight colour for yourself";
+        public static string fya() => "Highlight colour for players ranked Moderator";
         public static string fyb() => "Apply this colour";
         public static string fyc() => "Reset to the default colour";
         public static string fyd() => "Nuisance";
@@ -948,5 +948,111 @@ namespace Localization
         public static string Helpers_lq_cho => "PortableMirror";
         public static string Helpers_lu_LowIsBiggerThanHigh => "The low bound is bigger than the high bound";
         public static string Helpers_lu_x2 => "x2";
+
+        // Pickup protection, shader swap, modules 4 and 8 and the loader patches.
+        public static string PickupsRestoredNotification() => "Put back {0} pickups";
+        public static string ShaderSwapPrefix() => "Swapped shaders on \"";
+        public static string ShaderRestorePrefix() => "Gave back shaders on \"";
+        public static string ShaderSwapCountFormat() => "{0}  materials: {1}";
+        public static string ModuleFourHidPrefix() => "Module 4 hid \"";
+        public static string ModuleFourShrankPrefix() => "Module 4 shrank \"";
+        public static string ModuleFourHeightFormat() => "{0}  head height: {1:0.0} m, level {2:0.0} m";
+        public static string ModuleFourRestored() => "Module 4 put back {0} avatar(s)";
+        public static string ModuleEightHeldPrefix() => "Module 8 hid spawned object ";
+        public static string ModuleEightRemoved() => "Module 8 removed {0} spawned object(s)";
+        public static string PatchOneHeldPrefix() => "Patch 1 kept the avatar hidden: \"";
+        public static string PatchTwoRefusedPrefix() => "Patch 2 refused a spawned object: ";
+
+        // World tools, player actions, stored data, moderation, help, profiles and the return to a
+        // saved place.
+        public static string WorldToolsTitle() => "World Tools";
+        public static string WorldToolsInfo() => "Mirror quality for the world's mirrors and a seat station";
+        public static string MirrorsCustomLabel() => "Mirrors Custom";
+        public static string MirrorsCustomInfo() => "Every mirror of the world reflects players and the usual layers only";
+        public static string MirrorsMaxLabel() => "Mirrors Max";
+        public static string MirrorsMaxInfo() => "Every mirror of the world reflects all layers at full resolution";
+        public static string MirrorsOriginalLabel() => "Mirrors Original";
+        public static string MirrorsOriginalInfo() => "Puts every mirror of the world back as the world made it";
+        public static string MirrorsPresetDone() => "{0} for {1} mirror(s)";
+        public static string SpawnStationLabel() => "Spawn Station";
+        public static string SpawnStationInfo() => "Places a seat station where you stand";
+        public static string StationSpawned() => "Seat station {0} placed at {1}";
+
+        public static string PlayerActionsTitle() => "Player Actions";
+        public static string PlayerActionsInfo() => "Actions on the player selected in the quick menu";
+        public static string FavoriteAvatarLabel() => "Favorite Avatar";
+        public static string FavoriteAvatarInfo() => "Adds the selected player's avatar to the top of the mod favorites";
+        public static string ReloadAvatarLabel() => "Reload Avatar";
+        public static string ReloadAvatarInfo() => "Loads the selected player's avatar again";
+        public static string BlockPlayerLabel() => "Block Player";
+        public static string BlockPlayerInfo() => "Blocks the selected player";
+        public static string UnblockPlayerLabel() => "Unblock Player";
+        public static string UnblockPlayerInfo() => "Unblocks the selected player";
+        public static string MutePlayerLabel() => "Mute Player";
+        public static string MutePlayerInfo() => "Mutes the selected player, or unmutes them";
+        public static string UserPageLabel() => "User Page";
+        public static string UserPageInfo() => "Opens the selected player's page on the website";
+        public static string AddFriendLabel() => "Add Local Friend";
+        public static string AddFriendInfo() => "Adds the selected player to the local friends, who are exempt from avatar limits";
+        public static string RemoveFriendLabel() => "Remove Local Friend";
+        public static string RemoveFriendInfo() => "Removes the selected player from the local friends";
+        public static string NoPlayerSelected() => "Select a player in the quick menu first.";
+        public static string AlreadyBlocked() => "That user is already blocked.";
+        public static string NotBlocked() => "That user is not blocked.";
+
+        public static string ModerationTitle() => "Moderation";
+        public static string ModerationInfo() => "Block, unblock or mute a user by the id you type";
+        public static string BlockByIdLabel() => "Block by ID";
+        public static string BlockByIdInfo() => "Blocks the user whose id you type";
+        public static string UnblockByIdLabel() => "Unblock by ID";
+        public static string UnblockByIdInfo() => "Unblocks the user whose id you type";
+        public static string MuteByIdLabel() => "Mute by ID";
+        public static string MuteByIdInfo() => "Mutes or unmutes the user whose id you type";
+        public static string UserIdPrefix() => "usr_";
+        public static string UserIdPlaceholder() => "usr_00000000-0000-0000-0000-000000000000";
+        public static string UserIdRejected() => "That is not a user id (usr_ followed by a GUID).";
+
+        public static string StoredDataTitle() => "Stored Data";
+        public static string StoredDataInfo() => "Clears the logs and lists the mod keeps";
+        public static string ClearJoinLogLabel() => "Clear Join Log";
+        public static string ClearJoinLogInfo() => "Empties the log of players who joined";
+        public static string ClearWorldLogLabel() => "Clear World Log";
+        public static string ClearWorldLogInfo() => "Empties the log of visited worlds";
+        public static string ClearCalibrationsLabel() => "Clear Calibrations";
+        public static string ClearCalibrationsInfo() => "Forgets every saved tracker calibration";
+        public static string ClearSearchLabel() => "Clear Search Results";
+        public static string ClearSearchInfo() => "Forgets the avatars seen for the avatar search";
+        public static string ClearFriendsLabel() => "Clear Local Friends";
+        public static string ClearFriendsInfo() => "Empties the local friend list";
+        public static string DataCleared() => "Done: ";
+
+        public static string HelpTitle() => "Help";
+        public static string HelpInfo() => "What the switches and hotkeys do";
+        public static string HelpSwitchesLabel() => "Switches";
+        public static string HelpSwitchesInfo() => "Lists every switch of the Toggles page and what it does";
+        public static string HelpHotkeysLabel() => "Hotkeys";
+        public static string HelpHotkeysInfo() => "How the hotkeys work";
+        public static string HelpHotkeysText() => "Hold B together with an entry's keys for about a second to press it or flip it; each entry lists its keys after its info (Keys: B + ...). B + LeftControl + Delete saves and rejoins, B + LeftControl + Insert saves everything.";
+        public static string HelpMenuLabel() => "Menu";
+        public static string HelpMenuInfo() => "What each part of the menu holds";
+        public static string HelpSeparator() => ": ";
+        public static string HelpSwitchSuffix() => " ON";
+
+        public static string ProfilesTitle() => "Profiles";
+        public static string ProfilesInfo() => "Settings profiles: make one, switch to another, delete one";
+        public static string NewProfileLabel() => "New Profile";
+        public static string NewProfileInfo() => "Makes a new profile with the active profile's settings";
+        public static string DeleteProfileLabel() => "Delete Profile";
+        public static string DeleteProfileInfo() => "Deletes the active profile and switches to the first other one";
+        public static string LastProfileText() => "The last profile cannot be deleted.";
+        public static string ProfileLabel() => "Profile {0}";
+        public static string ProfileActiveLabel() => "Profile {0} (active)";
+        public static string ProfileSwitchInfo() => "Puts this profile's settings in force";
+        public static string ProfileSwitched() => "Active settings profile: ";
+
+        public static string ResumingTarget() => "Going back to ";
+        public static string PutBackAt() => "Put back at ";
+
+        public static string AuthorAvatarsTitle() => "Avatars by {0} ({1})";
     }
 }

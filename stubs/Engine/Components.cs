@@ -188,9 +188,9 @@ namespace UnityEngine
         public bool IsBoneTransform(Transform transform)
         {
             if (transform == null) return false;
-            foreach (HumanBodyBones bone in Enum.GetValues(typeof(HumanBodyBones)))
-                if (bone != HumanBodyBones.LastBone && GetBoneTransform(bone) == transform) return true;
-            return false;
+            lock (bones)
+                if (bones.ContainsValue(transform)) return true;
+            return Enum.TryParse(transform.name, out HumanBodyBones bone) && bone != HumanBodyBones.LastBone && GetBoneTransform(bone) == transform;
         }
     }
 
@@ -209,6 +209,8 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public Material material { get; set; }
+        /// <summary>The renderer's materials (the stand-in's renderers hold one).</summary>
+        public Material[] sharedMaterials => material != null ? new[] { material } : new Material[0];
         public Bounds bounds { get; set; }
     }
 
@@ -217,7 +219,12 @@ namespace UnityEngine
     {
         public Mesh sharedMesh { get; set; }
     }
-    public class ParticleSystemRenderer : Renderer { }
+    public enum ParticleSystemRenderMode { Billboard = 0, Stretch = 1, HorizontalBillboard = 2, VerticalBillboard = 3, Mesh = 4, None = 5 }
+    public class ParticleSystemRenderer : Renderer
+    {
+        public ParticleSystemRenderMode renderMode { get; set; }
+        public Mesh mesh { get; set; }
+    }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
@@ -258,6 +265,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; } = true;
+        /// <summary>Most particles the system holds at once (Unity's default 1000).</summary>
+        public int maxParticles { get; set; } = 1000;
 
         /// <summary>Stops this system and, with withChildren, every system below it.</summary>
         public void Stop(bool withChildren)

@@ -65,9 +65,9 @@ namespace UnityEngine
         public static void Quit() => QuitRequested = true;
         public static void Quit(int exitCode) => QuitRequested = true;
 
-        /// <summary>Stand-in only: the URLs passed to OpenURL, in order (no browser is opened).</summary>
+        /// <summary>Stand-in only: the URLs passed to OpenURL, in order (no browser is opened; the URL is printed).</summary>
         public static List<string> OpenedUrls { get; } = new List<string>();
-        public static void OpenURL(string url) { lock (OpenedUrls) OpenedUrls.Add(url); }
+        public static void OpenURL(string url) { lock (OpenedUrls) OpenedUrls.Add(url); Console.WriteLine("[Browser] " + url); }
     }
 
     public static class QualitySettings

@@ -57,10 +57,10 @@ namespace StandIn.Game
     }
 
     /// <summary>What a world holds at load: "Club:mirrors=1,pickups=2,videos=1,stations=1,pedestals=1,udon=1,triggers=1,
-    /// interactables=0,renderers=3,particles=1,sdk=2" (sdk=3 uses the SDK3 components).</summary>
+    /// interactables=0,renderers=3,particles=1,terrains=0,sdk=2" (sdk=3 uses the SDK3 components).</summary>
     public class WorldSpec
     {
-        public int Mirrors = 1, Pickups = 2, Videos = 1, Stations = 1, Pedestals = 1, Udon = 1, Triggers = 1, Interactables, Renderers = 3, Particles = 1, Sdk = 2;
+        public int Mirrors = 1, Pickups = 2, Videos = 1, Stations = 1, Pedestals = 1, Udon = 1, Triggers = 1, Interactables, Renderers = 3, Particles = 1, Terrains, Sdk = 2;
 
         public static WorldSpec Parse(string token) => SpecText.Fill(new WorldSpec(), token);
     }
@@ -175,7 +175,7 @@ namespace StandIn.Game
             }
             Add("mirror", spec.Mirrors); Add("pickup", spec.Pickups); Add("video", spec.Videos); Add("station", spec.Stations);
             Add("pedestal", spec.Pedestals); Add("udon", spec.Udon); Add("trigger", spec.Triggers); Add("interactable", spec.Interactables);
-            Add("renderer", spec.Renderers); Add("particles", spec.Particles);
+            Add("renderer", spec.Renderers); Add("particles", spec.Particles); Add("terrain", spec.Terrains);
             return root;
         }
 
@@ -231,6 +231,10 @@ namespace StandIn.Game
                 case "interactable":
                     go = Visible("Lever", 24);
                     if (sdk3) go.AddComponent<VRC.SDK3.Components.VRCInteractable>(); else go.AddComponent<VRCSDK2.VRC_Interactable>();
+                    return go;
+                case "terrain":
+                    go = new GameObject("Terrain");
+                    go.AddComponent<Terrain>();
                     return go;
                 case "particles":
                     go = new GameObject("Particles");

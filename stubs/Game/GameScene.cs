@@ -103,8 +103,16 @@ namespace StandIn.Game
             page.field_Public_SimpleAvatarPedestal_0 = pedestal;
             GameButton(avatarScreen.transform, "Change Button", "Change", page.ChangeToSelectedAvatar);
             Label(avatarScreen.transform.Find("Change Button"), "SubText", "");
-            GameButton(avatarScreen.transform, "Favorite Button", "Favorite",
-                () => GameWorld.Log("Favorite " + pedestal.field_Internal_ApiAvatar_0?.name));
+            GameButton(avatarScreen.transform, "Favorite Button", "Favorite", () =>
+            {
+                // The game lists the pedestal's avatar in its own favourites row and shows that row.
+                GameWorld.Log("Favorite " + pedestal.field_Internal_ApiAvatar_0?.name);
+                var favorites = avatarScreen.transform.Find("Vertical Scroll View/Viewport/Content/Favorite Avatar List").GetComponent<UiAvatarList>();
+                var avatar = pedestal.field_Internal_ApiAvatar_0;
+                if (avatar != null && !favorites.field_Private_Dictionary_2_String_ApiAvatar_0.ContainsKey(avatar.id)) favorites.field_Private_Dictionary_2_String_ApiAvatar_0.Add(avatar.id, avatar);
+                favorites.gameObject.SetActive(true);
+                favorites.Method_Protected_Abstract_Virtual_New_Void_Int32_0(0);
+            });
             Node(avatarScreen.transform, "AvatarButtons");
             var content = Node(avatarScreen.transform, "Vertical Scroll View/Viewport/Content").transform;
             foreach (var row in new[] { "Legacy Avatar List", "Favorite Avatar List", "Public Avatar List", "Personal Avatar List",

@@ -110,6 +110,7 @@ namespace StandIn.Game
                 var volume = Child(app.transform, "TrackingVolume");
                 volume.gameObject.AddComponent<VRCTrackingManager>();
                 var eye = Child(volume, "PlayerObjects/Camera (eye)").gameObject;
+                eye.transform.localPosition = new Vector3(0f, 1.6f * 0.93f, 0f); // standing eye height until an avatar is worn
                 eye.AddComponent<VRCVrCamera>().field_Public_Camera_0 = eye.AddComponent<Camera>();
                 eye.AddComponent<HighlightsFX>().field_Protected_Material_0 = new Material(Shader.Find("Hidden/VRChat/HighlightsFX"));
                 Tracking = Child(volume, "TrackingSteam").gameObject.AddComponent<VRCTrackingSteam>();
@@ -185,6 +186,7 @@ namespace StandIn.Game
                 // The local player enters the room (joins, loads the avatar) on the frame after a world loaded.
                 VRCPlayer.field_Internal_Static_VRCPlayer_0 = vrcPlayer;
                 APIUser.CurrentUser = user;
+                root.AddComponent<LocomotionInputController>();
                 vrcPlayer.field_Private_VRCAvatarManager_0.field_Private_ApiAvatar_0 = avatar;
                 localJoinPending = RoomManager.field_Internal_Static_ApiWorld_0 != null;
                 return player;
@@ -251,6 +253,10 @@ namespace StandIn.Game
             if (avatars.TryGetValue(idOrName, out var byId)) return byId.api;
             return avatars.Values.Select(v => v.api).FirstOrDefault(v => string.Equals(v.name, idOrName, StringComparison.OrdinalIgnoreCase));
         }
+
+        /// <summary>The avatar with this id as the API would return it: a known one, a generic one for another well-formed id, null otherwise.</summary>
+        internal static ApiAvatar FetchAvatar(string id)
+            => FindAvatar(id) ?? (id != null && id.StartsWith("avtr_") ? DefineAvatar("Avatar " + id.Substring(5).Split('-')[0] + ":id=" + id) : null);
 
         internal static AvatarSpec SpecOf(ApiAvatar avatar)
             => avatar?.id != null && avatars.TryGetValue(avatar.id, out var entry) ? entry.spec : new AvatarSpec();

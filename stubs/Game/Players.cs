@@ -191,3 +191,11 @@ public class PhotonView : MonoBehaviour
 {
     public int field_Private_Int32_0;
 }
+
+/// <summary>The local player's movement from keyboard or controllers: its speeds in metres per second.</summary>
+public class LocomotionInputController : MonoBehaviour
+{
+    public float walkSpeed = 2f;
+    public float runSpeed = 4f;
+    public float strafeSpeed = 2f;
+}

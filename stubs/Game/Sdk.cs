@@ -60,6 +60,8 @@ namespace VRC.SDKBase
         public bool pickupable = true;
         public float proximity = 2f;
         public bool allowManipulationWhenEquipped = true;
+        /// <summary>The player holding it; null while nobody does.</summary>
+        public VRCPlayerApi currentPlayer;
     }
 
     public class VRC_Interactable : MonoBehaviour { }

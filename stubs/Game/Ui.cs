@@ -261,7 +261,7 @@ public class UiAvatarList : MonoBehaviour
         var dictionary = field_Private_Dictionary_2_String_ApiAvatar_0;
         if (field_Public_EnumNPublicSealedvaInPuMiFaSpClPuLiCrUnique_0 == EnumNPublicSealedvaInPuMiFaSpClPuLiCrUnique.SpecificList && field_Public_ArrayOf_0 != null)
             foreach (var id in field_Public_ArrayOf_0.Where(id => id != null && !dictionary.ContainsKey(id))) dictionary.Add(id, null);
-        foreach (var id in dictionary.Keys.ToList()) dictionary[id] = dictionary[id] ?? GameWorld.FindAvatar(id);
+        foreach (var id in dictionary.Keys.ToList()) dictionary[id] = dictionary[id] ?? GameWorld.FetchAvatar(id);
         var viewPort = transform.Find("ViewPort");
         if (viewPort == null) return;
         foreach (var entry in viewPort.GetComponentsInChildren<Transform>(true).Where(t => t.parent == viewPort).ToList()) Destroy(entry.gameObject);
@@ -270,6 +270,9 @@ public class UiAvatarList : MonoBehaviour
             var entry = new GameObject(avatar.id);
             entry.transform.SetParent(viewPort, false);
             entry.AddComponent<Text>().text = avatar.name;
+            // Pressing an entry picks it, as in the game.
+            var id = avatar.id;
+            entry.AddComponent<Button>().onClick.AddListener((System.Action)(() => SelectAvatar(id)));
         }
     }
 

@@ -27,9 +27,14 @@ namespace StandIn.HostProgram
     {
         private static MelonMod mod;
 
+        /// <summary>The engine's frame-rate settings as last printed.</summary>
+        private static (int, int) frameRateShown = (Application.targetFrameRate, QualitySettings.vSyncCount);
+
         public static int Main(string[] args)
         {
             Console.Out.Flush();
+            // The game's executable lies in the game folder, so that is the application's base directory.
+            AppContext.SetData("APP_CONTEXT_BASE_DIRECTORY", Path.GetFullPath(Environment.CurrentDirectory) + Path.DirectorySeparatorChar);
             GameScene.Build();
             GameWorld.Boot();
             Scene scene = GameWorld.LoadWorld("Home");
@@ -96,6 +101,11 @@ namespace StandIn.HostProgram
                 Guard("OnSceneWasLoaded", () => mod.OnSceneWasLoaded(scene.buildIndex, scene.name));
             }
             Runtime.RunFrame(mod);
+            if ((Application.targetFrameRate, QualitySettings.vSyncCount) != frameRateShown)
+            {
+                frameRateShown = (Application.targetFrameRate, QualitySettings.vSyncCount);
+                Console.WriteLine("[Host] target frame rate " + Application.targetFrameRate + ", vSync " + QualitySettings.vSyncCount);
+            }
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 QuickMenu menu = QuickMenu.Method_Public_Static_get_QuickMenu_0();
@@ -184,6 +194,10 @@ namespace StandIn.HostProgram
                         return;
                     }
                     Tree(root.transform, 0);
+                    Transform at = root.transform;
+                    Console.WriteLine("[Host] " + rest + " at (" + F(at.position.x) + ", " + F(at.position.y) + ", " + F(at.position.z) + ") rotation ("
+                        + F(at.eulerAngles.x) + ", " + F(at.eulerAngles.y) + ", " + F(at.eulerAngles.z) + ") scale ("
+                        + F(at.localScale.x) + ", " + F(at.localScale.y) + ", " + F(at.localScale.z) + ")");
                     return;
                 default:
                     Console.WriteLine("[Host] unknown command " + words[0]);
@@ -326,6 +340,46 @@ namespace StandIn.HostProgram
             }
         }
 
+        private static string F(float value) => value.ToString("0.###", CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// What a person sees of a camera, light, terrain or the player's locomotion.
+        /// Also the highlight colour, and of a graphic its own material, font size and sprite.
+        /// </summary>
+        private static string Values(Component component)
+        {
+            switch (component)
+            {
+                case Camera c:
+                    Vector3 p = c.transform.position;
+                    return " near=" + F(c.nearClipPlane) + " far=" + F(c.farClipPlane) + " fov=" + F(c.fieldOfView) + " focal=" + F(c.focalLength)
+                        + " hdr=" + c.allowHDR + " msaa=" + c.allowMSAA + (c.orthographic ? " ortho=" + F(c.orthographicSize) : string.Empty)
+                        + " at (" + F(p.x) + ", " + F(p.y) + ", " + F(p.z) + ")";
+                case Light l:
+                    return " " + l.type + " intensity=" + F(l.intensity) + " range=" + F(l.range);
+                case Terrain t:
+                    return " detail=" + F(t.detailObjectDistance) + " trees=" + F(t.treeDistance) + " billboards=" + F(t.treeBillboardDistance);
+                case RawImage r when r.texture != null && r.texture.width > 0:
+                    return " texture " + r.texture.width + "x" + r.texture.height;
+                case LocomotionInputController m:
+                    return " walk=" + F(m.walkSpeed) + " run=" + F(m.runSpeed) + " strafe=" + F(m.strafeSpeed);
+                case VRC.SDKBase.VRC_MirrorReflection mirror:
+                    return " layers=" + mirror.m_ReflectLayers.value + " aa=" + mirror.maximumAntialiasing + " resolution=" + mirror.mirrorResolution
+                        + " max=" + VRC.SDKBase.VRC_MirrorReflection.MAX_AUTO_DESKTOP_RESOLUTION_WIDTH + "x" + VRC.SDKBase.VRC_MirrorReflection.MAX_AUTO_DESKTOP_RESOLUTION_HEIGHT;
+                case VRC.SDKBase.VRC_Pickup pickup:
+                    return " pickupable=" + pickup.pickupable;
+                case HighlightsFX highlight when highlight.field_Protected_Material_0 != null:
+                    return " highlight #" + ColorUtility.ToHtmlStringRGB(highlight.field_Protected_Material_0.GetColor("_HighlightColor"));
+                case Graphic g:
+                    Sprite sprite = (g as Image)?.sprite;
+                    return (g.material.name != "Default UI Material" ? " material " + g.material.name : string.Empty) + (g is TMP_Text tmp ? " font " + F(tmp.fontSize) + (tmp.isOverlay ? " overlay" : string.Empty) : string.Empty)
+                        + (sprite == null ? string.Empty : " sprite " + (sprite.texture == null ? sprite.name : sprite.texture.width + "x" + sprite.texture.height + "@" + F(sprite.rect.x) + "," + F(sprite.rect.y))
+                        + " size " + F(g.rectTransform.sizeDelta.x) + "x" + F(g.rectTransform.sizeDelta.y));
+                default:
+                    return string.Empty;
+            }
+        }
+
         private static IEnumerable<Transform> Children(Transform parent)
         {
             for (int i = 0; i < parent.childCount; i++)
@@ -352,7 +406,7 @@ namespace StandIn.HostProgram
                     continue;
                 }
                 string part = component.GetType().Name;
-                if (component is Behaviour behaviour && !behaviour.enabled)
+                if (component is Behaviour behaviour && !behaviour.enabled || component is Renderer renderer && !renderer.enabled)
                 {
                     part += "(off)";
                 }
@@ -372,7 +426,16 @@ namespace StandIn.HostProgram
                 {
                     part += " " + slider.value.ToString(CultureInfo.InvariantCulture);
                 }
+                part += Values(component);
+                if (component is UiTooltip tooltip && !string.IsNullOrEmpty(tooltip.field_Public_String_0))
+                {
+                    part += " \"" + tooltip.field_Public_String_0.Replace("\n", "\\n") + "\"";
+                }
                 parts.Add(part);
+            }
+            if (transform is RectTransform rect && rect.anchoredPosition != Vector2.zero && transform.root.name == "UserInterface")
+            {
+                parts.Add("at " + rect.anchoredPosition.x.ToString(CultureInfo.InvariantCulture) + "," + rect.anchoredPosition.y.ToString(CultureInfo.InvariantCulture));
             }
             Console.WriteLine(string.Join(" ", parts));
             foreach (Transform child in Children(transform))

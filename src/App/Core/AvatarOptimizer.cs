@@ -763,7 +763,8 @@ namespace App.Core
                         b.renderers = ((IEnumerable<Renderer>)transform.GetComponentsInChildren<Renderer>(true)).Concat(transform.GetComponents<Renderer>()).ToList<Renderer>();
                     }),
                     new Task(delegate {
-                        List<Material> materialList = ((IEnumerable<Material>)transform.GetComponentsInChildren<Material>(true)).Concat(transform.GetComponents<Material>()).ToList<Material>();
+                        // Materials are not components: they are read from the renderers.
+                        List<Material> materialList = ((IEnumerable<Renderer>)transform.GetComponentsInChildren<Renderer>(true)).Concat(transform.GetComponents<Renderer>()).SelectMany(x => x.sharedMaterials).Where(x => x != null).ToList<Material>();
                         foreach (Material material in materialList) {
                             int instanceID = material.GetInstanceID();
                             // Only the first sighting of each material is stored and tested

@@ -117,6 +117,7 @@ namespace App.Core
                 module.OnSceneLoaded(buildIndex, sceneName);
             }
             MirrorManager.CaptureMirrors();
+            MelonCoroutines.Start(ExitGuardModule.RestoreAfterLoad());
             AvatarOptimizer.Initialize();
             MelonCoroutines.Start(JoinLog.RecordJoinCoroutine());
             EventGuard.ClearAll();
@@ -139,6 +140,7 @@ namespace App.Core
             MelonCoroutines.Start(EventGuard.CleanupRoutine());
             MelonCoroutines.Start(MirrorManager.RunMirrorLifecycle());
             MelonCoroutines.Start(MirrorManager.RunFollowLoop());
+            MelonCoroutines.Start(PerformanceLimiter.LimitRoutine());
             if (!UiReady)
             {
                 return;
@@ -167,6 +169,7 @@ namespace App.Core
 
         public override void OnApplicationQuit()
         {
+            ShutdownGuard.OnApplicationQuit();
             JoinLogger.ForceSave();
         }
     }

@@ -446,6 +446,7 @@ namespace App.Core
             // The entry is only handed to playerEntries after every label exists, keyed by the
             // player's API user id, which is the same key RemoveNameplate receives.
             ListUtil.acg(playerEntries, ((ApiModel) player.Method_Internal_get_APIUser_0()).id, entry);
+            ApplyEnabled(entry);
         }
 
         /// <summary>
@@ -511,7 +512,8 @@ namespace App.Core
 
         /// <summary>
         /// Every 0.5 s, fills each remote player's ping label with frame-rate and ping text, or
-        /// hides and clears it when showPingText is off. The local player's label is always hidden.
+        /// hides and clears it when showPingText or the labels (Enabled) are off. The local player's
+        /// label is always hidden.
         /// An entry whose PlayerNet cannot be found is skipped and keeps its previous text.
         /// </summary>
         public static IEnumerator UpdatePingLabels()
@@ -525,7 +527,7 @@ namespace App.Core
                 try
                 {
                     if (entry.Value?.Player == null || entry.Value?.PingLabel == null) continue;
-                    if (showPingText && PlayerUtils.GetUserId(entry.Value.Player) != localUserId)
+                    if (showPingText && nameplatesEnabled && PlayerUtils.GetUserId(entry.Value.Player) != localUserId)
                     {
                         var vrcPlayer = entry.Value.Player?._vrcplayer;
                         // Falls back to the _playerNet field when the getter returns null.
@@ -575,9 +577,9 @@ namespace App.Core
         }
 
         /// <summary>
-        /// Every 2 s, shows each player's extra label when showFriendLabels is on. Its text is set
-        /// only for the player PlayerUtils reports as master and is empty for everyone else; when
-        /// the setting is off the label is hidden and cleared.
+        /// Every 2 s, shows each player's extra label when showFriendLabels and the labels (Enabled)
+        /// are on. Its text is set only for the player PlayerUtils reports as master and is empty
+        /// for everyone else; when either is off the label is hidden and cleared.
         /// </summary>
         public static IEnumerator UpdateFriendLabels()
         {
@@ -588,7 +590,7 @@ namespace App.Core
                 try
                 {
                     if (entry.Value?.Player == null || entry.Value?.FriendLabel == null) continue;
-                    if (showFriendLabels)
+                    if (showFriendLabels && nameplatesEnabled)
                     {
                         ((Component) entry.Value.FriendLabel).gameObject.active = true;
                         var label = entry.Value.FriendLabel;
@@ -721,11 +723,24 @@ namespace App.Core
         }
 
         /// <summary>
-        /// Switches the add-on's nameplate labels on or off.
+        /// Switches the add-on's nameplate labels on or off: the name, title and stat labels of
+        /// every entry are shown or hidden at once, and the ping and host labels are hidden while
+        /// the labels are off (their passes show them again afterwards, as their own switches say).
         /// </summary>
         public static void Enabled(bool value)
         {
             nameplatesEnabled = value;
+            foreach (var entry in playerEntries) ApplyEnabled(entry.Value);
+        }
+
+        private static void ApplyEnabled(NameplateEntry entry)
+        {
+            if (entry == null) return;
+            var labels = new List<TextMeshProUGUI> {entry.NameLabel, entry.TitleLabel};
+            if (entry.StatLabels != null) labels.AddRange(entry.StatLabels);
+            if (!nameplatesEnabled) labels.AddRange(new[] {entry.PingLabel, entry.FriendLabel});
+            foreach (var label in labels)
+                if (label != null) ((Component) label).gameObject.active = nameplatesEnabled;
         }
 
         public static bool Enabled()
@@ -734,11 +749,22 @@ namespace App.Core
         }
 
         /// <summary>
-        /// Shows or hides the gathered world renderers per renderersVisible and the group flags.
+        /// Shows or hides the gathered world renderers per renderersVisible and the group flags:
+        /// flag N belongs to RendererGroup N (group 6 has no renderers), and a group is shown only
+        /// while both the overall flag and its own are on. One group is handled per frame.
         /// </summary>
         public static IEnumerator UpdateRendererVisibility()
         {
-            yield break;
+            bool[] groups = { showRendererGroup0, showRendererGroup1, showRendererGroup2, showRendererGroup3, showRendererGroup4, showRendererGroup5, showRendererGroup6 };
+            foreach (SceneObjectManager.RendererGroup group in Enum.GetValues(typeof(SceneObjectManager.RendererGroup)))
+            {
+                bool visible = renderersVisible && groups[(int) group];
+                foreach (var pair in SceneObjectManager.GetRenderers(group))
+                {
+                    if (pair.Item2 != null) pair.Item2.enabled = visible;
+                }
+                yield return null;
+            }
         }
 
         /// <summary>

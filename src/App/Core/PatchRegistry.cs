@@ -1,8 +1,9 @@
 /*
  * Holds the predicates that run whenever the game finishes instantiating a player's avatar, and
  * applies the add-on's patches on the game's methods: the avatar hooks (predicates, avatar limits,
- * the avatar index and preview), later-spawned world objects, the event guard on VRC and Photon
- * events, the menu placement, the trust colour and the tracker calibration. A false result from any
+ * shader swap, module 4, the avatar index and preview), later-spawned world objects (and module 8),
+ * the event guard on VRC and Photon events, the menu placement, the trust colour, the tracker
+ * calibration and LoaderPatches' two gated loader patches. A false result from any
  * predicate, like a false prefix, stops the game's own handling.
  */
 using System.Collections.Generic;
@@ -38,6 +39,8 @@ namespace App.Core
             Patch(harmony, typeof(VRCPlayer).GetMethod(nameof(VRCPlayer.Method_Public_Static_Color_APIUser_0)), nameof(OnTrustColor), null);
             Patch(harmony, typeof(VRCTrackingSteam).GetMethod(nameof(VRCTrackingSteam.Method_Public_Void_0)), null, nameof(OnCalibrated));
             Patch(harmony, typeof(VRCTrackingSteam).GetMethod(nameof(VRCTrackingSteam.Method_Public_Void_String_0)), nameof(OnCalibrationRestored), null);
+            harmony.Patch(typeof(VRCAvatarManager).GetMethod(nameof(VRCAvatarManager.Method_Private_Void_GameObject_0)), new HarmonyMethod(typeof(LoaderPatches).GetMethod(nameof(LoaderPatches.AvatarLoadPrefix))));
+            harmony.Patch(typeof(ObjectInstantiator).GetMethod(nameof(ObjectInstantiator.Method_Public_GameObject_GameObject_Vector3_Quaternion_0)), new HarmonyMethod(typeof(LoaderPatches).GetMethod(nameof(LoaderPatches.ObjectLoadPrefix))));
         }
 
         private static void Patch(Harmony harmony, MethodInfo target, string prefix, string postfix)
@@ -59,6 +62,8 @@ namespace App.Core
                 runOriginal &= predicate(__0);
             }
             MelonCoroutines.Start(AvatarOptimizer.ProcessPlayerObjectCoroutine(__0));
+            PlayerShaderSwapper.SwapAvatar(__0);
+            MelonCoroutines.Start(ModuleFour.CheckAvatarRoutine(__0));
             return runOriginal;
         }
 
@@ -71,7 +76,12 @@ namespace App.Core
 
         private static void OnObjectInstantiated(GameObject __result)
         {
+            if (__result == null)
+            {
+                return;
+            }
             MelonCoroutines.Start(AvatarOptimizer.ProcessObjectCoroutine(__result));
+            ModuleEight.Hold(__result);
         }
 
         private static bool OnVrcEvent(Player __0, VRC_EventHandler.VrcEvent __1)

@@ -1,6 +1,7 @@
 /*
  * Creates a new object at the given position and rotation, with station and trigger components and
- * a small box collider. Its name is made distinct by including the current tick count.
+ * a small box collider. Its name is made distinct by including the current tick count, and the new
+ * object is returned to the caller.
  */
 using UnityEngine;
 using VRCSDK2;
@@ -9,7 +10,7 @@ namespace App.Core
 {
     public class StationSpawner
     {
-        public static void SpawnStation(Vector3 position, Quaternion rotation)
+        public static GameObject SpawnStation(Vector3 position, Quaternion rotation)
         {
             GameObject station = new GameObject(string.Format(Localization.Strings.evh(), System.DateTime.Now.Ticks));
 
@@ -21,6 +22,7 @@ namespace App.Core
             collider.size = new Vector3(0.5f, 0.1f, 0.4f);
             station.transform.position = position;
             station.transform.rotation = rotation;
+            return station;
         }
     }
 }

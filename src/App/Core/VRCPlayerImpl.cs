@@ -436,6 +436,14 @@ namespace App.Core
         }
 
         /// <summary>
+        /// A typed user id: the user prefix followed by a GUID, normalized like the other two.
+        /// </summary>
+        public static string ParsePlayerId(this string a)
+        {
+            return PlayerUtils.ParsePrefixedId(Localization.Strings.UserIdPrefix(), a);
+        }
+
+        /// <summary>
         /// Trims and lower-cases the input, requires it to start with prefix a and requires the
         /// rest to parse as a GUID, then returns the normalized string. For example, "  P" + an
         /// upper-case GUID comes back trimmed and lower-cased. Because the comparison uses the

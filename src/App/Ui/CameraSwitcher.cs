@@ -47,6 +47,14 @@ namespace App.Ui
             MelonCoroutines.Start(AdjustLoop());
         }
 
+        /// <summary>
+        /// A new world drops the clone camera; the local avatar's next spawn makes a fresh one.
+        /// </summary>
+        public override void OnSceneLoaded(int buildIndex, string sceneName)
+        {
+            ResetCamera();
+        }
+
         private static bool CheckPlayer(GameObject gameObject)
         {
             try

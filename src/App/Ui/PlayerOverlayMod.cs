@@ -191,7 +191,9 @@ namespace App.Ui
             }));
             PatchRegistry.Predicates.Add(new PatchRegistry.GameObjectPredicate((gameObject) =>
             {
-                MelonCoroutines.Start(UpdateAvatarCoroutine(gameObject?.transform?.root?.GetComponentInChildren<Player>()));
+                Player player = gameObject?.transform?.root?.GetComponentInChildren<Player>();
+                MelonCoroutines.Start(AddPlayerCoroutine(player));
+                MelonCoroutines.Start(UpdateAvatarCoroutine(player));
                 return true;
             }));
             MelonCoroutines.Start(RefreshCoroutine());
