@@ -270,11 +270,11 @@ namespace Localization
         public static string frv() => "Walk speed used while alternate speeds are on";
         public static string frw() => "Reset walk speed to ";
         public static string frx() => "Mode 1 Strength";
-        public static string fry() => "Strength of camera effect mode 1";
+        public static string fry() => "Degrees camera effect mode 1 zooms in";
         public static string frz() => "Reset mode 1 strength to ";
 
         public static string fsa() => "Mode 2 Strength";
-        public static string fsb() => "Strength of camera effect mode 2";
+        public static string fsb() => "Degrees camera effect mode 2 zooms out";
         public static string fsc() => "Reset mode 2 strength to ";
         public static string fsd() => "Movement & Effects";
         public static string fse() => "Max Particles";
@@ -309,9 +309,9 @@ namespace Localization
         public static string ftg() => "Max Physics Transforms";
         public static string fth() => "Transforms moved by physics allowed on an avatar";
         public static string fti() => "Reset max physics transforms to ";
-        public static string ftj() => "Module 4 Level";
-        public static string ftk() => "Level used by module 4";
-        public static string ftl() => "Reset module 4 level to ";
+        public static string ftj() => "Module 4 Height";
+        public static string ftk() => "Highest head height in metres module 4 lets other avatars keep";
+        public static string ftl() => "Reset module 4 height to ";
         public static string ftm() => "Max Bone Update Rate";
         public static string ftn() => "Highest dynamic bone update rate on an avatar";
         public static string fto() => "Reset max bone update rate to ";
@@ -350,7 +350,7 @@ namespace Localization
         public static string fuu() => "Reset max animators to ";
         public static string fuv() => "Module 4 Extra ON";
         public static string fuw() => "Module 4 Extra OFF";
-        public static string fux() => "Turns the extra option of module 4 on or off";
+        public static string fux() => "Shrinks too tall avatars to the height instead of hiding them";
         public static string fuy() => "Dynamics Limits";
         public static string fuz() => "Preview Size";
 
@@ -643,7 +643,7 @@ namespace Localization
         public static string CameraAdjustInfo() => "Switches to the adjustable camera; scroll or arrow keys move it";
         public static string CameraAdjustOff() => "Adjust Camera OFF";
         public static string CameraAdjustOn() => "Adjust Camera ON";
-        public static string CameraEffectsInfo() => "Turns the camera effects on or off";
+        public static string CameraEffectsInfo() => "Turns the camera zoom effects on or off";
         public static string CameraEffectsOff() => "Camera Effects OFF";
         public static string CameraEffectsOn() => "Camera Effects ON";
         public static string CameraFollowInfo() => "Places the menu in front of the camera when it opens";
@@ -701,10 +701,10 @@ namespace Localization
         public static string DynamicLimitOff() => "Dynamic Limit OFF";
         public static string DynamicLimitOn() => "Dynamic Limit ON";
 
-        public static string EffectModeOneInfo() => "Uses camera effect mode 1 (turns mode 2 off)";
+        public static string EffectModeOneInfo() => "Zooms the view in (turns mode 2 off)";
         public static string EffectModeOneOff() => "Effect Mode 1 OFF";
         public static string EffectModeOneOn() => "Effect Mode 1 ON";
-        public static string EffectModeTwoInfo() => "Uses camera effect mode 2 (turns mode 1 off)";
+        public static string EffectModeTwoInfo() => "Zooms the view out (turns mode 1 off)";
         public static string EffectModeTwoOff() => "Effect Mode 2 OFF";
         public static string EffectModeTwoOn() => "Effect Mode 2 ON";
 
@@ -714,7 +714,7 @@ namespace Localization
 
         public static string ExcludedAudioName() => "voice";
 
-        public static string ExtraEffectInfo() => "Adds the extra camera effect";
+        public static string ExtraEffectInfo() => "Eases into the zoom a degree per frame";
         public static string ExtraEffectOff() => "Extra Effect OFF";
         public static string ExtraEffectOn() => "Extra Effect ON";
 
@@ -786,7 +786,7 @@ namespace Localization
         public static string LightLimitPrefix() => "Light limit on \"";
         public static string LightStatFormat() => "{0}  lights: {1}";
 
-        public static string LimiterReadyInfo() => "Marks the performance limiter as ready to act";
+        public static string LimiterReadyInfo() => "Lets the performance limiter act";
         public static string LimiterReadyOff() => "Limiter Ready OFF";
         public static string LimiterReadyOn() => "Limiter Ready ON";
 
@@ -811,11 +811,11 @@ namespace Localization
         public static string MirrorsOff() => "Portable Mirror OFF";
         public static string MirrorsOn() => "Portable Mirror ON";
 
-        public static string ModuleEightInfo() => "Turns module 8 on or off";
+        public static string ModuleEightInfo() => "Holds back objects players spawn; switching off removes them";
         public static string ModuleEightOff() => "Module 8 OFF";
         public static string ModuleEightOn() => "Module 8 ON";
-        public static string ModuleFourInfo() => "Turns module 4 on or off";
-        public static string ModuleFourNote() => "Its level is set on the component limits page.";
+        public static string ModuleFourInfo() => "Hides other players' avatars taller than the module 4 height";
+        public static string ModuleFourNote() => "Its height is set on the component limits page.";
         public static string ModuleFourOff() => "Module 4 OFF";
         public static string ModuleFourOn() => "Module 4 ON";
 
@@ -839,11 +839,11 @@ namespace Localization
         public static string ParticleSystem() => "ParticleSystemRenderer";
         public static string ParticleSystemCountFormat() => "{0}  particle systems: {1}";
 
-        public static string PatchOneInfo() => "Turns the first loader patch on or off";
+        public static string PatchOneInfo() => "Keeps other players' newly loaded avatars hidden";
         public static string PatchOneNote() => "Takes effect the next time the patched code runs.";
         public static string PatchOneOff() => "Patch 1 OFF";
         public static string PatchOneOn() => "Patch 1 ON";
-        public static string PatchTwoInfo() => "Turns the second loader patch on or off";
+        public static string PatchTwoInfo() => "Stops objects spawned over the network from being created";
         public static string PatchTwoNote() => "Takes effect the next time the patched code runs.";
         public static string PatchTwoOff() => "Patch 2 OFF";
         public static string PatchTwoOn() => "Patch 2 ON";
@@ -914,7 +914,7 @@ namespace Localization
         public static string ShaderSelfOff() => "Shaders Self OFF";
         public static string ShaderSelfOn() => "Shaders Self ON";
 
-        public static string ShutdownGuardInfo() => "Guards against forced shutdowns of the game";
+        public static string ShutdownGuardInfo() => "Keeps your place when the game closes, so the next start returns there";
         public static string ShutdownGuardOff() => "Shutdown Guard OFF";
         public static string ShutdownGuardOn() => "Shutdown Guard ON";
 

@@ -119,8 +119,12 @@ namespace StandIn.Game
                 Tracking.field_Public_Transform_12 = Child(Tracking.transform, "HipTracker");
                 Tracking.field_Private_String_0 = "lighthouse";
             }
+            localUserToken = localUser;
             return LocalPlayer ?? Spawn(localUser, avatar, true);
         }
+
+        /// <summary>The local user as Boot was given it; the local player is made anew in every world.</summary>
+        private static string localUserToken;
 
         // ---- players -------------------------------------------------------------------------
 
@@ -316,8 +320,13 @@ namespace StandIn.Game
             PortalInternal.PendingWorldId = PortalInternal.PendingInstanceId = null;
             var network = NetworkManager.field_Internal_Static_NetworkManager_0;
             foreach (var player in Players.Where(p => p != LocalPlayer).ToList()) Leave(player.field_Private_APIUser_0.id);
+            // As in the game, the local player's object belongs to the world it was in: it leaves and
+            // is destroyed, and a new one wearing the same avatar is made in the new world.
             var local = LocalPlayer;
             if (local != null && Players.Contains(local)) network.OnPlayerLeft(local);
+            var localAvatar = local?._vrcplayer.Method_Public_get_VRCAvatarManager_0().field_Private_ApiAvatar_0?.id;
+            var hadLocal = local != null;
+            if (hadLocal) UnityEngine.Object.Destroy(local.gameObject);
             RoomManager.field_Internal_Static_ApiWorld_0 = null;
             RoomManager.field_Internal_Static_ApiWorldInstance_0 = null;
             Log("Loading " + world.name);
@@ -325,7 +334,8 @@ namespace StandIn.Game
             WorldBuilder.Build(worlds[world.id].spec, world.name);
             RoomManager.field_Internal_Static_ApiWorld_0 = world;
             RoomManager.field_Internal_Static_ApiWorldInstance_0 = new ApiWorldInstance(world, string.IsNullOrEmpty(instanceId) ? (nextInstance++) + "~region(eu)" : instanceId);
-            if (local != null) local.transform.position = Vector3.zero;
+            nextActor = 1; // a new room numbers its players afresh, the local player first
+            if (hadLocal) Spawn(localUserToken, localAvatar, true);
             localJoinPending = true;
             return scene;
         }

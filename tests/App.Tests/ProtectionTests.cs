@@ -222,7 +222,7 @@ namespace App.Tests
         public void ModuleFourHidesOrShrinksAvatarsAboveItsLevel()
         {
             string output = new HostSession().Run(Cmds("join Gia Tall:height=3", "join Sam", "wait 1",
-                "click Mod Menu v1.0.0", "click Settings", LimitPage(2), "slide Module 4 Level 2", "click Back", "click Back",
+                "click Mod Menu v1.0.0", "click Settings", LimitPage(2), "slide Module 4 Height 2", "click Back", "click Back",
                 "click Toggles", "click Next page", "click Module 4 ON", "wait 1", "tree VRCPlayer[Remote] Gia/ForwardDirection/Avatar",
                 "click Back", "click Settings", LimitPage(4), "click Module 4 Extra ON", "tree VRCPlayer[Remote] Gia/ForwardDirection/Avatar",
                 "click Back", "click Back", "click Toggles", "click Next page", "click Module 4 OFF"));
