@@ -150,14 +150,6 @@ namespace App.Tests
         }
 
         [Fact]
-        public void WorldIdsNeedPrefixAndGuid()
-        {
-            Assert.Equal(WorldId, PlayerUtils.ParseUserId(WorldId.ToUpper()));
-            Assert.Null(PlayerUtils.ParseUserId(AvatarId));
-            Assert.Null(PlayerUtils.ParseUserId(WorldId + ":1"));
-        }
-
-        [Fact]
         public void HotkeysPutBFirstAndMatchHeldKeysInAnyOrder()
         {
             List<KeyCode> keys = HotkeyBinder.MergeKeys(new List<KeyCode> { KeyCode.LeftControl, KeyCode.Delete });

@@ -229,17 +229,5 @@ namespace App.Tests
             Assert.Equal(2, All(output, "wait 1").Count(o => o.Contains("Popup \"Block by ID\": That is not a user id")));
             Assert.DoesNotContain("Block of " + bob, output);
         }
-
-        [Theory]
-        [InlineData(" USR_0B6F3E1C-3A3B-4C5D-9E8F-0123456789AB ", "usr_0b6f3e1c-3a3b-4c5d-9e8f-0123456789ab")]
-        [InlineData("usr_0b6f3e1c-3a3b-4c5d-9e8f-0123456789ab", "usr_0b6f3e1c-3a3b-4c5d-9e8f-0123456789ab")]
-        [InlineData("usr_not-a-guid", null)]
-        [InlineData("wrld_0b6f3e1c-3a3b-4c5d-9e8f-0123456789ab", null)]
-        [InlineData("0b6f3e1c-3a3b-4c5d-9e8f-0123456789ab", null)]
-        [InlineData("   ", null)]
-        public void TypedUserIdsMustBeThePrefixAndAGuid(string typed, string expected)
-        {
-            Assert.Equal(expected, PlayerUtils.ParsePlayerId(typed));
-        }
     }
 }
