@@ -94,7 +94,6 @@ namespace StandIn.Game
             var sliderComponent = slider.AddComponent<Slider>();
             sliderComponent.handleRect = (RectTransform)handle.transform;
             sliderComponent.value = 1f;
-            Label(slider.transform, "Label", "World Volume");
             ((RectTransform)slider.transform).sizeDelta = new Vector2(800f, 60f);
 
             var avatarScreen = Node(screens, "Avatar");

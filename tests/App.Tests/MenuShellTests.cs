@@ -107,7 +107,7 @@ namespace App.Tests
             Vector2 start = LauncherAt(session.Run(Cmds(Launcher, InterfacePage, "slide Menu Button X -500", "click Back", "click Save All")));
             string output = session.Run(Cmds(Launcher, InterfacePage, "show"));
             Assert.Equal(start + new Vector2(-500f, 0f), LauncherAt(HostSession.After(output, Launcher)));
-            Assert.Contains("slider: Menu Button X (-500) | World Volume | < | > = -500", HostSession.After(output, "show"));
+            Assert.Contains("slider: Menu Button X (-500) | < | > = -500", HostSession.After(output, "show"));
         }
 
         [Fact]

@@ -154,7 +154,7 @@ namespace App.Tests
                 "select Cat", "click Mute", "wait 1", "tree VRCPlayer[Remote] Cat/Player Nameplate/Canvas/Nameplate/Contents/Main/Text Container"));
             string page = HostSession.After(output, "show");
             Assert.Contains("slider: Moderator | ", page);
-            Assert.Contains("Red: 255 | World Volume | Green: 0 | World Volume | Blue: 255", page);
+            Assert.Contains("Red: 255 | Green: 0 | Blue: 255", page);
             string chosen = HostSession.After(output, Bob + "/Contents/Main");
             Assert.Contains("Background ImageThreeSlice #0000FF", chosen);
             Assert.Contains("Name TextMeshProUGUI \"Bob\" #0000FF", chosen);
