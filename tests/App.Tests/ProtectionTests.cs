@@ -100,11 +100,11 @@ namespace App.Tests
         [Fact]
         public void WorldCategoriesHideAreCountedRestoredAndKeptHidden()
         {
-            string output = new HostSession().Run(Cmds("world Club:pickups=3,stations=2,udon=1", "wait 2", Toggles(2),
+            string output = new HostSession().Run(Cmds("world Club:pickups=3,stations=2,udon=1", "wait 4", Toggles(2),
                 "click Hide Stations ON", "click Hide Udon Objects ON", "tree Club/Chair_1",
                 "event LocalUser SetGameObjectActive at=Club/Pickup_2", "wait 6", "tree Club/Pickup_2",
                 "click Hide Pickups OFF", "click Hide Stations OFF", "tree Club/Chair_1"));
-            string load = HostSession.After(output, "wait 2");
+            string load = HostSession.After(output, "wait 4");
             Assert.Contains("Hid 3 pickups", load);
             Assert.Contains("Hid 1 video players", load);
             Assert.Contains("Hid 1 avatar pedestals", load);
@@ -196,7 +196,7 @@ namespace App.Tests
         [Fact]
         public void PickupProtectionPutsBackAPickupAnotherPlayerSwitchedOff()
         {
-            string output = new HostSession().Run(Cmds("join Bob", "wait 1", Toggles(2), "click Hide Pickups OFF",
+            string output = new HostSession().Run(Cmds("join Bob", "wait 4", Toggles(2), "click Hide Pickups OFF",
                 "event Bob SetGameObjectActive at=Home/Pickup_0", "wait 6", "tree Home/Pickup_0",
                 "click Next page", "click Next page", "click Next page", "click Next page", "click Protect Pickups ON", "wait 6", "tree Home/Pickup_0"));
             Assert.StartsWith("Pickup_0 (inactive)", HostSession.After(output, "tree Home/Pickup_0"));

@@ -1,14 +1,14 @@
 /*
- * Runs a batch of not yet started tasks from a coroutine. RunAll starts every task and then reports
- * one step per frame until all of them have ended, or until timeout milliseconds have passed when
- * timeout is not -1; onComplete runs once at the end. IEnumeratorManager.TileTask is the same
- * helper under the name the scene scan uses.
+ * Runs a batch of not yet started tasks from a coroutine, one task per step, so a caller that
+ * yields a frame per step spreads the batch over several frames; the enumerator ends once every
+ * task has ended, or early once timeout milliseconds have passed when timeout is not -1, and
+ * onComplete runs once at the end. IEnumeratorManager.TileTask is the same helper under the name
+ * the scene scan uses.
  */
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Linq;
 using System.Threading.Tasks;
 
 namespace App.Core
@@ -17,17 +17,17 @@ namespace App.Core
     {
         public static IEnumerator RunAll(IEnumerable<Task> tasks, Action onComplete = null, int timeout = -1)
         {
-            List<Task> started = tasks.ToList();
-            foreach (Task task in started)
+            Stopwatch watch = Stopwatch.StartNew();
+            foreach (Task task in new List<Task>(tasks))
             {
+                if (timeout >= 0 && watch.ElapsedMilliseconds >= timeout)
+                {
+                    break;
+                }
                 if (task.Status == TaskStatus.Created)
                 {
-                    task.Start();
+                    task.RunSynchronously();
                 }
-            }
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!started.All(task => task.IsCompleted) && (timeout < 0 || watch.ElapsedMilliseconds < timeout))
-            {
                 yield return null;
             }
             onComplete?.Invoke();
