@@ -953,7 +953,6 @@ namespace Localization
         public static string PickupsRestoredNotification() => "Put back {0} pickups";
         public static string ShaderSwapPrefix() => "Swapped shaders on \"";
         public static string ShaderRestorePrefix() => "Gave back shaders on \"";
-        public static string ShaderSwapCountFormat() => "{0}  materials: {1}";
         public static string ModuleFourHidPrefix() => "Module 4 hid \"";
         public static string ModuleFourShrankPrefix() => "Module 4 shrank \"";
         public static string ModuleFourHeightFormat() => "{0}  head height: {1:0.0} m, level {2:0.0} m";

@@ -305,11 +305,6 @@ namespace UnityEngine.Animations
     public interface IConstraint { }
 
     public sealed class ParentConstraint : Behaviour, IConstraint { }
-    public sealed class PositionConstraint : Behaviour, IConstraint { }
-    public sealed class RotationConstraint : Behaviour, IConstraint { }
-    public sealed class ScaleConstraint : Behaviour, IConstraint { }
-    public sealed class AimConstraint : Behaviour, IConstraint { }
-    public sealed class LookAtConstraint : Behaviour, IConstraint { }
 }
 
 namespace UnityEngine.Video

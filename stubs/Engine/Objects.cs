@@ -538,11 +538,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex()
-        {
-            lock (Sync) return parentTransform != null ? parentTransform.children.IndexOf(this) : roots.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             lock (Sync)

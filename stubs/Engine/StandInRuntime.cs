@@ -50,9 +50,6 @@ namespace StandIn
         /// <summary>Steps every running coroutine once (those already stepped this frame wait for the next).</summary>
         public static void RunCoroutines() => Coroutines.RunAll();
 
-        /// <summary>Number of coroutines still running.</summary>
-        public static int CoroutineCount => Coroutines.Count;
-
         /// <summary>The keys held during the next frame only.</summary>
         public static void SetHeldKeys(IEnumerable<KeyCode> keys) => Input.SetPending(keys);
 
@@ -115,8 +112,6 @@ namespace StandIn
         }
 
         private static readonly List<Routine> running = new List<Routine>();
-
-        internal static int Count { get { lock (running) return running.Count; } }
 
         internal static object Start(IEnumerator routine)
         {

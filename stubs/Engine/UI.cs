@@ -34,9 +34,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { lock (listeners) listeners.Clear(); }
 
-        /// <summary>Stand-in only: how many listeners are attached.</summary>
-        public int ListenerCount { get { lock (listeners) return listeners.Count; } }
-
         internal UnityEventBase CopyForClone()
         {
             var copy = (UnityEventBase)base.MemberwiseClone();
@@ -114,7 +111,6 @@ namespace UnityEngine.UI
     {
         /// <summary>Unity's field name, exposed by Unhollower.</summary>
         public Color m_NormalColor;
-        public Color normalColor { get => m_NormalColor; set => m_NormalColor = value; }
         public static ColorBlock defaultColorBlock => new ColorBlock { m_NormalColor = Color.white };
     }
 

@@ -56,7 +56,6 @@ namespace VRC.Core
     {
         public string name { get; set; }
         public string authorName { get; set; }
-        public int capacity { get; set; } = 16;
 
         public override string ToString() => name + " (" + id + ")";
     }
@@ -105,12 +104,6 @@ namespace VRC.Core
         {
             lock (lists)
                 return new Il2CppSystem.Collections.Generic.List<string>(key != null && lists.TryGetValue(key, out var items) ? items : Array.Empty<string>());
-        }
-
-        /// <summary>Stand-in only: replaces the list under a key (what the server would send).</summary>
-        public void SetList(string key, params string[] items)
-        {
-            lock (lists) lists[key] = items?.ToArray() ?? Array.Empty<string>();
         }
     }
 }

@@ -217,15 +217,6 @@ namespace StandIn.Game
         public static VRC.Player FindPlayer(string nameOrId)
             => Players.FirstOrDefault(p => string.Equals(p.field_Private_APIUser_0?.displayName, nameOrId, StringComparison.OrdinalIgnoreCase) || p.field_Private_APIUser_0?.id == nameOrId);
 
-        /// <summary>Network statistics of a player as the others see them.</summary>
-        public static void SetNetStats(string name, int fps, int ping)
-        {
-            var net = FindPlayer(name)?._vrcplayer?._playerNet;
-            if (net == null) return;
-            net.field_Private_Byte_0 = (byte)Math.Min(255, fps <= 0 ? 0 : 1000 / fps);
-            net.field_Private_Int16_0 = (short)ping;
-        }
-
         // ---- avatars -------------------------------------------------------------------------
 
         /// <summary>

@@ -149,10 +149,7 @@ namespace VRC.Networking { public static class NetworkingNamespace { } }
 
 namespace RenderHeads.Media.AVProVideo
 {
-    public class MediaPlayer : MonoBehaviour
-    {
-        public string m_VideoPath;
-    }
+    public class MediaPlayer : MonoBehaviour { }
 }
 
 namespace ExitGames.Client.Photon

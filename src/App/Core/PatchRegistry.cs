@@ -6,6 +6,7 @@
  * calibration and LoaderPatches' two gated loader patches. A false result from any
  * predicate, like a false prefix, stops the game's own handling.
  */
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using App.Ui;
@@ -39,15 +40,20 @@ namespace App.Core
             Patch(harmony, typeof(VRCPlayer).GetMethod(nameof(VRCPlayer.Method_Public_Static_Color_APIUser_0)), nameof(OnTrustColor), null);
             Patch(harmony, typeof(VRCTrackingSteam).GetMethod(nameof(VRCTrackingSteam.Method_Public_Void_0)), null, nameof(OnCalibrated));
             Patch(harmony, typeof(VRCTrackingSteam).GetMethod(nameof(VRCTrackingSteam.Method_Public_Void_String_0)), nameof(OnCalibrationRestored), null);
-            harmony.Patch(typeof(VRCAvatarManager).GetMethod(nameof(VRCAvatarManager.Method_Private_Void_GameObject_0)), new HarmonyMethod(typeof(LoaderPatches).GetMethod(nameof(LoaderPatches.AvatarLoadPrefix))));
-            harmony.Patch(typeof(ObjectInstantiator).GetMethod(nameof(ObjectInstantiator.Method_Public_GameObject_GameObject_Vector3_Quaternion_0)), new HarmonyMethod(typeof(LoaderPatches).GetMethod(nameof(LoaderPatches.ObjectLoadPrefix))));
+            Patch(harmony, typeof(VRCAvatarManager).GetMethod(nameof(VRCAvatarManager.Method_Private_Void_GameObject_0)), nameof(LoaderPatches.AvatarLoadPrefix), null, typeof(LoaderPatches));
+            Patch(harmony, typeof(ObjectInstantiator).GetMethod(nameof(ObjectInstantiator.Method_Public_GameObject_GameObject_Vector3_Quaternion_0)), nameof(LoaderPatches.ObjectLoadPrefix), null, typeof(LoaderPatches));
         }
 
-        private static void Patch(Harmony harmony, MethodInfo target, string prefix, string postfix)
+        /// <summary>
+        /// Patches target with the named static methods of hooks (this class unless given).
+        /// </summary>
+        private static void Patch(Harmony harmony, MethodInfo target, string prefix, string postfix, Type hooks = null)
         {
+            hooks = hooks ?? typeof(PatchRegistry);
+            BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
             harmony.Patch(target,
-                prefix == null ? null : new HarmonyMethod(typeof(PatchRegistry).GetMethod(prefix, BindingFlags.NonPublic | BindingFlags.Static)),
-                postfix == null ? null : new HarmonyMethod(typeof(PatchRegistry).GetMethod(postfix, BindingFlags.NonPublic | BindingFlags.Static)));
+                prefix == null ? null : new HarmonyMethod(hooks.GetMethod(prefix, flags)),
+                postfix == null ? null : new HarmonyMethod(hooks.GetMethod(postfix, flags)));
         }
 
         /// <summary>

@@ -108,7 +108,7 @@ namespace App.Core
             }
             if (changed > 0)
             {
-                MelonLogger.Msg(ConsoleColor.Cyan, (swap ? Strings.ShaderSwapPrefix() : Strings.ShaderRestorePrefix()) + player.GetDisplayName() + Strings.NameSuffix() + String.Format(Strings.ShaderSwapCountFormat(), Environment.NewLine, changed));
+                MelonLogger.Msg(ConsoleColor.Cyan, (swap ? Strings.ShaderSwapPrefix() : Strings.ShaderRestorePrefix()) + player.GetDisplayName() + Strings.NameSuffix() + String.Format(Strings.MaterialCountFormat(), Environment.NewLine, changed));
             }
         }
     }

@@ -11,8 +11,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AlnoRo.Util;
 using App.Ui;
-using MelonLoader;
 using UnityEngine;
 
 namespace App.Core
@@ -218,40 +218,21 @@ namespace App.Core
         public static void ApplyProfile()
         {
             int id = ActiveProfile;
-            foreach (KeyValuePair<string, Setting<int>> setting in Ints)
-            {
-                ConfigManager2.AddInteger(id, setting.Key, setting.Value.Default);
-                SettingsStore.IntSettings[setting.Key] = ConfigManager2.GetInteger(id, setting.Key);
-                setting.Value.Set(SettingsStore.IntSettings[setting.Key]);
-            }
-            foreach (KeyValuePair<string, Setting<float>> setting in Floats)
-            {
-                ConfigManager2.AddFloat(id, setting.Key, setting.Value.Default);
-                SettingsStore.FloatSettings[setting.Key] = ConfigManager2.GetFloat(id, setting.Key);
-                setting.Value.Set(SettingsStore.FloatSettings[setting.Key]);
-            }
-            foreach (KeyValuePair<string, Setting<Vector3>> setting in Vectors)
-            {
-                ConfigManager2.AddPosition(id, setting.Key, setting.Value.Default);
-                SettingsStore.Vector3Settings[setting.Key] = ConfigManager2.GetPosition(id, setting.Key);
-                setting.Value.Set(SettingsStore.Vector3Settings[setting.Key]);
-            }
-            foreach (KeyValuePair<string, Setting<Quaternion>> setting in Quaternions)
-            {
-                ConfigManager2.AddRotation(id, setting.Key, setting.Value.Default);
-                SettingsStore.QuaternionSettings[setting.Key] = ConfigManager2.GetRotation(id, setting.Key);
-                setting.Value.Set(SettingsStore.QuaternionSettings[setting.Key]);
-            }
+            Config profile = ConfigManager2.CurrentConfigs.configurations.First(c => c.id == id);
+            Apply(Ints, SettingsStore.IntSettings, ConfigManager2.AddInteger, (i, key) => ConfigManager2.GetInteger(i, key));
+            Apply(Floats, SettingsStore.FloatSettings, ConfigManager2.AddFloat, ConfigManager2.GetFloat);
+            Apply(Vectors, SettingsStore.Vector3Settings, ConfigManager2.AddPosition, ConfigManager2.GetPosition);
+            Apply(Quaternions, SettingsStore.QuaternionSettings, ConfigManager2.AddRotation, ConfigManager2.GetRotation);
             // Stored rank colours and the camera state become the active ones; PlayerHighlights
             // and CameraTweaks keep them when they fill in what is missing.
             foreach (SharedEnums.InputPhase rank in Enum.GetValues(typeof(SharedEnums.InputPhase)))
             {
-                if (ConfigManager2.CurrentConfigs.configurations.First(c => c.id == id).colors.ContainsKey(ColorKeyPrefix + rank))
+                if (profile.colors.ContainsKey(ColorKeyPrefix + rank))
                 {
                     PlayerHighlights.ColorOverrides[rank] = ConfigManager2.GetColor(id, ColorKeyPrefix + rank);
                 }
             }
-            if (ConfigManager2.CurrentConfigs.configurations.First(c => c.id == id).colors.ContainsKey(CursorColorKey))
+            if (profile.colors.ContainsKey(CursorColorKey))
             {
                 NameplateManager.cursorColor = ConfigManager2.GetColor(id, CursorColorKey) ?? NameplateManager.cursorColor;
             }
@@ -261,10 +242,36 @@ namespace App.Core
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main] = camera;
             }
             ExitGuardModule.pendingTarget = ConfigManager2.GetString(id, PendingTargetKey);
-            if (ConfigManager2.CurrentConfigs.configurations.First(c => c.id == id).positions.ContainsKey(PendingPositionKey))
+            if (profile.positions.ContainsKey(PendingPositionKey))
             {
                 ExitGuardModule.pendingPosition = ConfigManager2.GetPosition(id, PendingPositionKey);
                 ExitGuardModule.pendingRotation = ConfigManager2.GetPosition(id, PendingRotationKey);
+            }
+        }
+
+        /// <summary>
+        /// Seeds each setting the active profile lacks with its default, then copies the stored
+        /// value into SettingsStore and into its field.
+        /// </summary>
+        private static void Apply<T>(Dictionary<string, Setting<T>> settings, Dictionary<string, T> store, Action<int, string, T> add, Func<int, string, T> get)
+        {
+            foreach (KeyValuePair<string, Setting<T>> setting in settings)
+            {
+                add(ActiveProfile, setting.Key, setting.Value.Default);
+                store[setting.Key] = get(ActiveProfile, setting.Key);
+                setting.Value.Set(store[setting.Key]);
+            }
+        }
+
+        /// <summary>
+        /// Copies each field's value into SettingsStore and into the active profile.
+        /// </summary>
+        private static void Save<T>(Dictionary<string, Setting<T>> settings, Dictionary<string, T> store, Action<int, string, T> set)
+        {
+            foreach (KeyValuePair<string, Setting<T>> setting in settings)
+            {
+                store[setting.Key] = setting.Value.Get();
+                set(ActiveProfile, setting.Key, store[setting.Key]);
             }
         }
 
@@ -278,26 +285,10 @@ namespace App.Core
                 return;
             }
             int id = ActiveProfile;
-            foreach (KeyValuePair<string, Setting<int>> setting in Ints)
-            {
-                SettingsStore.IntSettings[setting.Key] = setting.Value.Get();
-                ConfigManager2.SetInteger(id, setting.Key, setting.Value.Get());
-            }
-            foreach (KeyValuePair<string, Setting<float>> setting in Floats)
-            {
-                SettingsStore.FloatSettings[setting.Key] = setting.Value.Get();
-                ConfigManager2.SetFloat(id, setting.Key, setting.Value.Get());
-            }
-            foreach (KeyValuePair<string, Setting<Vector3>> setting in Vectors)
-            {
-                SettingsStore.Vector3Settings[setting.Key] = setting.Value.Get();
-                ConfigManager2.SetPosition(id, setting.Key, setting.Value.Get());
-            }
-            foreach (KeyValuePair<string, Setting<Quaternion>> setting in Quaternions)
-            {
-                SettingsStore.QuaternionSettings[setting.Key] = setting.Value.Get();
-                ConfigManager2.SetRotation(id, setting.Key, setting.Value.Get());
-            }
+            Save(Ints, SettingsStore.IntSettings, ConfigManager2.SetInteger);
+            Save(Floats, SettingsStore.FloatSettings, ConfigManager2.SetFloat);
+            Save(Vectors, SettingsStore.Vector3Settings, ConfigManager2.SetPosition);
+            Save(Quaternions, SettingsStore.QuaternionSettings, ConfigManager2.SetRotation);
             foreach (KeyValuePair<SharedEnums.InputPhase, Color?> color in PlayerHighlights.ColorOverrides)
             {
                 ConfigManager2.SetColor(id, ColorKeyPrefix + color.Key, color.Value);
