@@ -32,7 +32,6 @@ namespace StandIn.HostProgram
 
         public static int Main(string[] args)
         {
-            Console.Out.Flush();
             // The game's executable lies in the game folder, so that is the application's base directory.
             AppContext.SetData("APP_CONTEXT_BASE_DIRECTORY", Path.GetFullPath(Environment.CurrentDirectory) + Path.DirectorySeparatorChar);
             GameScene.Build();
