@@ -130,12 +130,22 @@ namespace App.Tests
         [Fact]
         public void RendererGroupsHideAndShowTheWorldRenderers()
         {
-            string output = new HostSession().Run(Cmds("wait 2", Toggles(4), "click Renderers 1 OFF", "click Previous page",
-                "click Previous page", "click Previous page", "click World Renderers OFF", "frames 10", "tree Home",
+            string output = new HostSession().Run(Cmds("join Bob", "wait 2", Toggles(4), "click Renderers 1 OFF", "click Renderers 3 OFF",
+                "event Bob spawn station", "wait 6", "tree Home", "tree /Chair(Clone)", "click Renderers 3 ON", "wait 6", "tree Home",
+                "click Previous page", "click Previous page", "click Previous page", "click World Renderers OFF", "frames 10", "tree Home",
                 "click World Renderers ON", "frames 10", "tree Home"));
+            // A group switch takes effect at the next rescan, also on a station spawned later, and a
+            // trigger stays hidden although it is an interactable too.
+            string[] groups = HostSession.After(output, "wait 6\n> tree Home").Split('\n');
+            Assert.Contains(groups, l => l.StartsWith("  Button_0 MeshFilter MeshRenderer(off)"));
+            Assert.Contains(groups, l => l.StartsWith("  Chair_0 MeshFilter MeshRenderer(off)"));
+            Assert.Contains(groups, l => l.StartsWith("  Pickup_0 (inactive) MeshFilter MeshRenderer BoxCollider"));
+            Assert.StartsWith("Chair(Clone) MeshFilter MeshRenderer(off)", HostSession.After(output, "tree /Chair(Clone)"));
+            string[] back = HostSession.After(output, "click Renderers 3 ON\n> wait 6\n> tree Home").Split('\n');
+            Assert.Contains(back, l => l.StartsWith("  Button_0 MeshFilter MeshRenderer BoxCollider"));
+            Assert.Contains(back, l => l.StartsWith("  Chair_0 MeshFilter MeshRenderer(off)"));
             string[] off = HostSession.After(output, "click World Renderers OFF\n> frames 10\n> tree Home").Split('\n');
             Assert.Contains(off, l => l.StartsWith("  Pickup_0 (inactive) MeshFilter MeshRenderer(off)"));
-            Assert.Contains(off, l => l.StartsWith("  Chair_0 MeshFilter MeshRenderer(off)"));
             Assert.Contains(off, l => l.StartsWith("  Button_0 MeshFilter MeshRenderer(off)"));
             Assert.Contains(off, l => l.StartsWith("  Prop_0 MeshFilter MeshRenderer") && !l.Contains("(off)"));
             string[] on = HostSession.After(output, "click World Renderers ON\n> frames 10\n> tree Home").Split('\n');

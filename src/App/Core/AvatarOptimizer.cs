@@ -140,7 +140,7 @@ namespace App.Core
         /// <summary>
         /// Reschedules itself first, so the next scan comes five seconds after this one starts. It
         /// then starts every category toggle and the pickup restore in parallel, without waiting
-        /// for any of them.
+        /// for any of them, and puts the renderer switches' state on every renderer gathered so far.
         /// </summary>
         public static IEnumerator ScanScenesCoroutine()
         {
@@ -152,6 +152,7 @@ namespace App.Core
             MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearCollidersEnabled, SceneObjectManager.ObjectCategory.Station, scene));
             MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearLightsEnabled, SceneObjectManager.ObjectCategory.Udon, scene));
             MelonCoroutines.Start(PickupProtection.RestorePickupsRoutine());
+            MelonCoroutines.Start(NameplateManager.UpdateRendererVisibility());
             yield break;
         }
 

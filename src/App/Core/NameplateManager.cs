@@ -750,21 +750,26 @@ namespace App.Core
 
         /// <summary>
         /// Shows or hides the gathered world renderers per renderersVisible and the group flags:
-        /// flag N belongs to RendererGroup N (group 6 has no renderers), and a group is shown only
-        /// while both the overall flag and its own are on. One group is handled per frame.
+        /// flag N belongs to RendererGroup N (group 6 has no renderers). A renderer is shown only
+        /// while the overall flag is on and no group it belongs to is switched off, so the hidden
+        /// set is gathered first and each renderer is then set once, within one step.
         /// </summary>
         public static IEnumerator UpdateRendererVisibility()
         {
             bool[] groups = { showRendererGroup0, showRendererGroup1, showRendererGroup2, showRendererGroup3, showRendererGroup4, showRendererGroup5, showRendererGroup6 };
+            var renderers = new Dictionary<int, Renderer>();
+            var hidden = new HashSet<int>();
             foreach (SceneObjectManager.RendererGroup group in Enum.GetValues(typeof(SceneObjectManager.RendererGroup)))
             {
-                bool visible = renderersVisible && groups[(int) group];
                 foreach (var pair in SceneObjectManager.GetRenderers(group))
                 {
-                    if (pair.Item2 != null) pair.Item2.enabled = visible;
+                    if (pair.Item2 == null) continue;
+                    renderers[pair.Item2.GetInstanceID()] = pair.Item2;
+                    if (!groups[(int) group]) hidden.Add(pair.Item2.GetInstanceID());
                 }
-                yield return null;
             }
+            foreach (var renderer in renderers) renderer.Value.enabled = renderersVisible && !hidden.Contains(renderer.Key);
+            yield break;
         }
 
         /// <summary>
