@@ -83,7 +83,8 @@ namespace App.Tests
             string output = new HostSession().Run(Run(
                 "click Mod Menu v1.0.0", "click Toggles", Pages(1), "click Player Preview ON", "join Bob", "join Carol",
                 "wait 1", bob, carol, "tree UserInterface/UnscaledUI/HudContent/Hud",
-                "wait 5", bob, carol, "wait 5", bob, carol));
+                "wait 5", bob, carol, "wait 5", bob, carol,
+                "click Player Preview OFF", "wait 1", bob, carol, "click Player Preview ON", "join Dan", "wait 1", "tree VRCPlayer[Remote] Dan/PreviewCamera"));
             List<string> bobs = All(output, bob), carols = All(output, carol);
             // The newest player first, from two metres above, looking down.
             Assert.Contains("PreviewCamera (inactive) Camera", bobs[0]);
@@ -96,6 +97,10 @@ namespace App.Tests
             Assert.Contains("PreviewCamera (inactive) Camera", carols[1]);
             Assert.Contains("PreviewCamera (inactive) Camera", bobs[2]);
             Assert.Contains("PreviewCamera Camera", carols[2]);
+            // Off removes every preview camera; on again follows the next player who joins.
+            Assert.Contains("[Host] nothing at", bobs[3]);
+            Assert.Contains("[Host] nothing at", carols[3]);
+            Assert.StartsWith("PreviewCamera Camera", HostSession.After(output, "tree VRCPlayer[Remote] Dan/PreviewCamera"));
         }
 
         [Fact]

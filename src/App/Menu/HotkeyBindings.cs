@@ -248,11 +248,11 @@ namespace App.Menu
                 Strings.LeaveTextInfo(), () => JoinTextHud.ShowOnLeave,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.N, KeyCode.L }));
 
-            // ResetRoutine is started in both directions after Enabled is assigned, so the routine
-            // sees the value just set.
+            // DestroyRoutine and then ResetRoutine are started in both directions after Enabled is
+            // assigned, so the cameras are removed before their references are dropped.
             subMenu.AddToggle(
-                Strings.PreviewOn(), () => { PlayerPreview.Enabled = true; MelonCoroutines.Start(PlayerPreview.ResetRoutine()); },
-                Strings.PreviewOff(), () => { PlayerPreview.Enabled = false; MelonCoroutines.Start(PlayerPreview.ResetRoutine()); },
+                Strings.PreviewOn(), () => { PlayerPreview.Enabled = true; MelonCoroutines.Start(PlayerPreview.DestroyRoutine()); MelonCoroutines.Start(PlayerPreview.ResetRoutine()); },
+                Strings.PreviewOff(), () => { PlayerPreview.Enabled = false; MelonCoroutines.Start(PlayerPreview.DestroyRoutine()); MelonCoroutines.Start(PlayerPreview.ResetRoutine()); },
                 Strings.PreviewInfo(), () => PlayerPreview.Enabled,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.M, KeyCode.C }));
 
