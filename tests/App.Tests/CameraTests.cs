@@ -193,12 +193,14 @@ namespace App.Tests
             string output = new HostSession().Run(Run(
                 Local, "click Mod Menu v1.0.0", "click Toggles", "click Alt Speeds ON", Local,
                 "click Back", "click Settings", "click Movement", "wait 1", "slide Walk Speed 5", "slide Strafe Speed 10", Local,
-                "click Back", "click Back", "click Toggles", "click Alt Speeds OFF", Local));
+                "world Field", "wait 2", Local, "click Back", "click Back", "click Toggles", "click Alt Speeds OFF", Local));
             List<string> local = All(output, Local);
             Assert.Contains("walk=2 run=4 strafe=2", local[0]);
             Assert.Contains("walk=3 run=4 strafe=6", local[1]);
             Assert.Contains("walk=5 run=4 strafe=10", local[2]);
-            Assert.Contains("walk=2 run=4 strafe=2", local[3]);
+            // The new world's local player gets them too.
+            Assert.Contains("walk=5 run=4 strafe=10", local[3]);
+            Assert.Contains("walk=2 run=4 strafe=2", local[4]);
         }
 
         [Fact]

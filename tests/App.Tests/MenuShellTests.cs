@@ -35,7 +35,7 @@ namespace App.Tests
         private static readonly string[] InterfacePage = { "click Mod Menu v1.0.0", "click Settings", "click Next page", "frames 3" };
 
         /// <summary>The launcher button's position as a tree prints it.</summary>
-        private static Vector2 LauncherAt(string tree)
+        internal static Vector2 LauncherAt(string tree)
         {
             Match m = Regex.Match(tree, @"Button\(5,-1\) .* at (-?[\d.]+),(-?[\d.]+)");
             Assert.True(m.Success, tree);

@@ -179,18 +179,25 @@ namespace App.Tests
             HostSession session = new HostSession();
             string[] mirrorPage = { "click Back", "click Settings", "click Mirror", "wait 1" };
             string[] profiles = { "click Back", "click Back", "click Profiles" };
+            string launcher = "tree UserInterface/QuickMenu/ShortcutMenu";
             string output = session.Run(Steps("click Mod Menu v1.0.0", "click Settings", "click Mirror", "wait 1", "slide Mirror Width 4",
                 profiles, "click New Profile", "click Profile 1", "show", mirrorPage, "slide Mirror Width 6",
-                profiles, "click Profile 0", mirrorPage, "show"));
+                "click Back", "click Next page", "wait 1", "slide Frame Rate Cap 90", "slide Menu Button X -500", "click Back", "click Profiles",
+                "click Profile 0", launcher, mirrorPage, "show", profiles, "click Profile 1", launcher));
             Assert.Contains("button: Profile 1 (active)", All(output, "show")[0]);
             Assert.Contains("slider: Mirror Width (4)", All(output, "show")[1]);
+            // The frame-rate cap and the launcher follow the profile at once.
+            Assert.Contains("[Host] target frame rate 240, vSync 0", HostSession.After(output, "click Profile 0"));
+            Assert.Contains("[Host] target frame rate 90, vSync 0", All(output, "click Profile 1")[1]);
+            List<string> launchers = All(output, launcher);
+            Assert.Equal(MenuShellTests.LauncherAt(launchers[0]) - new UnityEngine.Vector2(500f, 0f), MenuShellTests.LauncherAt(launchers[1]));
             string next = session.Run(Steps("click Mod Menu v1.0.0", "click Settings", "click Mirror", "wait 1", "show",
                 profiles, "click Delete Profile", mirrorPage, "show", profiles, "click Delete Profile", "show"));
             List<string> shown = All(next, "show");
-            Assert.Contains("slider: Mirror Width (4)", shown[0]);
-            Assert.Contains("slider: Mirror Width (6)", shown[1]);
+            Assert.Contains("slider: Mirror Width (6)", shown[0]);
+            Assert.Contains("slider: Mirror Width (4)", shown[1]);
             Assert.Contains("popup Delete Profile: The last profile cannot be deleted.", shown[2]);
-            Assert.Contains("button: Profile 1 (active)", shown[2]);
+            Assert.Contains("button: Profile 0 (active)", shown[2]);
         }
 
         [Fact]

@@ -3,11 +3,14 @@
  * makes a new profile from the active one, a button that deletes the active profile, and one button
  * per profile that makes it the active one. The values in force are first written into the profile
  * being left (or copied), then the active profile's values are put in force through
- * SettingsManager.ApplyProfile, and the profile file is saved, so the choice survives a restart.
+ * SettingsManager.ApplyProfile and the appliers of the frame rate, speeds, launcher, head light and
+ * camera, and the profile file is saved, so the choice survives a restart.
  */
 using System.Linq;
 using App.Core;
+using App.Ui;
 using Localization;
+using MelonLoader;
 
 namespace App.Menu
 {
@@ -85,6 +88,15 @@ namespace App.Menu
             }
             ConfigManager2.CurrentConfigs.activeConfig = id;
             SettingsManager.ApplyProfile();
+            // The values that reach the game only through an apply step are applied again.
+            FrameRateSettings.ApplyFrameRateSettings();
+            MovementTuner.ApplyMovementSpeeds();
+            HotkeyBinder.MainControl.SetButtonPosition(HotkeyBinder.Origin.x, HotkeyBinder.Origin.y);
+            if (LightBoost.IsBoostEnabled)
+            {
+                MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
+            }
+            CameraTweaks.ScheduleCameraApply(false);
             SettingsManager.SaveSettings();
             ColorUtil.ack(Strings.ProfileSwitched() + string.Format(Strings.ProfileLabel(), id));
         }

@@ -236,10 +236,12 @@ namespace App.Ui
                 }
 
                 // Only the local user's spawn triggers an apply, and it is unforced, so cameras
-                // change only while UseAltSettings is on.
+                // change only while UseAltSettings is on. The movement speeds go onto the local
+                // player too, since the game makes it anew in each world.
                 if (userId == PlayerUtils.GetLocalUserId())
                 {
                     ScheduleCameraApply(false);
+                    MovementTuner.ApplyMovementSpeeds();
                 }
             }
             catch (Exception ex)
