@@ -85,7 +85,8 @@ namespace StandIn.Game
 
         /// <summary>
         /// Builds "_Application" (kept across worlds) with the game's managers, the tracking space,
-        /// its eye camera and Steam trackers, and the UI cursors; then creates the local player, who
+        /// its eye camera and Steam trackers, and the UI cursors; then puts the avatar on the avatar
+        /// page's stand and creates the local player, who
         /// joins the room (and loads the avatar) on the first Update after a world is loaded.
         /// </summary>
         public static VRC.Player Boot(string localUser = "LocalUser:trusted", string avatar = "Robot")
@@ -120,7 +121,10 @@ namespace StandIn.Game
                 Tracking.field_Private_String_0 = "lighthouse";
             }
             localUserToken = localUser;
-            return LocalPlayer ?? Spawn(localUser, avatar, true);
+            if (LocalPlayer != null) return LocalPlayer;
+            // The avatar page's stand starts with the avatar the local user wears.
+            Resources.FindObjectsOfTypeAll<PageAvatar>().FirstOrDefault()?.field_Public_SimpleAvatarPedestal_0.ShowAvatar(DefineAvatar(avatar));
+            return Spawn(localUser, avatar, true);
         }
 
         /// <summary>The local user as Boot was given it; the local player is made anew in every world.</summary>

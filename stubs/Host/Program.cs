@@ -269,12 +269,32 @@ namespace StandIn.HostProgram
         }
 
         /// <summary>
-        /// Presses the visible button whose text is label; buttons on the quick menu come first.
+        /// The title of the colour picker an element sits in (the text its parent keeps under the
+        /// parent's own name), or null.
+        /// </summary>
+        private static string PickerTitle(Transform element)
+        {
+            Transform title = element.parent?.Find(element.parent.name + "_Text");
+            return title == null ? null : Texts(title.gameObject).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The texts an element answers to: its own, and each behind its colour picker's title.
+        /// </summary>
+        private static IEnumerable<string> Named(Transform element, List<string> texts)
+        {
+            string title = PickerTitle(element);
+            return title == null ? texts : texts.Concat(texts.Select(t => title + " " + t));
+        }
+
+        /// <summary>
+        /// Presses the visible button whose text is label (a picker's buttons also as "TITLE
+        /// LABEL"); buttons on the quick menu come first.
         /// </summary>
         private static void Click(string label)
         {
             List<Button> buttons = Resources.FindObjectsOfTypeAll<Button>()
-                .Where(b => b.gameObject.activeInHierarchy && b.interactable && Labels(b.gameObject).Any(t => t == label))
+                .Where(b => b.gameObject.activeInHierarchy && b.interactable && Named(b.transform, Labels(b.gameObject)).Any(t => t == label))
                 .OrderBy(b => IsUnder(b.transform, "UserInterface/QuickMenu") ? 0 : 1)
                 .ToList();
             if (buttons.Count == 0)
@@ -291,13 +311,16 @@ namespace StandIn.HostProgram
         }
 
         /// <summary>
-        /// Moves the visible slider whose label starts with label to value.
+        /// Moves the visible slider whose label starts with label to value. A slider's label is the
+        /// text beside it under its own name (a picker's channel, also as "TITLE Green:"), else its
+        /// parent's texts.
         /// </summary>
         private static void Slide(string label, float value)
         {
             Slider slider = Resources.FindObjectsOfTypeAll<Slider>()
                 .Where(s => s.gameObject.activeInHierarchy && s.interactable)
-                .FirstOrDefault(s => Texts(s.transform.parent != null ? s.transform.parent.gameObject : s.gameObject).Any(t => t == label || t.StartsWith(label + " ")));
+                .FirstOrDefault(s => Named(s.transform, Texts((s.transform.parent?.Find(s.name + "_Text") ?? s.transform.parent ?? s.transform).gameObject))
+                    .Any(t => t == label || t.StartsWith(label + " ")));
             if (slider == null)
             {
                 Console.WriteLine("[Host] no visible slider \"" + label + "\"");

@@ -149,17 +149,17 @@ namespace App.Tests
         public void TrustRankColourReplacedByChosenColourAndReset()
         {
             string output = new HostSession().Run(Cmds(Toggles(4), "click Trust Filter ON", "click Back", "click Settings", "click Highlight Colors", "wait 1",
-                "show", "slide Moderator 0", "click Apply", "join Bob:mod", "join Cat:friend", "wait 1", Bob + "/Contents/Main", "tree VRCPlayer[Remote] Cat",
-                "click Reset", "wait 1", Bob + "/Contents/Main/Text Container",
+                "show", "slide Known User Blue: 1", "click Known User Apply", "join Bob:known", "join Cat:friend", "wait 1", Bob + "/Contents/Main", "tree VRCPlayer[Remote] Cat",
+                "click Known User Reset", "wait 1", Bob + "/Contents/Main/Text Container",
                 "select Cat", "click Mute", "wait 1", "tree VRCPlayer[Remote] Cat/Player Nameplate/Canvas/Nameplate/Contents/Main/Text Container"));
             string page = HostSession.After(output, "show");
             Assert.Contains("slider: Moderator | ", page);
             Assert.Contains("Red: 255 | Green: 0 | Blue: 255", page);
             string chosen = HostSession.After(output, Bob + "/Contents/Main");
-            Assert.Contains("Background ImageThreeSlice #0000FF", chosen);
-            Assert.Contains("Name TextMeshProUGUI \"Bob\" #0000FF", chosen);
+            Assert.Contains("Background ImageThreeSlice #FF7AFF", chosen);
+            Assert.Contains("Name TextMeshProUGUI \"Bob\" #FF7AFF", chosen);
             Assert.Contains("Background ImageThreeSlice #FFA300", HostSession.After(output, "tree VRCPlayer[Remote] Cat"));
-            Assert.Contains("Name TextMeshProUGUI \"Bob\" #FF00FF", HostSession.After(output, Bob + "/Contents/Main/Text Container"));
+            Assert.Contains("Name TextMeshProUGUI \"Bob\" #FF7A42", HostSession.After(output, Bob + "/Contents/Main/Text Container"));
             Assert.Contains("Name TextMeshProUGUI \"Cat\" #808080", HostSession.After(output, "tree VRCPlayer[Remote] Cat/Player Nameplate/Canvas/Nameplate/Contents/Main/Text Container"));
         }
 
@@ -167,7 +167,7 @@ namespace App.Tests
         public void CursorShowsChosenFrameAndColour()
         {
             string output = new HostSession().Run(Cmds(Toggles(4), "click Cursor Animation ON", "wait 1", Reticle,
-                "click Back", "click Settings", "click Next page", "wait 1", "slide Cursor Frame 2", "slide Cursor Color 0.5", "click Apply", "wait 1", Reticle,
+                "click Back", "click Settings", "click Next page", "wait 1", "slide Cursor Frame 2", "slide Cursor Color Red: 0.5", "click Cursor Color Apply", "wait 1", Reticle,
                 "click Back", "click Toggles", Enumerable.Repeat("click Next page", 3), "click Cursor Animation OFF", "wait 1", Reticle));
             string[] trees = output.Split("> " + Reticle + "\n").Skip(1).ToArray();
             Assert.StartsWith("Reticle Image #00FFFF sprite Reticle size 50x55", trees[0]);
