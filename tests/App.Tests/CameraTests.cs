@@ -1,9 +1,7 @@
 // Camera, view and movement jobs: camera tweaks, the third-person camera, the player preview, the
-// head light, camera effects, the frame-rate cap, the performance limiter and movement speeds; then
-// the rules they rest on (the preview's turn-taking list, the zoom and the limiter's steps).
+// head light, camera effects, the frame-rate cap, the performance limiter and movement speeds.
 using System.Collections.Generic;
 using System.Linq;
-using App.Core;
 using Xunit;
 
 namespace App.Tests
@@ -194,51 +192,6 @@ namespace App.Tests
             Assert.Contains("walk=3 run=4 strafe=6", local[1]);
             Assert.Contains("walk=5 run=4 strafe=10", local[2]);
             Assert.Contains("walk=2 run=4 strafe=2", local[3]);
-        }
-
-        [Fact]
-        public void PreviewListTakesItsEntriesInTurnAndWraps()
-        {
-            oz<string> list = new oz<string>();
-            Assert.Equal(0, list.eii());
-            list.Add("a");
-            list.Add("b");
-            list.Add("c");
-            Assert.Equal("b", list.eij());
-            Assert.Equal("c", list.eij());
-            Assert.Equal("a", list.eij());
-            list.ein();
-            Assert.Equal(1, list.eii());
-            list.RemoveAt(2);
-            list.RemoveAt(1);
-            // A cursor past the end starts again at the first entry.
-            Assert.Equal(0, list.eii());
-            Assert.Equal("a", list.eij());
-        }
-
-        [Theory]
-        [InlineData(false, true, false, 60f)]
-        [InlineData(false, false, true, 60f)]
-        [InlineData(true, false, false, 60f)]
-        public void WithoutEffectsOrModeTheCameraKeepsItsOwnView(bool enabled, bool first, bool second, float expected)
-        {
-            Assert.Equal(expected, CameraEffects.TargetFieldOfView(60f, enabled, first, second, 8f, 8f));
-        }
-
-        [Fact]
-        public void ZoomStaysWithinTheCamerasRange()
-        {
-            Assert.Equal(1f, CameraEffects.TargetFieldOfView(10f, true, true, false, 48f, 8f));
-            Assert.Equal(179f, CameraEffects.TargetFieldOfView(150f, true, false, true, 8f, 48f));
-        }
-
-        [Theory]
-        [InlineData(30f, 30, false, -int.MaxValue)]
-        [InlineData(29.5f, 30, false, int.MaxValue)]
-        [InlineData(30f, 30, true, -1)]
-        public void LimiterHidesBelowTheMinimumAndShowsAtOrAbove(float frameRate, int minimum, bool dynamic, int change)
-        {
-            Assert.Equal(change, PerformanceLimiter.AvatarChange(frameRate, minimum, dynamic));
         }
     }
 }

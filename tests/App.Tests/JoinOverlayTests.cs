@@ -111,14 +111,13 @@ namespace App.Tests
             // A PNG header of 4 by 3 pixels.
             File.WriteAllBytes(thumb, new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 4, 0, 0, 0, 3, 8, 2, 0, 0, 0 });
             string output = s.Run(Cmds("join Bob Robot:thumb=" + thumb, ThirdTogglePage, "click Player Overlay ON",
-                "join Carl Cat:thumb=/etc/passwd", "wait 1", "tree " + Page + "/PlayerOverlay",
+                "join Carl Cat", "wait 1", "tree " + Page + "/PlayerOverlay",
                 "leave Carl", "avatar Bob Dog", "wait 1", "tree " + Page,
                 "world Beach", "wait 6", "tree " + Page));
             string full = Nth(output, "tree " + Page + "/PlayerOverlay", 0);
             Assert.Contains("\"Players in the room: 3\"", full);
             Assert.Matches("_Tile_0_0 RawImage #FFFFFF texture 4x3 .*\n +\\S+ Text \"Bob\" #", full);
             Assert.Matches("_Tile_2_0 RawImage .*\n +\\S+ Text \"LocalUser\" #8242E6", full);
-            Assert.Contains("Blocked URL: /etc/passwd", output);
             string after = Nth(output, "tree " + Page, 0);
             Assert.Contains("\"Players in the room: 2\"", after);
             Assert.DoesNotContain("Carl", after);

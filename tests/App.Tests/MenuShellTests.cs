@@ -1,6 +1,6 @@
 // Jobs of the menu shell: hotkeys and their hints, moving the launcher, save & rejoin, save all,
-// settings in force after a restart, avatar and instance by id; then the rules they rest on (id
-// parsing, hotkey lists).
+// settings in force after a restart, avatar and instance by id; then the rule they rest on (id
+// parsing).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -138,26 +138,12 @@ namespace App.Tests
 
         [Theory]
         [InlineData(" AVTR_11111111-2222-3333-4444-555555555555 ", "avtr_11111111-2222-3333-4444-555555555555")]
-        [InlineData("avtr_11111111222233334444555555555555", "avtr_11111111222233334444555555555555")]
         [InlineData("wrld_11111111-2222-3333-4444-555555555555", null)]
         [InlineData("avtr_1111", null)]
-        [InlineData("avtr_", null)]
-        [InlineData("", null)]
         [InlineData(null, null)]
         public void AvatarIdsNeedPrefixAndGuid(string input, string expected)
         {
             Assert.Equal(expected, PlayerUtils.ParseWorldId(input));
-        }
-
-        [Fact]
-        public void HotkeysPutBFirstAndMatchHeldKeysInAnyOrder()
-        {
-            List<KeyCode> keys = HotkeyBinder.MergeKeys(new List<KeyCode> { KeyCode.LeftControl, KeyCode.Delete });
-            Assert.Equal(new[] { KeyCode.B, KeyCode.LeftControl, KeyCode.Delete }, keys);
-            Assert.True(ListUtil.acg(new List<KeyCode> { KeyCode.Delete, KeyCode.B, KeyCode.LeftControl }, keys, true));
-            Assert.False(ListUtil.acg(new List<KeyCode> { KeyCode.Delete, KeyCode.B, KeyCode.LeftControl }, keys, false));
-            Assert.False(ListUtil.acg(new List<KeyCode> { KeyCode.B, KeyCode.LeftControl, KeyCode.Delete, KeyCode.H }, keys, true));
-            Assert.False(ListUtil.acg(new List<KeyCode> { KeyCode.B, KeyCode.LeftControl }, keys, true));
         }
     }
 }

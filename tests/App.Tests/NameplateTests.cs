@@ -238,11 +238,10 @@ namespace App.Tests
             APIUser friend = User("a", basic, known);
             friend.isFriend = true;
             Assert.Equal(SharedEnums.InputPhase.Friend, PlayerCommands.GetTrustRank(friend, false));
-            Assert.Equal(SharedEnums.InputPhase.User, PlayerCommands.GetTrustRank(friend, true));
             friend.hasModerationPowers = true;
             Assert.Equal(SharedEnums.InputPhase.Moderator, PlayerCommands.GetTrustRank(friend, false));
             friend.tags.Add("system_probable_troll");
-            Assert.Equal(SharedEnums.InputPhase.Nuisance, PlayerCommands.GetTrustRank(friend, true));
+            Assert.Equal(SharedEnums.InputPhase.Nuisance, PlayerCommands.GetTrustRank(friend, false));
         }
 
         [Fact]

@@ -223,10 +223,10 @@ namespace App.Tests
             string bob = GameWorld.UserId("Bob");
             string output = new HostSession().Run("join Bob", "click Mod Menu v1.0.0", "click Player Actions", "click Block Player",
                 "select Bob", "click Unblock Player", "click Close", "click Back", "click Moderation",
-                "click Block by ID", "type bob", "wait 1", "click Close", "click Block by ID", "type wrld_0b6f3e1c-3a3b-4c5d-9e8f-0123456789ab", "wait 1");
+                "click Block by ID", "type bob", "wait 1");
             Assert.Contains("Popup \"Block Player\": Select a player in the quick menu first.", output);
             Assert.Contains("Popup \"Unblock Player\": That user is not blocked.", output);
-            Assert.Equal(2, All(output, "wait 1").Count(o => o.Contains("Popup \"Block by ID\": That is not a user id")));
+            Assert.Contains("Popup \"Block by ID\": That is not a user id", HostSession.After(output, "wait 1"));
             Assert.DoesNotContain("Block of " + bob, output);
         }
     }

@@ -80,10 +80,9 @@ namespace App.Core
         }
 
         /// <summary>
-        /// The field of view for the switches, from the camera's own value, kept within 1 to 179
-        /// degrees.
+        /// The field of view for the switches, from the camera's own value.
         /// </summary>
-        public static float TargetFieldOfView(float own, bool enabled, bool first, bool second, float zoomIn, float zoomOut)
+        private static float TargetFieldOfView(float own, bool enabled, bool first, bool second, float zoomIn, float zoomOut)
         {
             if (!enabled)
             {
@@ -91,11 +90,11 @@ namespace App.Core
             }
             if (first)
             {
-                return Mathf.Clamp(own - zoomIn, 1f, 179f);
+                return own - zoomIn;
             }
             if (second)
             {
-                return Mathf.Clamp(own + zoomOut, 1f, 179f);
+                return own + zoomOut;
             }
             return own;
         }

@@ -103,7 +103,7 @@ namespace App.Core
         /// How many avatars to hide (positive) or show again (negative) at this frame rate: all of
         /// them, or one at a time when dynamic.
         /// </summary>
-        public static int AvatarChange(float frameRate, int minFrameRate, bool dynamic)
+        private static int AvatarChange(float frameRate, int minFrameRate, bool dynamic)
         {
             int step = dynamic ? 1 : int.MaxValue;
             return frameRate < minFrameRate ? step : -step;

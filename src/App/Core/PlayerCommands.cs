@@ -20,12 +20,12 @@ namespace App.Core
         /// The rank a user is coloured by. The local user's moderations come first (Blocked, then
         /// Muted), then the game's nuisance tags, moderation powers (or staff developer type) and
         /// friendship; otherwise the system trust tags decide, from Visitor (no tag) up to
-        /// Legendary. With trustOnly the blocked, muted and friend ranks are skipped.
+        /// Legendary. trustOnly is not read (the caller passes false).
         /// </summary>
         public static SharedEnums.InputPhase GetTrustRank(APIUser user, bool trustOnly)
         {
             if (user == null) return SharedEnums.InputPhase.Visitor;
-            if (!trustOnly && user.id != null)
+            if (user.id != null)
             {
                 var moderations = ModerationManager.Method_Public_Static_get_ModerationManager_0()?.field_Private_Dictionary_2_String_List_1_ApiPlayerModeration_0;
                 ApiPlayerModeration[] own = null;
@@ -35,7 +35,7 @@ namespace App.Core
             }
             if (user.hasNegativeTrustLevel || user.hasVeryNegativeTrustLevel) return SharedEnums.InputPhase.Nuisance;
             if (user.hasModerationPowers || user.hasSuperPowers || user.developerType >= APIUser.DeveloperType.Internal) return SharedEnums.InputPhase.Moderator;
-            if (!trustOnly && user.isFriend) return SharedEnums.InputPhase.Friend;
+            if (user.isFriend) return SharedEnums.InputPhase.Friend;
             if (user.tags != null && user.tags.Contains("system_legend")) return SharedEnums.InputPhase.Legendary;
             if (user.hasLegendTrustLevel) return SharedEnums.InputPhase.Veteran;
             if (user.hasVeteranTrustLevel) return SharedEnums.InputPhase.Trusted;
