@@ -91,8 +91,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        /// <summary>The encoded image last loaded into it (ImageConversion.LoadImage).</summary>
-        internal byte[] imageData;
     }
 
     public class RenderTexture : Texture

@@ -24,9 +24,6 @@ namespace UnhollowerBaseLib
             if (this is T t) return t;
             throw new InvalidCastException("Can't cast object of type " + GetType().Name + " to type " + typeof(T).Name);
         }
-
-        /// <summary>Returns this object as T, or null when it is not a T.</summary>
-        public T TryCast<T>() where T : Il2CppObjectBase => this as T;
     }
 
     /// <summary>An Il2Cpp array: fixed length, indexable, enumerable.</summary>
@@ -47,20 +44,6 @@ namespace UnhollowerBaseLib
         public Il2CppReferenceArray(long size) : base(new T[size]) { }
         public Il2CppReferenceArray(T[] items) : base((T[])items.Clone()) { }
         public static implicit operator Il2CppReferenceArray<T>(T[] items) => items == null ? null : new Il2CppReferenceArray<T>(items);
-    }
-
-    public class Il2CppStructArray<T> : Il2CppArrayBase<T> where T : unmanaged
-    {
-        public Il2CppStructArray(long size) : base(new T[size]) { }
-        public Il2CppStructArray(T[] items) : base((T[])items.Clone()) { }
-        public static implicit operator Il2CppStructArray<T>(T[] items) => items == null ? null : new Il2CppStructArray<T>(items);
-    }
-
-    public class Il2CppStringArray : Il2CppArrayBase<string>
-    {
-        public Il2CppStringArray(long size) : base(new string[size]) { }
-        public Il2CppStringArray(string[] items) : base((string[])items.Clone()) { }
-        public static implicit operator Il2CppStringArray(string[] items) => items == null ? null : new Il2CppStringArray(items);
     }
 }
 

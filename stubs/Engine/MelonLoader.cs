@@ -49,7 +49,7 @@ namespace MelonLoader
         public virtual void OnApplicationQuit() { }
     }
 
-    /// <summary>Writes each message as one line on standard output (warnings and errors tagged).</summary>
+    /// <summary>Writes each message as one line on standard output (errors tagged).</summary>
     public static class MelonLogger
     {
         private static readonly object sync = new object();
@@ -61,7 +61,6 @@ namespace MelonLoader
 
         public static void Msg(string txt) => Write(txt);
         public static void Msg(ConsoleColor color, string txt) => Write(txt);
-        public static void Warning(string txt) => Write("[Warning] " + txt);
         public static void Error(string txt) => Write("[Error] " + txt);
     }
 

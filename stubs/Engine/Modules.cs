@@ -28,8 +28,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Destroys every root object not kept by DontDestroyOnLoad, then makes a new active scene.</summary>
         internal static Scene Load(string name, int buildIndex)
         {
-            GameObject[] doomed;
-            lock (Object.Sync) doomed = Transform.roots.Select(t => t.gameObject).Where(g => !g.dontDestroyOnLoad).ToArray();
+            GameObject[] doomed = Transform.roots.Select(t => t.gameObject).Where(g => !g.dontDestroyOnLoad).ToArray();
             foreach (var go in doomed) Object.Destroy(go);
             active = new Scene(name, buildIndex, ++lastHandle);
             return active;

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's object model: Object (with Unity's "destroyed == null" semantics and a
 // registry of live objects), GameObject, Component, Behaviour, MonoBehaviour, Transform and
-// RectTransform (the real engine is not available here). One lock (Object.Sync) guards the
-// hierarchy and the registry, because the mod searches it from worker threads.
+// RectTransform (the real engine is not available here). Only the game's thread uses them, so
+// nothing is locked.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ namespace UnityEngine
 {
     public class Object : Il2CppSystem.Object
     {
-        internal static readonly object Sync = new object();
         private static int lastInstanceId;
         private static readonly SortedDictionary<int, Object> live = new SortedDictionary<int, Object>();
 
@@ -33,13 +32,13 @@ namespace UnityEngine
         public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        internal static void Register(Object o) { lock (Sync) live[o.instanceId] = o; }
-        internal static void Unregister(Object o) { lock (Sync) live.Remove(o.instanceId); }
+        internal static void Register(Object o) { live[o.instanceId] = o; }
+        internal static void Unregister(Object o) { live.Remove(o.instanceId); }
 
         /// <summary>Every live object that is a <paramref name="type"/>, in creation order.</summary>
         internal static List<Object> LiveObjects(Type type)
         {
-            lock (Sync) return live.Values.Where(o => type.IsInstanceOfType(o)).ToList();
+            return live.Values.Where(o => type.IsInstanceOfType(o)).ToList();
         }
 
         private static bool IsAlive(Object o) => !o.destroyed;
@@ -88,65 +87,62 @@ namespace UnityEngine
                 asset.name = original.name + "(Clone)";
                 return (T)asset;
             }
-            lock (Sync)
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+            var gameObjects = new List<GameObject>();
+            Collect(source, gameObjects);
+            foreach (var go in gameObjects)
             {
-                var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-                var gameObjects = new List<GameObject>();
-                Collect(source, gameObjects);
-                foreach (var go in gameObjects)
+                var copy = (GameObject)go.CloneObject();
+                copy.components = new List<Component>();
+                copy.dontDestroyOnLoad = false;
+                map[go] = copy;
+                foreach (var c in go.components)
                 {
-                    var copy = (GameObject)go.CloneObject();
-                    copy.components = new List<Component>();
-                    copy.dontDestroyOnLoad = false;
-                    map[go] = copy;
-                    foreach (var c in go.components)
-                    {
-                        var cc = (Component)c.CloneObject();
-                        map[c] = cc;
-                        copy.components.Add(cc);
-                    }
+                    var cc = (Component)c.CloneObject();
+                    map[c] = cc;
+                    copy.components.Add(cc);
                 }
-                Func<object, object> remap = null;
-                remap = value => RemapValue(value, map, remap);
-                foreach (var pair in map.ToList())
-                {
-                    if (pair.Value is Component component)
-                    {
-                        component.attachedTo = (GameObject)map[((Component)pair.Key).attachedTo];
-                        if (component is Transform t)
-                        {
-                            var old = (Transform)pair.Key;
-                            t.parentTransform = old.parentTransform != null && map.TryGetValue(old.parentTransform, out var p) ? (Transform)p : null;
-                            t.children = old.children.Select(ch => (Transform)map[ch]).ToList();
-                        }
-                        foreach (var field in CopiedFields(component.GetType()))
-                            field.SetValue(component, remap(field.GetValue(component)));
-                        Register(component);
-                    }
-                }
-                var root = (GameObject)map[source];
-                root.name = source.name + "(Clone)";
-                var rootTransform = root.transform;
-                var from = source.transform;
-                Vector3 worldPosition = position ?? from.position;
-                Quaternion worldRotation = rotation ?? from.rotation;
-                Vector3 worldScale = from.lossyScale;
-                rootTransform.parentTransform = null;
-                rootTransform.Attach(parent);
-                if (worldSpace)
-                {
-                    rootTransform.position = worldPosition;
-                    rootTransform.rotation = worldRotation;
-                    rootTransform.lossyScaleSet(worldScale);
-                }
-                else if (position.HasValue)
-                {
-                    rootTransform.localPosition = position.Value;
-                    rootTransform.localRotation = rotation.Value;
-                }
-                if (original is GameObject) return (T)(Object)root;
-                return (T)map[original];
             }
+            Func<object, object> remap = null;
+            remap = value => RemapValue(value, map, remap);
+            foreach (var pair in map.ToList())
+            {
+                if (pair.Value is Component component)
+                {
+                    component.attachedTo = (GameObject)map[((Component)pair.Key).attachedTo];
+                    if (component is Transform t)
+                    {
+                        var old = (Transform)pair.Key;
+                        t.parentTransform = old.parentTransform != null && map.TryGetValue(old.parentTransform, out var p) ? (Transform)p : null;
+                        t.children = old.children.Select(ch => (Transform)map[ch]).ToList();
+                    }
+                    foreach (var field in CopiedFields(component.GetType()))
+                        field.SetValue(component, remap(field.GetValue(component)));
+                    Register(component);
+                }
+            }
+            var root = (GameObject)map[source];
+            root.name = source.name + "(Clone)";
+            var rootTransform = root.transform;
+            var from = source.transform;
+            Vector3 worldPosition = position ?? from.position;
+            Quaternion worldRotation = rotation ?? from.rotation;
+            Vector3 worldScale = from.lossyScale;
+            rootTransform.parentTransform = null;
+            rootTransform.Attach(parent);
+            if (worldSpace)
+            {
+                rootTransform.position = worldPosition;
+                rootTransform.rotation = worldRotation;
+                rootTransform.lossyScaleSet(worldScale);
+            }
+            else if (position.HasValue)
+            {
+                rootTransform.localPosition = position.Value;
+                rootTransform.localRotation = rotation.Value;
+            }
+            if (original is GameObject) return (T)(Object)root;
+            return (T)map[original];
         }
 
         private static void Collect(GameObject go, List<GameObject> into)
@@ -212,34 +208,31 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if ((object)obj == null || obj.destroyed) return;
-            lock (Sync)
+            switch (obj)
             {
-                switch (obj)
-                {
-                    case GameObject go:
-                        go.transform.Detach();
-                        var all = new List<GameObject>();
-                        Collect(go, all);
-                        foreach (var g in all)
-                        {
-                            foreach (var c in g.components) { c.destroyed = true; Unregister(c); }
-                            g.destroyed = true;
-                            Unregister(g);
-                        }
-                        break;
-                    case Transform _:
-                        // Unity refuses: "Destroying the transform component is not permitted."
-                        return;
-                    case Component component:
-                        component.attachedTo?.components.Remove(component);
-                        component.destroyed = true;
-                        Unregister(component);
-                        break;
-                    default:
-                        obj.destroyed = true;
-                        Unregister(obj);
-                        break;
-                }
+                case GameObject go:
+                    go.transform.Detach();
+                    var all = new List<GameObject>();
+                    Collect(go, all);
+                    foreach (var g in all)
+                    {
+                        foreach (var c in g.components) { c.destroyed = true; Unregister(c); }
+                        g.destroyed = true;
+                        Unregister(g);
+                    }
+                    break;
+                case Transform _:
+                    // Unity refuses: "Destroying the transform component is not permitted."
+                    return;
+                case Component component:
+                    component.attachedTo?.components.Remove(component);
+                    component.destroyed = true;
+                    Unregister(component);
+                    break;
+                default:
+                    obj.destroyed = true;
+                    Unregister(obj);
+                    break;
             }
         }
 
@@ -252,7 +245,7 @@ namespace UnityEngine
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
             if (go == null) return;
-            lock (Sync) go.transform.root.gameObject.dontDestroyOnLoad = true;
+            go.transform.root.gameObject.dontDestroyOnLoad = true;
         }
     }
 
@@ -269,11 +262,8 @@ namespace UnityEngine
         {
             this.name = name;
             var t = new RectTransform();
-            lock (Sync)
-            {
-                Attach(t);
-                t.Attach(null);
-            }
+            Attach(t);
+            t.Attach(null);
         }
 
         private void Attach(Component component)
@@ -283,7 +273,7 @@ namespace UnityEngine
             Register(component);
         }
 
-        public Transform transform { get { lock (Sync) return (Transform)components[0]; } }
+        public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject => this;
 
         public bool activeSelf => activeSelfFlag;
@@ -291,12 +281,9 @@ namespace UnityEngine
         {
             get
             {
-                lock (Sync)
-                {
-                    for (var t = transform; t != null; t = t.parentTransform)
-                        if (!t.attachedTo.activeSelfFlag) return false;
-                    return true;
-                }
+                for (var t = transform; t != null; t = t.parentTransform)
+                    if (!t.attachedTo.activeSelfFlag) return false;
+                return true;
             }
         }
         /// <summary>Obsolete Unity property: reads activeInHierarchy, writes SetActive.</summary>
@@ -305,12 +292,9 @@ namespace UnityEngine
 
         public void SetActiveRecursively(bool state)
         {
-            lock (Sync)
-            {
-                var all = new List<GameObject>();
-                Collect(this, all);
-                foreach (var go in all) go.activeSelfFlag = state;
-            }
+            var all = new List<GameObject>();
+            Collect(this, all);
+            foreach (var go in all) go.activeSelfFlag = state;
         }
 
         private static void Collect(GameObject go, List<GameObject> into)
@@ -323,7 +307,7 @@ namespace UnityEngine
         {
             get
             {
-                lock (Sync) return transform.root.gameObject.dontDestroyOnLoad ? SceneManager.DontDestroyOnLoadScene : SceneManager.GetActiveScene();
+                return transform.root.gameObject.dontDestroyOnLoad ? SceneManager.DontDestroyOnLoadScene : SceneManager.GetActiveScene();
             }
         }
 
@@ -331,33 +315,32 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(typeof(T))) return transform as T;
             var component = (T)Activator.CreateInstance(typeof(T), true);
-            lock (Sync) Attach(component);
+            Attach(component);
             return component;
         }
 
         public T GetComponent<T>()
         {
-            lock (Sync)
-                foreach (var c in components)
-                    if (c is T t) return t;
+            foreach (var c in components)
+                if (c is T t) return t;
             return default;
         }
 
         public Component GetComponent(Il2CppSystem.Type type)
         {
-            lock (Sync) return components.FirstOrDefault(c => type.Managed.IsInstanceOfType(c));
+            return components.FirstOrDefault(c => type.Managed.IsInstanceOfType(c));
         }
 
         public T[] GetComponents<T>()
         {
-            lock (Sync) return components.OfType<T>().ToArray();
+            return components.OfType<T>().ToArray();
         }
 
         /// <summary>Self first, then the children depth-first in sibling order; inactive objects are searched too.</summary>
         internal List<Component> ComponentsInChildren()
         {
             var all = new List<Component>();
-            lock (Sync) Walk(this, all);
+            Walk(this, all);
             return all;
         }
 
@@ -381,27 +364,24 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             if (name == null) return null;
-            lock (Sync)
+            var roots = Transform.roots.ToList();
+            if (name.Contains('/'))
             {
-                var roots = Transform.roots.ToList();
-                if (name.Contains('/'))
-                {
-                    var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                    foreach (var root in roots)
-                    {
-                        if (root.attachedTo.name != parts[0]) continue;
-                        var found = parts.Length == 1 ? root : root.Find(parts[1]);
-                        if (found != null) return found.gameObject;
-                    }
-                    return null;
-                }
+                var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
                 foreach (var root in roots)
                 {
-                    var found = FindActive(root, name);
-                    if (found != null) return found;
+                    if (root.attachedTo.name != parts[0]) continue;
+                    var found = parts.Length == 1 ? root : root.Find(parts[1]);
+                    if (found != null) return found.gameObject;
                 }
                 return null;
             }
+            foreach (var root in roots)
+            {
+                var found = FindActive(root, name);
+                if (found != null) return found;
+            }
+            return null;
         }
 
         private static GameObject FindActive(Transform t, string name)
@@ -472,7 +452,7 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        /// <summary>Root transforms in creation order (guarded by Object.Sync).</summary>
+        /// <summary>Root transforms in creation order.</summary>
         internal static readonly List<Transform> roots = new List<Transform>();
 
         internal Transform parentTransform;
@@ -504,48 +484,39 @@ namespace UnityEngine
         {
             get
             {
-                lock (Sync)
-                {
-                    var t = this;
-                    while (t.parentTransform != null) t = t.parentTransform;
-                    return t;
-                }
+                var t = this;
+                while (t.parentTransform != null) t = t.parentTransform;
+                return t;
             }
         }
 
-        public int childCount { get { lock (Sync) return children.Count; } }
-        public Transform GetChild(int index) { lock (Sync) return children[index]; }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
 
         public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            lock (Sync)
+            for (var t = p; t != null; t = t.parentTransform)
+                if (t == this) return; // would make a cycle; Unity refuses too
+            var position = this.position;
+            var rotation = this.rotation;
+            var scale = lossyScale;
+            Detach();
+            Attach(p);
+            if (worldPositionStays)
             {
-                for (var t = p; t != null; t = t.parentTransform)
-                    if (t == this) return; // would make a cycle; Unity refuses too
-                var position = this.position;
-                var rotation = this.rotation;
-                var scale = lossyScale;
-                Detach();
-                Attach(p);
-                if (worldPositionStays)
-                {
-                    this.position = position;
-                    this.rotation = rotation;
-                    lossyScaleSet(scale);
-                }
+                this.position = position;
+                this.rotation = rotation;
+                lossyScaleSet(scale);
             }
         }
 
         public void SetSiblingIndex(int index)
         {
-            lock (Sync)
-            {
-                var list = parentTransform != null ? parentTransform.children : roots;
-                list.Remove(this);
-                list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-            }
+            var list = parentTransform != null ? parentTransform.children : roots;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
 
 
@@ -553,17 +524,14 @@ namespace UnityEngine
         public Transform Find(string n)
         {
             if (n == null) return null;
-            lock (Sync)
+            var current = this;
+            foreach (var part in n.Split('/'))
             {
-                var current = this;
-                foreach (var part in n.Split('/'))
-                {
-                    if (part.Length == 0) continue;
-                    current = current.children.FirstOrDefault(c => c.attachedTo.name == part);
-                    if (current == null) return null;
-                }
-                return current;
+                if (part.Length == 0) continue;
+                current = current.children.FirstOrDefault(c => c.attachedTo.name == part);
+                if (current == null) return null;
             }
+            return current;
         }
 
         public Transform FindChild(string n) => Find(n);
@@ -571,9 +539,7 @@ namespace UnityEngine
         /// <summary>Enumerates a snapshot of the children, so they may be destroyed meanwhile.</summary>
         public IEnumerator GetEnumerator()
         {
-            Transform[] snapshot;
-            lock (Sync) snapshot = children.ToArray();
-            return snapshot.GetEnumerator();
+            return children.ToArray().GetEnumerator();
         }
 
         public Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
@@ -586,21 +552,21 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { lock (Sync) return parentTransform == null ? localPositionValue : parentTransform.TransformPoint(localPositionValue); }
-            set { lock (Sync) localPositionValue = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+            get { return parentTransform == null ? localPositionValue : parentTransform.TransformPoint(localPositionValue); }
+            set { localPositionValue = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { lock (Sync) return parentTransform == null ? localRotationValue : parentTransform.rotation * localRotationValue; }
-            set { lock (Sync) localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * Quaternion.Normalize(value); }
+            get { return parentTransform == null ? localRotationValue : parentTransform.rotation * localRotationValue; }
+            set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * Quaternion.Normalize(value); }
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         public Vector3 lossyScale
         {
-            get { lock (Sync) return parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue); }
+            get { return parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue); }
         }
 
         internal void lossyScaleSet(Vector3 world)

@@ -63,11 +63,9 @@ namespace UnityEngine
         /// <summary>Stand-in only: set by Quit instead of ending the process.</summary>
         public static bool QuitRequested { get; internal set; }
         public static void Quit() => QuitRequested = true;
-        public static void Quit(int exitCode) => QuitRequested = true;
 
-        /// <summary>Stand-in only: the URLs passed to OpenURL, in order (no browser is opened; the URL is printed).</summary>
-        public static List<string> OpenedUrls { get; } = new List<string>();
-        public static void OpenURL(string url) { lock (OpenedUrls) OpenedUrls.Add(url); Console.WriteLine("[Browser] " + url); }
+        /// <summary>Stand-in only: no browser is opened; the URL is printed.</summary>
+        public static void OpenURL(string url) => Console.WriteLine("[Browser] " + url);
     }
 
     public static class QualitySettings
@@ -109,18 +107,18 @@ namespace UnityEngine
     public static class ImageConversion
     {
         /// <summary>
-        /// Reads a PNG or JPEG's size into the texture and keeps the bytes. Other data fails: the
-        /// texture becomes 8x8 (Unity's placeholder) and false is returned.
+        /// Reads a PNG or JPEG's size into the texture. Other data fails: the texture becomes 8x8
+        /// (Unity's placeholder) and false is returned.
         /// </summary>
         public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable = false)
         {
             if (tex == null || data == null) return false;
             if (TryReadSize(data, out var w, out var h))
             {
-                tex.width = w; tex.height = h; tex.imageData = (byte[])data.Clone();
+                tex.width = w; tex.height = h;
                 return true;
             }
-            tex.width = 8; tex.height = 8; tex.imageData = null;
+            tex.width = 8; tex.height = 8;
             return false;
         }
 

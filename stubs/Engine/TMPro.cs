@@ -30,8 +30,7 @@ namespace TMPro
 
     public class TMP_FontAsset : UnityEngine.Object
     {
-        public Font sourceFontFile { get; private set; }
-        public static TMP_FontAsset CreateFontAsset(Font font) => new TMP_FontAsset { sourceFontFile = font, name = font != null ? font.name + " SDF" : "" };
+        public static TMP_FontAsset CreateFontAsset(Font font) => new TMP_FontAsset { name = font != null ? font.name + " SDF" : "" };
     }
 
     public abstract class TMP_Text : UnityEngine.UI.MaskableGraphic

@@ -77,9 +77,7 @@ namespace VRC.Core
         public enum ModerationType { None = 0, Block = 1, Mute = 2, Unmute = 3, HideAvatar = 4, ShowAvatar = 5 }
 
         public ModerationType moderationType { get; set; }
-        public string sourceUserId { get; set; }
         public string targetUserId { get; set; }
-        public string targetDisplayName { get; set; }
     }
 
     public static class API

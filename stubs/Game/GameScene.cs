@@ -1,7 +1,7 @@
 // Stand-in for VRChat's user interface scene (the game is not available here): "UserInterface" with
-// the quick menu, the big menu's screens, the popups and the HUD, laid out as /work/plan/scene.md
-// names them, so the mod finds the templates it clones. Game buttons do the game's small jobs
-// (change avatar, block, mute, close a popup).
+// the quick menu, the big menu's screens, the popups and the HUD, laid out so the mod finds the
+// templates it clones. Game buttons do the game's small jobs (change avatar, block, mute, close a
+// popup).
 using UnityEngine;
 using UnityEngine.UI;
 

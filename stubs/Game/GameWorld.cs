@@ -36,9 +36,6 @@ namespace StandIn.Game
         /// <summary>Where the game's own messages go (standard output by default).</summary>
         public static Action<string> Log = line => Console.Out.WriteLine("[VRChat] " + line);
 
-        /// <summary>Every avatar reload asked for ("all" or a user id), oldest first.</summary>
-        public static readonly List<string> ReloadRequests = new List<string>();
-
         private static readonly Dictionary<string, (ApiAvatar api, AvatarSpec spec)> avatars = new Dictionary<string, (ApiAvatar, AvatarSpec)>();
         private static readonly Dictionary<string, (ApiWorld api, WorldSpec spec)> worlds = new Dictionary<string, (ApiWorld, WorldSpec)>();
         private static string pendingLocalAvatar;

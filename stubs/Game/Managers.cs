@@ -97,9 +97,7 @@ public class ModerationManager : MonoBehaviour
         {
             id = "pmod_" + GameWorld.IdFrom("moderation", target.id + type),
             moderationType = type,
-            sourceUserId = APIUser.CurrentUser?.id,
             targetUserId = target.id,
-            targetDisplayName = target.displayName,
         });
         if (list.Count == 0) all.Remove(target.id);
         GameWorld.Log((existing != null ? "Removed " : "Added ") + type + " of " + (target.displayName ?? target.id));

@@ -85,7 +85,6 @@ public class VRCPlayer : MonoBehaviour
     public void Method_Public_Void_Boolean_0(bool flag)
     {
         GameWorld.Log("Reloading all avatars (" + flag + ")");
-        GameWorld.ReloadRequests.Add("all");
         foreach (var player in GameWorld.Players) player._vrcplayer?.Method_Public_get_VRCAvatarManager_0()?.RequestReload();
     }
 
@@ -93,7 +92,6 @@ public class VRCPlayer : MonoBehaviour
     public void ReloadAvatarNetworkedRPC(VRC.Player player)
     {
         GameWorld.Log("Reloading the avatar of " + player?.field_Private_APIUser_0?.displayName);
-        GameWorld.ReloadRequests.Add(player?.field_Private_APIUser_0?.id);
         player?._vrcplayer?.Method_Public_get_VRCAvatarManager_0()?.RequestReload();
     }
 

@@ -76,13 +76,8 @@ namespace VRC.SDKBase
 
 namespace VRC.SDKBase.Validation.Performance.Stats
 {
-    /// <summary>What the pedestal measured on an avatar it shows.</summary>
-    public class AvatarPerformanceStats : Il2CppSystem.Object
-    {
-        public string avatarName;
-        public int polyCount;
-        public int materialCount;
-    }
+    /// <summary>The stats the pedestal reports for an avatar it shows (the mod reads none).</summary>
+    public class AvatarPerformanceStats : Il2CppSystem.Object { }
 }
 
 namespace VRCSDK2

@@ -1,8 +1,8 @@
 // Stand-in for VRChat's menu classes (QuickMenu, VRCUiManager, VRCUiPopupManager, VRCUiPopup,
 // VRCUiCursorManager, VRCUiCursor, PageUserInfo, PageAvatar, SimpleAvatarPedestal, UiAvatarList,
 // UiTooltip, ButtonReaction, ImageThreeSlice) - the game is not available here. They sit on the
-// UI scene's objects; menus and popups keep their open state, popups record what they show, and
-// the input popup keeps its callback until the Host answers it (GameWorld.AnswerInput).
+// UI scene's objects; menus and popups keep their open state, and the input popup keeps its
+// callback until the Host answers it (GameWorld.AnswerInput).
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -86,8 +86,6 @@ public class VRCUiPopupManager : MonoBehaviour
         set => instance = value;
     }
 
-    /// <summary>Stand-in only: every popup shown, as "title: body", oldest first.</summary>
-    public readonly List<string> Shown = new List<string>();
     /// <summary>Title and body of the open popup; null when none is open.</summary>
     public string CurrentTitle { get; private set; }
     public string CurrentBody { get; private set; }
@@ -142,7 +140,6 @@ public class VRCUiPopupManager : MonoBehaviour
         foreach (var open in GetComponentsInChildren<VRCUiPopup>(true)) open.gameObject.SetActive(false);
         CurrentTitle = title ?? "";
         CurrentBody = body ?? "";
-        Shown.Add(CurrentTitle + ": " + CurrentBody);
         GameWorld.Log("Popup \"" + CurrentTitle + "\": " + CurrentBody);
         var popup = transform.Find(child)?.GetComponent<VRCUiPopup>();
         if (popup == null) return null;
@@ -215,14 +212,7 @@ public class SimpleAvatarPedestal : MonoBehaviour
         if (avatar == null) return;
         var preview = AvatarBuilder.Build(GameWorld.SpecOf(avatar), "AvatarPreview");
         preview.transform.SetParent(transform, false);
-        var stats = new AvatarPerformanceStats
-        {
-            avatarName = avatar.name,
-            polyCount = preview.GetComponentsInChildren<MeshFilter>(true).Select(f => f.sharedMesh).Concat(preview.GetComponentsInChildren<SkinnedMeshRenderer>(true).Select(r => r.sharedMesh))
-                .Where(m => m != null).Sum(m => m.triangles.Length / 3),
-            materialCount = preview.GetComponentsInChildren<Renderer>(true).Count(r => r.material != null),
-        };
-        field_Internal_Action_3_String_GameObject_AvatarPerformanceStats_0?.Invoke(avatar.id, preview, stats);
+        field_Internal_Action_3_String_GameObject_AvatarPerformanceStats_0?.Invoke(avatar.id, preview, new AvatarPerformanceStats());
     }
 }
 
