@@ -174,7 +174,7 @@ namespace Localization
         public static string fdv() => "Players in the room: {0}";
         public static string fdw() => "{0}_Tile_{1}_{2}";
         public static string fdx() => " <color=#";
-        public static string fdy() => ">(Friend)</color>";
+        public static string fdy() => ">(Master)</color>";
 
         public static string fen() => "Hotkey (";
         public static string feo() => "Runs: \"";
@@ -975,7 +975,7 @@ namespace Localization
         public static string MirrorsPresetDone() => "{0} for {1} mirror(s)";
         public static string SpawnStationLabel() => "Spawn Station";
         public static string SpawnStationInfo() => "Places a seat station where you stand";
-        public static string StationSpawned() => "Seat station {0} placed at {1}";
+        public static string StationSpawned() => "Seat station placed at {0}";
 
         public static string PlayerActionsTitle() => "Player Actions";
         public static string PlayerActionsInfo() => "Actions on the player selected in the quick menu";

@@ -75,7 +75,7 @@ namespace App.Tests
         {
             string output = new HostSession().Run(
                 "join Bob", "event Bob TeleportPlayer at=3,0,4", "click Mod Menu v1.0.0", "click World Tools", "click Spawn Station");
-            Assert.Matches(@"Seat station Station_\d+ placed at \(3\.0, 0\.0, 4\.0\)", HostSession.After(output, "click Spawn Station"));
+            Assert.Contains("Seat station placed at (3.0, 0.0, 4.0)", HostSession.After(output, "click Spawn Station"));
         }
 
         [Fact]

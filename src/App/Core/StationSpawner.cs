@@ -1,7 +1,6 @@
 /*
  * Creates a new object at the given position and rotation, with station and trigger components and
- * a small box collider. Its name is made distinct by including the current tick count, and the new
- * object is returned to the caller.
+ * a small box collider. Its name is made distinct by including the current tick count.
  */
 using UnityEngine;
 using VRCSDK2;
@@ -10,7 +9,7 @@ namespace App.Core
 {
     public class StationSpawner
     {
-        public static GameObject SpawnStation(Vector3 position, Quaternion rotation)
+        public static void SpawnStation(Vector3 position, Quaternion rotation)
         {
             GameObject station = new GameObject(string.Format(Localization.Strings.evh(), System.DateTime.Now.Ticks));
 
@@ -22,7 +21,6 @@ namespace App.Core
             collider.size = new Vector3(0.5f, 0.1f, 0.4f);
             station.transform.position = position;
             station.transform.rotation = rotation;
-            return station;
         }
     }
 }

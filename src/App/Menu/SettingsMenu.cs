@@ -325,9 +325,6 @@ namespace App.Menu
             // bounds are fixed at 0 to 24 in steps of 0.2, not a multiple of the default, so the
             // default only sets where the slider starts.
             var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsg];
-            // The getter lambda is passed before the description string here, the opposite of
-            // every other AddSlider call in this file. Keep this argument order as it stands, or
-            // move both arguments together, when editing the call.
             a.AddSlider(Strings.ftj(),
                 s => ModuleFour.ue = s, Strings.ftk(), () => ModuleFour.ue,
                 new SliderWidget.SliderSettings
@@ -1464,8 +1461,9 @@ namespace App.Menu
                 a.Refresh(true);
             }, Strings.gcf() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoSeparation, false), SharedEnums.ToggleState.Compact);
 
-            // sm.x and sm.y are written as components of the sm field on the stored entry. This
-            // works in place because the entry is a reference object that holds sm as a field.
+            // SensorSize.x and SensorSize.y are written as components of the SensorSize field on
+            // the stored entry. This works in place because the entry is a reference object that
+            // holds SensorSize as a field.
             // Both axes span 10 to 100 in whole steps of 1.
             a.AddSlider(Strings.gcg(), s =>
                 {
@@ -1503,8 +1501,8 @@ namespace App.Menu
                 a.Refresh(true);
             }, Strings.gcl() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.y, false), SharedEnums.ToggleState.Compact);
 
-            // The sn components span 0 to 0.2 in steps of 0.01, twenty positions each, and unlike
-            // the sm axes they can reach zero.
+            // The LensShift components span 0 to 0.2 in steps of 0.01, twenty positions each, and
+            // unlike the SensorSize axes they can reach zero.
             a.AddSlider(Strings.gcm(), s =>
                 {
                     CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.x = s;
@@ -1574,8 +1572,8 @@ namespace App.Menu
                 a.Refresh(true);
             }, string.Format(Strings.gcv(), CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].GateFit), SharedEnums.ToggleState.Compact);
 
-            // The getter and the default read sw.Value, while the setter assigns the float
-            // directly. The reset copies the whole default value, not just its number.
+            // The getter and the default read TerrainScale.Value, while the setter assigns the
+            // float directly. The reset copies the whole default value, not just its number.
             a.AddSlider(Strings.gcw(), s =>
                 {
                     CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].TerrainScale = s;
@@ -1596,7 +1594,8 @@ namespace App.Menu
 
             // Every toggle on this page follows one shape. The on and off lambdas set one bool on
             // the Main entry and then call ScheduleCameraApply(false), and the third lambda
-            // returns that bool. sp through su come first and so comes last.
+            // returns that bool. UsePhysicalProperties through LayerCullSpherical come first and
+            // OverrideAspect comes last.
             a.AddToggle(Strings.gcz(), () =>
             {
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].UsePhysicalProperties = true;

@@ -45,8 +45,8 @@ namespace App.Menu
                 {
                     return;
                 }
-                GameObject station = StationSpawner.SpawnStation(player.position, player.rotation);
-                ColorUtil.ack(string.Format(Strings.StationSpawned(), station.name, ColorUtil.Vector3Display(station.transform.position)));
+                StationSpawner.SpawnStation(player.position, player.rotation);
+                ColorUtil.ack(string.Format(Strings.StationSpawned(), ColorUtil.Vector3Display(player.position)));
             }, Strings.SpawnStationInfo());
 
             subMenu.FillPage();
