@@ -83,8 +83,8 @@ namespace StandIn.Game
         /// <summary>
         /// Builds "_Application" (kept across worlds) with the game's managers, the tracking space,
         /// its eye camera and Steam trackers, and the UI cursors; then puts the avatar on the avatar
-        /// page's stand and creates the local player, who
-        /// joins the room (and loads the avatar) on the first Update after a world is loaded.
+        /// page's stand and creates the local player, who joins the room (and loads the avatar) on
+        /// the first Update after a world is loaded.
         /// </summary>
         public static VRC.Player Boot(string localUser = "LocalUser:trusted", string avatar = "Robot")
         {
