@@ -727,9 +727,11 @@ namespace Localization
         public static string FontScaleOff() => "Name Labels OFF";
         public static string FontScaleOn() => "Name Labels ON";
 
+        public static string FpsOptimizerInteractables() => "interactables";
         public static string FpsOptimizerMirrors() => "avatar pedestals";
         public static string FpsOptimizerPickups() => "pickups";
         public static string FpsOptimizerStations() => "stations";
+        public static string FpsOptimizerTriggers() => "triggers";
         public static string FpsOptimizerUdon() => "Udon behaviours";
         public static string FpsOptimizerVideo() => "video players";
 

@@ -175,16 +175,26 @@ namespace ExitGames.Client.Photon
 namespace RootMotion.FinalIK
 {
     /// <summary>A solver (not a component, so component searches never return one).</summary>
-    public class IKSolverHeuristic : Il2CppSystem.Object
+    public class IKSolver : Il2CppSystem.Object { }
+
+    public class IKSolverHeuristic : IKSolver
     {
         public int maxIterations = 4;
     }
 
     public class IKSolverAim : IKSolverHeuristic { }
 
-    public class AimIK : MonoBehaviour
+    /// <summary>The IK components, each holding its solver.</summary>
+    public abstract class IK : MonoBehaviour
+    {
+        public abstract IKSolver GetIKSolver();
+    }
+
+    public class AimIK : IK
     {
         public IKSolverAim solver = new IKSolverAim();
+
+        public override IKSolver GetIKSolver() => solver;
     }
 }
 

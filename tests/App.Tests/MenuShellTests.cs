@@ -48,11 +48,11 @@ namespace App.Tests
             string output = new HostSession().Run(Cmds("click Mod Menu v1.0.0", "click Toggles", "tree UserInterface/QuickMenu/ShortcutMenu_5_-1_2_0",
                 Hold("B H E"), "frames 5", "show",
                 "click Next page", "click Next page", "click Key Hints ON", "click Previous page", "click Previous page",
-                "tree UserInterface/QuickMenu/ShortcutMenu_5_-1_2_0/Toggle(4,1)"));
+                "tree UserInterface/QuickMenu/ShortcutMenu_5_-1_2_0/ShortcutMenu_5_-1_2_0_Toggle(4,1)"));
             Assert.Contains("\"Adds a spot light to your avatar's head\\nKeys: B + H + E\"", HostSession.After(output, "tree UserInterface/QuickMenu/ShortcutMenu_5_-1_2_0"));
             Assert.Single(Regex.Matches(output, @"Hotkey \(B \+ H \+ E\)"));
             Assert.Contains("switch [on]: Head Light ON", HostSession.After(output, "frames 5\n> show"));
-            string noHints = HostSession.After(output, "tree UserInterface/QuickMenu/ShortcutMenu_5_-1_2_0/Toggle(4,1)");
+            string noHints = HostSession.After(output, "tree UserInterface/QuickMenu/ShortcutMenu_5_-1_2_0/ShortcutMenu_5_-1_2_0_Toggle(4,1)");
             Assert.Contains("UiTooltip \"Adds a spot light to your avatar's head\"", noHints);
         }
 

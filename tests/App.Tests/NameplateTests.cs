@@ -181,14 +181,14 @@ namespace App.Tests
             const string menu = "tree UserInterface/QuickMenu/ShortcutMenu";
             const string hud = "tree UserInterface/UnscaledUI/HudContent/Hud";
             string output = new HostSession().Run(Cmds("wait 16", "click Mod Menu v1.0.0", Hold("B LeftControl S"), "wait 1", "show", menu, hud,
-                Hold("B LeftControl S"), "wait 1", menu + "/Button(5,-1)", hud + "/LogOverlay"));
+                Hold("B LeftControl S"), "wait 1", menu + "/ShortcutMenu_Button(5,-1)", hud + "/LogOverlay"));
             Assert.Equal(2, output.Split('\n').Count(l => l.Contains("Runs: \"Hides everything the mod draws\"")));
             Assert.DoesNotContain("button: ", HostSession.After(output, "show"));
             Assert.Contains("Button(5,-1) (inactive)", HostSession.After(output, menu));
             string hidden = HostSession.After(output, hud);
             Assert.Contains("LogOverlay (inactive)", hidden);
             Assert.Contains("ClockTop (inactive)", hidden);
-            Assert.Contains("Button(5,-1) Button", HostSession.After(output, menu + "/Button(5,-1)"));
+            Assert.Contains("ShortcutMenu_Button(5,-1) Button", HostSession.After(output, menu + "/ShortcutMenu_Button(5,-1)"));
             Assert.Contains("LogOverlay at", HostSession.After(output, hud + "/LogOverlay"));
         }
 

@@ -92,7 +92,7 @@ namespace App.Core
 			// Objects are hidden only when the option is on and NameplateManager.uiHidden is
 			// false.
 			bool hideAvatars = !NameplateManager.uiHidden && AvatarListController.hideAvatarsEnabled;
-			Transform transform = QuickMenuNavigator.GetHudTransform().transform;
+			Transform transform = QuickMenuNavigator.GetHudTransform()?.transform;
 			bool flag = transform == null;
 			if (!flag)
 			{

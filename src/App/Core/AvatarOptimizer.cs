@@ -829,7 +829,8 @@ namespace App.Core
                         }).ToList<Transform>();
                     }),
                     new Task(delegate {
-                        b.ikHeuristics = ((IEnumerable<IKSolverHeuristic>)transform.GetComponentsInChildren<IKSolverHeuristic>(true)).Concat(transform.GetComponents<IKSolverHeuristic>()).ToList<IKSolverHeuristic>();
+                        // Solvers are not components: they are read from the IK components.
+                        b.ikHeuristics = ((IEnumerable<IK>)transform.GetComponentsInChildren<IK>(true)).Concat(transform.GetComponents<IK>()).Select(x => x.GetIKSolver()).OfType<IKSolverHeuristic>().ToList<IKSolverHeuristic>();
                     }),
                     new Task(delegate {
                         b.aimIkComponents = ((IEnumerable<AimIK>)transform.GetComponentsInChildren<AimIK>(true)).Concat(transform.GetComponents<AimIK>()).ToList<AimIK>();

@@ -46,9 +46,9 @@ namespace App.Core
 			MelonLogger.Msg(Strings.ewx() + currentAvatar?.ToString() + Strings.emq());
 			ApiAvatar lastSelectAvatar = player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0();
 			// Only an avatar whose lowered release status equals this string is added; any other
-			// status is logged as an error. An avatar that is already stored is left alone, so
-			// this path adds but never removes.
-			bool flag2 = lastSelectAvatar.releaseStatus.ToLower() == Strings.ewy();
+			// status, or no avatar yet, is logged as an error. An avatar that is already stored is
+			// left alone, so this path adds but never removes.
+			bool flag2 = lastSelectAvatar?.releaseStatus?.ToLower() == Strings.ewy();
 			if (flag2)
 			{
 				bool flag3 = !AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == lastSelectAvatar.id);
@@ -61,7 +61,7 @@ namespace App.Core
 				MelonLogger.Msg(Strings.ewz());
 				return;
 			}
-			MelonLogger.Error(Strings.exa() + player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0().releaseStatus + Strings.emq());
+			MelonLogger.Error(Strings.exa() + player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0()?.releaseStatus + Strings.emq());
 		}
 
 		public static void ShowCurrentPlayerAvatar()
@@ -73,10 +73,10 @@ namespace App.Core
 				ApiAvatar lastSelectAvatar = player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0();
 				// Same rule as ShowPlayerAvatarInfo, applied to the user picked in the quick menu.
 				// The check below repeats ToggleAvatarFavorite's own filter.
-				bool flag2 = lastSelectAvatar.releaseStatus.ToLower() != Strings.ewy();
+				bool flag2 = lastSelectAvatar?.releaseStatus?.ToLower() != Strings.ewy();
 				if (flag2)
 				{
-					MelonLogger.Error(Strings.exa() + player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0().releaseStatus + Strings.emq());
+					MelonLogger.Error(Strings.exa() + player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0()?.releaseStatus + Strings.emq());
 				}
 				else
 				{
@@ -162,16 +162,17 @@ namespace App.Core
 		private static void OnAvatarSelected()
 		{
 			ApiAvatar apiAvatar = AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_ApiAvatar_0;
-			// An avatar with no release status, or one that ToggleAvatarFavorite's rule excludes,
-			// is removed from the store. The row and count are then refreshed, without calling
-			// AvatarStore.Save.
-			bool flag = apiAvatar.releaseStatus == null || AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_ApiAvatar_0 == null || (apiAvatar.releaseStatus.ToLower() == Strings.ewn() && apiAvatar.authorId != PlayerUtils.GetLocalUserId());
+			// No avatar on the pedestal, an avatar with no release status, or one that
+			// ToggleAvatarFavorite's rule excludes, is removed from the store. The row and count
+			// are then refreshed, without calling AvatarStore.Save, and nothing else happens.
+			bool flag = AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_ApiAvatar_0 == null || apiAvatar.releaseStatus == null || (apiAvatar.releaseStatus.ToLower() == Strings.ewn() && apiAvatar.authorId != PlayerUtils.GetLocalUserId());
 			if (flag)
 			{
-				AvatarStore.Avatars.RemoveAll((avatar_struct i) => i.avatar_ident == apiAvatar.id);
+				AvatarStore.Avatars.RemoveAll((avatar_struct i) => i.avatar_ident == apiAvatar?.id);
 				AvatarListController.PopulateAvatarList(from i in AvatarStore.Avatars
 				select i.avatar_ident, AvatarPanel.avatarPanel.AvatarList);
 				AvatarPanel.avatarPanel.NameText.text = Strings.fmt() + AvatarStore.Avatars.Count.ToString() + Strings.emq();
+				return;
 			}
 			// Past that, only an avatar with the matching release status or one authored by the
 			// local user goes on. ToggleAvatarFavorite then adds it if absent or removes it if

@@ -100,6 +100,11 @@ namespace App.Core
 			try
 			{
 				string avatarId = player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0().id;
+				// A player whose avatar manager is not loaded yet has no avatar to index.
+				if (avatarId == null)
+				{
+					yield break;
+				}
 				AvatarSearch.AvatarSearchEntry entry = AvatarSearch.avatarIndex.FirstOrDefault((AvatarSearch.AvatarSearchEntry e) => e.AvatarId == avatarId);
 				if (entry == null)
 				{

@@ -174,9 +174,10 @@ namespace App.Core
             this.Root.GetComponent<RectTransform>().anchoredPosition += Vector2.down * (420 * (row + (float)this.GridOffset.y));
             this.CoordSuffix = Localization.Strings.emo() + column.ToString() + Localization.Strings.emp() + row.ToString() + Localization.Strings.emq();
             // The root and its Button are renamed with the kind and coordinates, so objects can be
-            // told apart by cell in the hierarchy.
-            this.Root.name = this.BaseName + Localization.Strings.emk() + this.WidgetKind + this.CoordSuffix;
+            // told apart by cell in the hierarchy. A Button on the root shares its name, so the
+            // root's full name is set last.
             this.Root.GetComponent<Button>().name = this.WidgetKind + this.CoordSuffix;
+            this.Root.name = this.BaseName + Localization.Strings.emk() + this.WidgetKind + this.CoordSuffix;
         }
 
         public void MoveTo(float x, float y)

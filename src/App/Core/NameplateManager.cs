@@ -367,7 +367,7 @@ namespace App.Core
             var nameRect = nameObject.AddComponent<RectTransform>();
             nameRect.anchoredPosition = nameRect.anchoredPosition + new Vector2(0f, -30f);
             nameRect.pivot = new Vector2(0.5f, 0.5f);
-            nameRect.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            nameRect.rotation = Quaternion.identity;
             nameRect.localScale = new Vector3(1f, 1f, 1f);
             nameRect.sizeDelta = new Vector2(1000f, 30f);
             var nameLabel = nameObject.AddComponent<TextMeshProUGUI>();
@@ -451,8 +451,8 @@ namespace App.Core
 
         /// <summary>
         /// Removes one player's entry; a null or unknown id does nothing. Only the name label
-        /// component is destroyed here, since the other added labels live under the player's own
-        /// root.
+        /// component and the font asset made for the nameplate are destroyed here, since the
+        /// other added labels live under the player's own root.
         /// </summary>
         public static void RemoveNameplate(string userId)
         {
@@ -460,6 +460,7 @@ namespace App.Core
             if (playerEntries.ContainsKey(userId))
             {
                 var nameLabel = playerEntries[userId]?.NameLabel;
+                if (nameLabel?.font != null) Object.Destroy(nameLabel.font);
                 if (nameLabel != null) Object.Destroy(nameLabel);
                 ListUtil.acg(playerEntries, userId);
             }
@@ -855,9 +856,9 @@ namespace App.Core
                    QuickMenuNavigator.GetPopupManager()?.Method_Public_get_Boolean_0() == true ||
                    QuickMenuNavigator.GetUiManager()?.Method_Internal_get_Boolean_0() == true)
             {
-                // Yields a frame when called before the next follow time, then stamps the next
-                // follow time 0.1 s ahead.
-                if (Time.time < nextFollowTime) yield return null;
+                // Yields frames until the next follow time, then stamps the next follow time 0.1 s
+                // ahead.
+                while (Time.time < nextFollowTime) yield return null;
                 nextFollowTime = Time.time + 0.1f;
                 var camera = CameraTweaks.GetMainCamera;
                 if (((Component) camera)?.transform == null) yield break;

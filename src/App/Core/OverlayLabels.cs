@@ -52,7 +52,7 @@ namespace App.Core
                 // With a bottom-centre pivot the label's lower edge sits 490 units above the
                 // parent anchor and the text grows upward from there.
                 topRect.pivot = new Vector2(0.5f, 0f);
-                topRect.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                topRect.rotation = Quaternion.identity;
                 topRect.localScale = new Vector3(1f, 1f, 1f);
                 topRect.anchoredPosition = new Vector2(0f, 490f);
                 topRect.sizeDelta = new Vector2(600f, 30f);
@@ -75,7 +75,7 @@ namespace App.Core
                 bottomObject.SetActive(true);
                 RectTransform bottomRect = bottomObject.AddComponent<RectTransform>();
                 bottomRect.pivot = new Vector2(0.5f, 0f);
-                bottomRect.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                bottomRect.rotation = Quaternion.identity;
                 bottomRect.localScale = new Vector3(1f, 1f, 1f);
                 // Placed 650 units right and 550 below the page anchor; with overflow on both axes
                 // the 72-point text spills past the 200 by 30 box instead of wrapping or clipping.

@@ -322,8 +322,8 @@ namespace App.Core
 			}
 
 			// Clamps the page after entries were added or removed. With 13 entries the last index
-			// is 1, so a stale page 3 becomes 1.
-			int num = (int) Math.Ceiling((double) this.entries.Count / (double) PagedMenu.PageSize) - 1;
+			// is 1, so a stale page 3 becomes 1; with no entries the page is 0.
+			int num = Math.Max(0, (int) Math.Ceiling((double) this.entries.Count / (double) PagedMenu.PageSize) - 1);
 			if (this.CurrentPage < 0)
 				this.CurrentPage = 0;
 			else if (this.CurrentPage > num)
@@ -450,8 +450,8 @@ namespace App.Core
 			a.ApplyTextColor(b.TextColor);
 			a.SetActive(b.IsVisible);
 			a.SetInteractable(b.IsPersistent);
-			// Upper and Lower modes shrink the button to a half-height cell. Anything else keeps
-			// its current size and position.
+			// Upper and Lower modes shrink the button to a half-height cell. Anything else gets
+			// back the size and position it was built with.
 			this.ApplyLayout(a, b.Mode);
 		}
 
@@ -491,9 +491,9 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// Works from the widget's current size and position. Upper and Lower divide a non-slider's
-		/// height by 2.0175 and move it ±96 on y. Sliders keep their size and move by 75 on x and
-		/// ±75 on y.
+		/// Works from the size and position CaptureLayout took when the widget was built, so
+		/// repeated refreshes do not add up. Upper and Lower divide a non-slider's height by 2.0175
+		/// and move it ±96 on y. Sliders keep their size and move by 75 on x and ±75 on y.
 		/// </summary>
 		private void ApplyLayout(UiWidget a, SharedEnums.ToggleState? b)
 		{

@@ -275,7 +275,8 @@ namespace App.Core
             // the third argument requests a 24-bit depth buffer.
             int num = (int)Math.Round(PreviewSize, MidpointRounding.AwayFromZero);
             // A new texture is created on each call, so existing cameras and both panels are
-            // re-pointed to it below.
+            // re-pointed to it below, and the one it replaces is destroyed.
+            if (renderTexture != null) UnityEngine.Object.Destroy(renderTexture);
             renderTexture = new RenderTexture(num, num, 24)
             {
                 dimension = UnityEngine.Rendering.TextureDimension.Tex2D
@@ -317,7 +318,7 @@ namespace App.Core
             component.anchoredPosition = new Vector2(PanelPosition.x, PanelPosition.y);
             // Reapplied from CameraLoop on every pass, so the panel returns to PanelPosition,
             // which defaults to (400, 400), even if something else moves it.
-            component.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            component.rotation = Quaternion.identity;
             component.localScale = new Vector3(1f, 1f, 1f);
         }
 

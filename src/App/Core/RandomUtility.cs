@@ -42,7 +42,7 @@ namespace App.Core
                 provider.GetBytes(data);
                 // Four cryptographic bytes become a non-negative integer. Its remainder by the
                 // range gives a value in [min, max). Example: min 0, max 10 and 1234567 give 7.
-                var randomInt = Math.Abs(BitConverter.ToInt32(data, 0));
+                var randomInt = BitConverter.ToInt32(data, 0) & int.MaxValue;
                 var range = max - min;
                 var result = randomInt % range;
                 return min + result;
@@ -65,7 +65,7 @@ namespace App.Core
 
         public static string RandomHash()
         {
-            var sha = new SHA1Managed();
+            using var sha = new SHA1Managed();
             var dwCode = string.Empty;
             // SHA-1 yields 20 bytes. Each is formatted with Strings.Helpers_lu_x2 and appended in
             // order.

@@ -116,8 +116,8 @@ namespace App.Core
             }
         };
         /// <summary>
-        /// Localized category names used only to fill the hide and restore notifications. A
-        /// category with no entry here makes the notification lookup throw.
+        /// Localized category names used only to fill the hide and restore notifications, one for
+        /// every category.
         /// </summary>
         private static readonly Dictionary<ObjectCategory, string> Names = new Dictionary<ObjectCategory, string>
         {
@@ -135,6 +135,12 @@ namespace App.Core
             },
             {
                 ObjectCategory.Udon, Strings.FpsOptimizerUdon()
+            },
+            {
+                ObjectCategory.Trigger, Strings.FpsOptimizerTriggers()
+            },
+            {
+                ObjectCategory.Interactable, Strings.FpsOptimizerInteractables()
             }
         };
         /// <summary>

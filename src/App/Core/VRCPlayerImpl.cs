@@ -49,8 +49,8 @@ namespace App.Core
 
         /// <summary>
         /// Linear scan comparing each player's API user id with the given id; the first match wins.
-        /// Any exception during the scan, such as a player whose API user is null, is caught and
-        /// yields null, the same result as no match.
+        /// A player whose API user is still null is passed over. Any exception during the scan is
+        /// caught and yields null, the same result as no match.
         /// </summary>
         public static Player FindPlayerById(string a)
         {
@@ -60,7 +60,7 @@ namespace App.Core
                 for (int i = 0; i < list.Count; i++)
                 {
                     Player player = list[i];
-                    if ((player != null && ((ApiModel)PlayerUtils.GetApiUser(player)).id == a))
+                    if ((player != null && PlayerUtils.GetApiUser(player) != null && ((ApiModel)PlayerUtils.GetApiUser(player)).id == a))
                     {
                         return player;
                     }
@@ -155,7 +155,7 @@ namespace App.Core
 
         public static void QuitWithSavedLocation(bool a = true)
         {
-            UnityEngine.Transform bVar = VRCPlayer.field_Internal_Static_VRCPlayer_0.transform;
+            UnityEngine.Transform bVar = VRCPlayer.field_Internal_Static_VRCPlayer_0?.transform;
             ApiWorld apiWorld = RoomManager.field_Internal_Static_ApiWorld_0;
             ApiWorldInstance apiWorldInstance = RoomManager.field_Internal_Static_ApiWorldInstance_0;
             if ((bVar == null || apiWorld == null || apiWorldInstance == null))
@@ -579,8 +579,9 @@ namespace App.Core
 
         /// <summary>
         /// Runs as a coroutine but finishes in a single step. It finds the local avatar's head bone
-        /// through its Animator, then either configures a white, soft-shadowed spot light there or
-        /// removes the existing one. A missing player, Animator or head bone ends it silently.
+        /// through its Animator, then either configures a white, soft-shadowed spot light there, or
+        /// gives the head light the saved copy's settings back, or removes the existing one. A
+        /// missing player, Animator or head bone ends it silently.
         /// </summary>
         public static IEnumerator ApplyLightBoost(bool keepCopy = false)
         {
@@ -602,11 +603,12 @@ namespace App.Core
                 }
                 UnityEngine.Light light = boneTransform.gameObject.GetComponent<UnityEngine.Light>();
                 // With keepCopy, an existing light is cloned into savedLight before the component
-                // is destroyed.
+                // is destroyed, and is no longer the head light below.
                 if ((light != null & keepCopy))
                 {
                     LightBoost.savedLight = ((Il2CppSystem.Object)light).MemberwiseClone().Cast<UnityEngine.Light>();
                     UnityEngine.Object.Destroy(light);
+                    light = null;
                 }
                 if (LightBoost.IsBoostEnabled)
                 {
@@ -626,7 +628,17 @@ namespace App.Core
                 }
                 else if (LightBoost.savedLight != null)
                 {
-                    light = LightBoost.savedLight;
+                    // Boost off with a saved copy: the head light gets the saved light's settings
+                    // back.
+                    UnityEngine.Light light3 = light ?? boneTransform.gameObject.AddComponent<UnityEngine.Light>();
+                    light3.color = LightBoost.savedLight.color;
+                    light3.type = LightBoost.savedLight.type;
+                    light3.shadows = LightBoost.savedLight.shadows;
+                    light3.intensity = LightBoost.savedLight.intensity;
+                    light3.range = LightBoost.savedLight.range;
+                    light3.spotAngle = LightBoost.savedLight.spotAngle;
+                    light3.renderMode = LightBoost.savedLight.renderMode;
+                    light3.enabled = LightBoost.savedLight.enabled;
                 }
                 else if (light != null)
                 {
@@ -722,7 +734,7 @@ namespace App.Core
 
         public static void ShowJoinText(VRC.Player a)
         {
-            if (!JoinTextHud.ShowOnJoin || NameplateManager.uiHidden)
+            if (!JoinTextHud.ShowOnJoin || NameplateManager.uiHidden || JoinTextHud.hudText == null)
             {
                 return;
             }
@@ -731,7 +743,7 @@ namespace App.Core
 
         public static void HideJoinText(VRC.Player a)
         {
-            if (!JoinTextHud.ShowOnLeave || NameplateManager.uiHidden)
+            if (!JoinTextHud.ShowOnLeave || NameplateManager.uiHidden || JoinTextHud.hudText == null)
             {
                 return;
             }

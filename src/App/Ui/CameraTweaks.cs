@@ -119,15 +119,18 @@ namespace App.Ui
 
         /// <summary>
         /// Yields one frame per terrain; with no active terrains, the list is replaced by an empty
-        /// one so later applies skip terrain scaling.
+        /// one so later applies skip terrain scaling. Terrains that are gone are dropped, and a
+        /// terrain already recorded keeps its first, unscaled distances.
         /// </summary>
         public static IEnumerator ScanTerrainsRoutine()
         {
             Il2CppReferenceArray<Terrain> terrains = Terrain.activeTerrains;
             if (terrains != null && terrains.Count > 0)
             {
+                terrainStates.RemoveAll(state => state.Terrain == null);
                 foreach (Terrain terrain in terrains)
                 {
+                    if (terrainStates.Any(state => state.Terrain == terrain)) continue;
                     // Entries are appended to the existing list, so the values recorded here
                     // become the base that TerrainScale multiplies.
                     terrainStates.Add(new TerrainState

@@ -65,7 +65,7 @@ namespace App.Ui
             var instance = new ButtonWidget(BaseName, x, y, "Color Picker", null, "Color Picker");
             var component = Root.AddComponent<RectTransform>();
             component.pivot = new Vector2(-1f, 0f);
-            component.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            component.rotation = Quaternion.identity;
             component.localScale = new Vector3(1f, 1f, 1f);
             component.localPosition = instance.GetRoot().transform.localPosition + new Vector3(0f, 110f);
             instance.Destroy();
@@ -298,9 +298,8 @@ namespace App.Ui
                     resetAction();
                 }
 
-                // With no getResetColor the fallback is default(Color), all four components 0, so
-                // the swatch turns fully transparent, unlike the opaque black Configure uses.
-                var color = (getResetColor != null) ? getResetColor() : default;
+                // With no getResetColor the fallback is opaque black, as in Configure.
+                var color = (getResetColor != null) ? getResetColor() : Color.black;
                 UpdatePreview(color);
                 SetColor(color);
             };

@@ -84,7 +84,7 @@ namespace App.Ui
                 root.transform.SetParent(parent, false);
                 RectTransform rect = root.AddComponent<RectTransform>();
                 rect.pivot = new Vector2(0f, 0f);
-                rect.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                rect.rotation = Quaternion.identity;
                 rect.localScale = new Vector3(1f, 1f, 1f);
                 rect.anchoredPosition = new Vector2(100f, -220f);
                 rect.sizeDelta = new Vector2(400f, (float)(FontSize + 1) * MaxEntries);

@@ -147,9 +147,11 @@ namespace App.Ui
             // 10 seconds later.
             if (!string.IsNullOrWhiteSpace(request.error))
             {
+                request.Dispose();
                 yield break;
             }
             StoreTexture(url, DownloadHandlerTexture.GetContent(request), targetImage);
+            request.Dispose();
             request = null;
             operation = null;
             yield break;
@@ -278,7 +280,7 @@ namespace App.Ui
             float height = (rows.Count * 221) + (rows.Count * 50) + (rows.Count * 4);
             rootRect = OverlayRoot.AddComponent<RectTransform>();
             rootRect.pivot = new Vector2(0, 1);
-            rootRect.rotation = new Quaternion(0, 0, 0, 0);
+            rootRect.rotation = Quaternion.identity;
             rootRect.localScale = new Vector3(1, 1, 1);
             RectTransform parentRect = parent.GetComponent<RectTransform>();
             Vector3 parentPosition = parent.transform.localPosition;
@@ -291,7 +293,7 @@ namespace App.Ui
             GameObject titleObject = new GameObject(OverlayRoot.name + Strings.evt());
             RectTransform titleRect = titleObject.AddComponent<RectTransform>();
             titleRect.pivot = new Vector2(0, 1);
-            titleRect.rotation = new Quaternion(0, 0, 0, 0);
+            titleRect.rotation = Quaternion.identity;
             titleRect.localScale = new Vector3(1, 1, 1);
             // Puts the title at the root's left edge and 80 units above half the root's height.
             titleRect.anchoredPosition = new Vector2(-(parentRect.sizeDelta.x / 2), titleObject.transform.position.y + 30 + 50 + (height / 2));
@@ -322,7 +324,7 @@ namespace App.Ui
             GameObject tile = new GameObject(string.Format(Strings.fdw(), parent.name, column, row));
             tile.transform.SetParent(parent.transform);
             tile.transform.localPosition = new Vector2(x, y);
-            tile.transform.rotation = new Quaternion(0, 0, 0, 0);
+            tile.transform.rotation = Quaternion.identity;
             tile.transform.localScale = new Vector3(1, 1, 1);
             RectTransform tileRect = tile.AddComponent<RectTransform>();
             tileRect.pivot = new Vector2(0, 1);

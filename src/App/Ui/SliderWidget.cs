@@ -52,7 +52,7 @@ namespace App.Ui
             ButtonWidget placeholder = new ButtonWidget(BaseName, column, row, Localization.Strings.elj(), null, Localization.Strings.elj(), null, null);
             RectTransform rect = Root.AddComponent<RectTransform>();
             rect.pivot = new Vector2(-1, 0f);
-            rect.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            rect.rotation = Quaternion.identity;
             rect.localScale = new Vector3(1f, 1f, 1f);
             rect.localPosition = placeholder.GetRoot().transform.localPosition + new Vector3(0f, -0f, 0f);
             placeholder.Destroy();
