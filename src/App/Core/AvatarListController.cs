@@ -114,7 +114,7 @@ namespace App.Core
 				bool flag4 = panelObject != null;
 				if (flag4)
 				{
-					ColorUtil.acg(delegate
+					ColorUtil.RunAfter(delegate
 					{
 						panelObject.active = !hideAvatars;
 					}, 0.5f, 3f);

@@ -1,12 +1,12 @@
 /*
- * Zoom effects on the main camera's field of view. While effectsEnabled is on, mode one narrows
- * the view by cgd degrees (zoom in) and mode two widens it by cge degrees (zoom out); the menu
- * keeps the two modes exclusive. With no mode, or with the effects off, the camera has its own
- * field of view back. ApplyModesRoutine puts the camera at the value for the current switches at
- * once. ApplyEffectsRoutine runs while the effects are on and holds the camera at that value every
- * frame, so the strength sliders act as they move; with extraEffectEnabled it moves the field of
- * view there by one degree a frame (a smooth zoom) instead of jumping. The camera's own field of
- * view is read again whenever something else (CameraTweaks) has changed it.
+ * Zoom effects on the main camera's field of view. While effectsEnabled is on, mode one narrows the
+ * view by zoomInDegrees degrees (zoom in) and mode two widens it by zoomOutDegrees degrees (zoom
+ * out); the menu keeps the two modes exclusive. With no mode, or with the effects off, the camera
+ * has its own field of view back. ApplyModesRoutine puts the camera at the value for the current
+ * switches at once. ApplyEffectsRoutine runs while the effects are on and holds the camera at that
+ * value every frame, so the strength sliders act as they move; with extraEffectEnabled it moves the
+ * field of view there by one degree a frame (a smooth zoom) instead of jumping. The camera's own
+ * field of view is read again whenever something else (CameraTweaks) has changed it.
  */
 using System.Collections;
 using App.Ui;
@@ -24,12 +24,12 @@ namespace App.Core
         /// <summary>
         /// Degrees mode one takes off the field of view.
         /// </summary>
-        public static float cgd = 8f;
+        public static float zoomInDegrees = 8f;
 
         /// <summary>
         /// Degrees mode two adds to the field of view.
         /// </summary>
-        public static float cge = 8f;
+        public static float zoomOutDegrees = 8f;
 
         /// <summary>
         /// The camera's own field of view while an effect changes it; null when none does.
@@ -111,7 +111,7 @@ namespace App.Core
             {
                 baseFieldOfView = camera.fieldOfView;
             }
-            float target = TargetFieldOfView(baseFieldOfView.Value, effectsEnabled, firstModeEnabled, secondModeEnabled, cgd, cge);
+            float target = TargetFieldOfView(baseFieldOfView.Value, effectsEnabled, firstModeEnabled, secondModeEnabled, zoomInDegrees, zoomOutDegrees);
             float next = ease ? camera.fieldOfView + Mathf.Clamp(target - camera.fieldOfView, -1f, 1f) : target;
             camera.fieldOfView = appliedFieldOfView = next;
             if (next == baseFieldOfView.Value)

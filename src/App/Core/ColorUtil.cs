@@ -1,10 +1,10 @@
 /*
- * Small helpers shared across the add-on under short names. acg formats slider numbers, shortens
- * labels, runs an action after a delay, tries reflected methods until one works, splits lists into
- * rows and copies values. ach, aci and acj test event positions, and acj, ack and
- * Notify_IndFPS_Optimizer announce things both on the console and on the on-screen log. ListUtil
- * holds a second set of helpers; where both classes hold the same member, ListUtil passes on to the
- * body here.
+ * Small helpers shared across the add-on: formatting slider numbers, shortening labels, running an
+ * action after a delay, trying reflected methods until one works, splitting lists into rows and
+ * copying values. HasNaN, HasInfinity and IsOutOfWorld test event positions, and AnnounceJoin,
+ * Announce and Notify_IndFPS_Optimizer announce things both on the console and on the on-screen
+ * log. ListUtil holds a second set of helpers; where both classes hold the same member, ListUtil
+ * passes on to the body here.
  */
 using System;
 using System.Collections;
@@ -29,7 +29,7 @@ namespace App.Core
         /// <summary>
         /// Formats a slider value: whole numbers without decimals, other values with at most two.
         /// </summary>
-        public static string acg(float value, bool wholeNumbers)
+        public static string FormatSliderValue(float value, bool wholeNumbers)
         {
             return wholeNumbers ? Math.Round(value).ToString(CultureInfo.InvariantCulture) : value.ToString("0.##", CultureInfo.InvariantCulture);
         }
@@ -37,7 +37,7 @@ namespace App.Core
         /// <summary>
         /// Cuts text to at most maxLength characters; null stays null.
         /// </summary>
-        public static string acg(string text, int maxLength)
+        public static string Truncate(string text, int maxLength)
         {
             return text == null || text.Length <= maxLength ? text : text.Substring(0, maxLength);
         }
@@ -46,7 +46,7 @@ namespace App.Core
         /// Runs action once delay seconds of game time from now. With a duration, it runs again
         /// every delay seconds until that many seconds have passed since the first run.
         /// </summary>
-        public static void acg(Action action, float delay, float duration = 0f)
+        public static void RunAfter(Action action, float delay, float duration = 0f)
         {
             MelonCoroutines.Start(RunDelayed(action, delay, duration));
         }
@@ -67,7 +67,7 @@ namespace App.Core
         /// Invokes each candidate on instance with args and returns the first method that did not
         /// throw, with its result; null when every candidate fails.
         /// </summary>
-        public static Tuple<MethodInfo, object> acg(List<MethodInfo> candidates, object instance, object[] args)
+        public static Tuple<MethodInfo, object> InvokeFirstWorking(List<MethodInfo> candidates, object instance, object[] args)
         {
             foreach (MethodInfo method in candidates)
             {
@@ -85,7 +85,7 @@ namespace App.Core
         /// <summary>
         /// Splits list into consecutive rows of size items; the last row may be shorter.
         /// </summary>
-        public static IEnumerable<List<T>> acg<T>(List<T> list, int size)
+        public static IEnumerable<List<T>> SplitIntoRows<T>(List<T> list, int size)
         {
             for (int i = 0; i < list.Count; i += size)
             {
@@ -97,12 +97,12 @@ namespace App.Core
         /// Returns an independent copy of value: value types as they are, lists, arrays and
         /// dictionaries element by element, other objects field by field.
         /// </summary>
-        public static T acg<T>(T value)
+        public static T DeepCopy<T>(T value)
         {
-            return (T)DeepCopy(value);
+            return (T)CopyObject(value);
         }
 
-        private static object DeepCopy(object value)
+        private static object CopyObject(object value)
         {
             if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum)
             {
@@ -114,7 +114,7 @@ namespace App.Core
                 Array copy = (Array)array.Clone();
                 for (int i = 0; i < copy.Length; i++)
                 {
-                    copy.SetValue(DeepCopy(array.GetValue(i)), i);
+                    copy.SetValue(CopyObject(array.GetValue(i)), i);
                 }
                 return copy;
             }
@@ -123,7 +123,7 @@ namespace App.Core
                 IDictionary copy = (IDictionary)Activator.CreateInstance(type);
                 foreach (DictionaryEntry entry in dictionary)
                 {
-                    copy.Add(DeepCopy(entry.Key), DeepCopy(entry.Value));
+                    copy.Add(CopyObject(entry.Key), CopyObject(entry.Value));
                 }
                 return copy;
             }
@@ -132,7 +132,7 @@ namespace App.Core
                 IList copy = (IList)Activator.CreateInstance(type);
                 foreach (object item in list)
                 {
-                    copy.Add(DeepCopy(item));
+                    copy.Add(CopyObject(item));
                 }
                 return copy;
             }
@@ -141,7 +141,7 @@ namespace App.Core
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    field.SetValue(clone, DeepCopy(field.GetValue(value)));
+                    field.SetValue(clone, CopyObject(field.GetValue(value)));
                 }
             }
             return clone;
@@ -150,7 +150,7 @@ namespace App.Core
         /// <summary>
         /// Black on light backgrounds, white on dark ones.
         /// </summary>
-        public static Color ach(Color background)
+        public static Color ContrastingTextColor(Color background)
         {
             float luminance = 0.299f * background.r + 0.587f * background.g + 0.114f * background.b;
             return luminance > 0.5f ? Color.black : Color.white;
@@ -159,12 +159,12 @@ namespace App.Core
         /// <summary>
         /// Opens url in the system's browser.
         /// </summary>
-        public static void ach(string url)
+        public static void OpenUrl(string url)
         {
             Application.OpenURL(url);
         }
 
-        public static string ach(string text, string oldValue, string newValue)
+        public static string ReplaceText(string text, string oldValue, string newValue)
         {
             return string.IsNullOrEmpty(oldValue) ? text : text.Replace(oldValue, newValue);
         }
@@ -172,7 +172,7 @@ namespace App.Core
         /// <summary>
         /// True when any coordinate is not a number.
         /// </summary>
-        public static bool ach(Vector3 p)
+        public static bool HasNaN(Vector3 p)
         {
             return float.IsNaN(p.x) || float.IsNaN(p.y) || float.IsNaN(p.z);
         }
@@ -180,7 +180,7 @@ namespace App.Core
         /// <summary>
         /// True when any coordinate is infinite.
         /// </summary>
-        public static bool aci(Vector3 p)
+        public static bool HasInfinity(Vector3 p)
         {
             return float.IsInfinity(p.x) || float.IsInfinity(p.y) || float.IsInfinity(p.z);
         }
@@ -188,12 +188,12 @@ namespace App.Core
         /// <summary>
         /// True when the position lies farther than MaxWorldDistance on any axis.
         /// </summary>
-        public static bool acj(Vector3 p)
+        public static bool IsOutOfWorld(Vector3 p)
         {
             return Math.Abs(p.x) > MaxWorldDistance || Math.Abs(p.y) > MaxWorldDistance || Math.Abs(p.z) > MaxWorldDistance;
         }
 
-        public static Color aci(Color c)
+        public static Color CopyColor(Color c)
         {
             return new Color(c.r, c.g, c.b, c.a);
         }
@@ -201,7 +201,7 @@ namespace App.Core
         /// <summary>
         /// Announces a join: the console line carries the full text, the on-screen log the short one.
         /// </summary>
-        public static void acj(string consoleText, string hudText)
+        public static void AnnounceJoin(string consoleText, string hudText)
         {
             MelonLogger.Msg(ConsoleColor.Green, consoleText);
             LogOverlay.AddLogEntry(hudText, Color.green);
@@ -210,13 +210,13 @@ namespace App.Core
         /// <summary>
         /// Announces text on the console and on the on-screen log.
         /// </summary>
-        public static void ack(string text)
+        public static void Announce(string text)
         {
             MelonLogger.Msg(ConsoleColor.Yellow, text);
             LogOverlay.AddLogEntry(text, Color.yellow);
         }
 
-        public static Vector3 ack(Vector3 v)
+        public static Vector3 CopyVector(Vector3 v)
         {
             return new Vector3(v.x, v.y, v.z);
         }

@@ -36,8 +36,8 @@ namespace App.Core
 
         /// <summary>
         /// With no id, or an id that matches no profile, the new profile is blank. Otherwise it
-        /// starts from whatever ListUtil.acg returns for the matching profile, and falls back to
-        /// blank if that is null.
+        /// starts from whatever ListUtil.DeepCopy returns for the matching profile, and falls back
+        /// to blank if that is null.
         /// </summary>
         public static void AddConfig(int? id = null)
         {
@@ -47,7 +47,7 @@ namespace App.Core
             if (id.HasValue)
             {
                 var source = CurrentConfigs.configurations.FirstOrDefault(c => c.id == id.Value);
-                var copy = source == null ? null : ListUtil.acg<Config>(source);
+                var copy = source == null ? null : ListUtil.DeepCopy<Config>(source);
                 config = copy ?? config;
             }
             // New ids are one above the current highest, so ids 0, 2 and 5 give 6 and an empty

@@ -165,7 +165,7 @@ namespace App.Core
             {
                 onSubmit(text);
             };
-            var result = ColorUtil.acg(PopupMethods, VRCUiPopupManager.field_Private_Static_VRCUiPopupManager_0, new object[] { title, Localization.Strings.elj(), InputField.InputType.Standard, false, placeholder, DelegateSupport.ConvertDelegate<Il2CppSystem.Action<string, Il2CppSystem.Collections.Generic.List<KeyCode>, Text>>(onComplete), null, Localization.Strings.enh(), true, null, false, 0 });
+            var result = ColorUtil.InvokeFirstWorking(PopupMethods, VRCUiPopupManager.field_Private_Static_VRCUiPopupManager_0, new object[] { title, Localization.Strings.elj(), InputField.InputType.Standard, false, placeholder, DelegateSupport.ConvertDelegate<Il2CppSystem.Action<string, Il2CppSystem.Collections.Generic.List<KeyCode>, Text>>(onComplete), null, Localization.Strings.enh(), true, null, false, 0 });
             if (result != null) PopupMethods = new List<MethodInfo> { result.Item1 };
         }
     }

@@ -212,7 +212,7 @@ namespace App.Core
             // this order.
             if (position != null)
             {
-                if (ColorUtil.ach(position.Value))
+                if (ColorUtil.HasNaN(position.Value))
                 {
                     if (LogBlockedEvents)
                     {
@@ -220,7 +220,7 @@ namespace App.Core
                     }
                     return false;
                 }
-                if (ColorUtil.aci(position.Value))
+                if (ColorUtil.HasInfinity(position.Value))
                 {
                     if (LogBlockedEvents)
                     {
@@ -228,7 +228,7 @@ namespace App.Core
                     }
                     return false;
                 }
-                if (ColorUtil.acj(position.Value))
+                if (ColorUtil.IsOutOfWorld(position.Value))
                 {
                     if (LogBlockedEvents)
                     {

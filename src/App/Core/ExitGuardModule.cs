@@ -46,7 +46,7 @@ namespace App.Core
                 return;
             }
             resumedTarget = target;
-            ColorUtil.ack(Localization.Strings.ResumingTarget() + target);
+            ColorUtil.Announce(Localization.Strings.ResumingTarget() + target);
             PlayerUtils.PortalToInstance(target.Substring(0, split), target.Substring(split + 1));
         }
 
@@ -91,7 +91,7 @@ namespace App.Core
             }
             transform.position = pendingPosition.Value;
             transform.eulerAngles = pendingRotation ?? Vector3.zero;
-            ColorUtil.ack(Localization.Strings.PutBackAt() + ColorUtil.Vector3Display(pendingPosition.Value));
+            ColorUtil.Announce(Localization.Strings.PutBackAt() + ColorUtil.Vector3Display(pendingPosition.Value));
         }
     }
 }

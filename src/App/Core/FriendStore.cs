@@ -58,7 +58,7 @@ namespace App.Core
         internal static void SaveFriends()
         {
             if (!loaded) return;
-            File.WriteAllText(friendsPath, JsonConvert.SerializeObject(ListUtil.acg<friend>(friends), Formatting.Indented));
+            File.WriteAllText(friendsPath, JsonConvert.SerializeObject(ListUtil.CopyList<friend>(friends), Formatting.Indented));
         }
 
         public static void LoadFriends()

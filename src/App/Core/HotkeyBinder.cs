@@ -92,13 +92,13 @@ namespace App.Core
                 InputPopupHelper.ShowInputPopup(buttonLangString, Localization.Strings.fqr(), delegate (string a)
                 {
                     // The input goes through ParseWorldId. A null result counts as rejected input,
-                    // so the message is passed to ListUtil.acm and shown in a popup, and no avatar
-                    // change happens.
+                    // so the message is passed to ListUtil.AnnounceError and shown in a popup, and
+                    // no avatar change happens.
                     string avatarID_ = PlayerUtils.ParseWorldId(a);
                     if (avatarID_ == null)
                     {
                         string noAccessString = Localization.Strings.fqs();
-                        ListUtil.acm(noAccessString, null);
+                        ListUtil.AnnounceError(noAccessString, null);
                         PopupManager.ShowPopup(buttonLangString, noAccessString);
                         return;
                     }
@@ -125,7 +125,7 @@ namespace App.Core
                         string userID_ = PlayerUtils.ParseUserId(splits[0]);
                         if (userID_ == null)
                         {
-                            ListUtil.acm(noAccessString, null);
+                            ListUtil.AnnounceError(noAccessString, null);
                             PopupManager.ShowPopupDelayed(0.5f, buttonLangString, noAccessString);
                             return;
                         }
@@ -135,7 +135,7 @@ namespace App.Core
                     string parsedID_ = PlayerUtils.ParseUserId(a);
                     if (parsedID_ == null)
                     {
-                        ListUtil.acm(noAccessString, null);
+                        ListUtil.AnnounceError(noAccessString, null);
                         PopupManager.ShowPopupDelayed(0.5f, buttonLangString, noAccessString);
                         return;
                     }

@@ -52,7 +52,7 @@ namespace App.Core
                 // Joins seen while logging is off or before loading are dropped, not added later.
                 if (LogJoins && loaded)
                 {
-                    ColorUtil.acj(Localization.Strings.elp() + user.displayName + Localization.Strings.eul() + user.id + Localization.Strings.fgn(), Localization.Strings.elp() + user.displayName + Localization.Strings.fgo());
+                    ColorUtil.AnnounceJoin(Localization.Strings.elp() + user.displayName + Localization.Strings.eul() + user.id + Localization.Strings.fgn(), Localization.Strings.elp() + user.displayName + Localization.Strings.fgo());
                     UserJoin join = new UserJoin()
                     {
                         worldDate = worldJoinTime,

@@ -37,7 +37,7 @@ namespace App.Core
             {
                 yield return null;
             }
-            ColorUtil.ack(Localization.Strings.fgp() + RoomManager.field_Internal_Static_ApiWorld_0.name);
+            ColorUtil.Announce(Localization.Strings.fgp() + RoomManager.field_Internal_Static_ApiWorld_0.name);
             // The world announcement above happens even when recording is off or the log is not
             // loaded; only the entry is skipped.
             if ((!JoinLog.RecordEnabled || !JoinLog.isLoaded))

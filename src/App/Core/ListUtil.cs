@@ -1,9 +1,9 @@
 /*
- * Second set of short-named helpers, mostly for lists and dictionaries: copies, page chunks, key
- * list matching, slicing the cursor atlas into sprites, adding and removing nameplate entries,
- * colour and rotation copies, rotating a point about a pivot and replacing an entry in place. acm
- * reports a message on the console and the on-screen log. Members that ColorUtil also holds pass on
- * to ColorUtil's body.
+ * Second set of helpers, mostly for lists and dictionaries: copies, page chunks, key list
+ * matching, slicing the cursor atlas into sprites, adding and removing nameplate entries, colour
+ * and rotation copies, rotating a point about a pivot and replacing an entry in place.
+ * AnnounceError reports a message on the console and the on-screen log. Members that ColorUtil also
+ * holds pass on to ColorUtil's body.
  */
 using System;
 using System.Collections.Concurrent;
@@ -22,25 +22,25 @@ namespace App.Core
         /// A new list holding the same items, so the caller can serialise it while the original
         /// changes.
         /// </summary>
-        public static List<T> acg<T>(List<T> list)
+        public static List<T> CopyList<T>(List<T> list)
         {
             return new List<T>(list);
         }
 
-        public static T acg<T>(T obj)
+        public static T DeepCopy<T>(T obj)
         {
-            return ColorUtil.acg<T>(obj);
+            return ColorUtil.DeepCopy<T>(obj);
         }
 
-        public static IEnumerable<List<T>> acg<T>(List<T> list, int size)
+        public static IEnumerable<List<T>> SplitIntoRows<T>(List<T> list, int size)
         {
-            return ColorUtil.acg<T>(list, size);
+            return ColorUtil.SplitIntoRows<T>(list, size);
         }
 
         /// <summary>
         /// True when both lists hold the same items. With sort set, order does not matter.
         /// </summary>
-        public static bool acg<T>(List<T> a, List<T> b, bool sort)
+        public static bool HaveSameItems<T>(List<T> a, List<T> b, bool sort)
         {
             if (a == null || b == null || a.Count != b.Count)
             {
@@ -52,7 +52,7 @@ namespace App.Core
         /// <summary>
         /// Reads the whole stream into bytes.
         /// </summary>
-        public static byte[] acg(Stream data)
+        public static byte[] ReadAllBytes(Stream data)
         {
             using (data)
             using (MemoryStream memory = new MemoryStream())
@@ -66,7 +66,7 @@ namespace App.Core
         /// Cuts count frames of width x height from the atlas, left to right and then row by row
         /// from the top.
         /// </summary>
-        public static List<Sprite> acg(Texture2D atlas, int width, int height, int count)
+        public static List<Sprite> SliceSprites(Texture2D atlas, int width, int height, int count)
         {
             List<Sprite> frames = new List<Sprite>();
             int columns = Math.Max(1, atlas.width / width);
@@ -79,22 +79,22 @@ namespace App.Core
             return frames;
         }
 
-        public static void acg<TKey, TValue>(ConcurrentDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        public static void SetEntry<TKey, TValue>(ConcurrentDictionary<TKey, TValue> dictionary, TKey key, TValue value)
         {
             dictionary[key] = value;
         }
 
-        public static void acg<TKey, TValue>(ConcurrentDictionary<TKey, TValue> dictionary, TKey key)
+        public static void RemoveEntry<TKey, TValue>(ConcurrentDictionary<TKey, TValue> dictionary, TKey key)
         {
             dictionary.TryRemove(key, out _);
         }
 
-        public static Color acg(Color c, float alpha)
+        public static Color WithAlpha(Color c, float alpha)
         {
             return new Color(c.r, c.g, c.b, alpha);
         }
 
-        public static Quaternion acg(Quaternion q)
+        public static Quaternion CopyRotation(Quaternion q)
         {
             return new Quaternion(q.x, q.y, q.z, q.w);
         }
@@ -102,7 +102,7 @@ namespace App.Core
         /// <summary>
         /// Rotates point about pivot by the given Euler angles.
         /// </summary>
-        public static Vector3 acg(Vector3 point, Vector3 pivot, Vector3 eulerAngles)
+        public static Vector3 RotateAround(Vector3 point, Vector3 pivot, Vector3 eulerAngles)
         {
             return Quaternion.Euler(eulerAngles) * (point - pivot) + pivot;
         }
@@ -110,7 +110,7 @@ namespace App.Core
         /// <summary>
         /// Puts newItem where oldItem stands, or at the end when oldItem is not in the list.
         /// </summary>
-        public static void ach<T>(List<T> list, T oldItem, T newItem)
+        public static void ReplaceOrAdd<T>(List<T> list, T oldItem, T newItem)
         {
             int index = list.IndexOf(oldItem);
             if (index < 0)
@@ -121,12 +121,12 @@ namespace App.Core
             list[index] = newItem;
         }
 
-        public static Color aci(Color c)
+        public static Color CopyColor(Color c)
         {
-            return ColorUtil.aci(c);
+            return ColorUtil.CopyColor(c);
         }
 
-        public static void acm(string message, object extra = null)
+        public static void AnnounceError(string message, object extra = null)
         {
             MelonLogger.Msg(ConsoleColor.Red, message);
             LogOverlay.AddLogEntry(message, Color.red);

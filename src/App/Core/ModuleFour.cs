@@ -1,11 +1,11 @@
 /*
  * A height limit for other players' avatars. While Enabled, an avatar whose head stands more than
- * ue metres above its feet (the level set on the component limits page) is hidden, or, with the
- * extra option ub, shrunk until its head is at that height. Friends on the local list and the local
- * player are left alone. Activate checks the avatars worn now, the avatar hook (CheckAvatarRoutine)
- * checks each avatar that loads while the module is on, Deactivate puts back every avatar the
- * module changed, and ui puts them back and checks again, so a new extra option takes effect. Each
- * change is logged with the player's name and the head height.
+ * maxHeadHeight metres above its feet (the level set on the component limits page) is hidden, or,
+ * with the extra option shrinkInstead, shrunk until its head is at that height. Friends on the
+ * local list and the local player are left alone. Activate checks the avatars worn now, the avatar
+ * hook (CheckAvatarRoutine) checks each avatar that loads while the module is on, Deactivate puts
+ * back every avatar the module changed, and Reapply puts them back and checks again, so a new extra
+ * option takes effect. Each change is logged with the player's name and the head height.
  */
 using System;
 using System.Collections;
@@ -24,12 +24,12 @@ namespace App.Core
         /// <summary>
         /// The highest head height allowed, in metres.
         /// </summary>
-        public static float ue = 5f;
+        public static float maxHeadHeight = 5f;
 
         /// <summary>
         /// Shrink too tall avatars instead of hiding them.
         /// </summary>
-        public static bool ub;
+        public static bool shrinkInstead;
 
         /// <summary>
         /// Every avatar the module changed, with its scale before the change.
@@ -68,7 +68,7 @@ namespace App.Core
             }
         }
 
-        public static void ui()
+        public static void Reapply()
         {
             Deactivate();
             if (Enabled)
@@ -104,20 +104,20 @@ namespace App.Core
                 return;
             }
             float height = HeadHeight(avatar);
-            if (height <= ue)
+            if (height <= maxHeadHeight)
             {
                 return;
             }
             changed.Add(avatar, avatar.transform.localScale);
-            if (ub)
+            if (shrinkInstead)
             {
-                avatar.transform.localScale = avatar.transform.localScale * (ue / height);
+                avatar.transform.localScale = avatar.transform.localScale * (maxHeadHeight / height);
             }
             else
             {
                 avatar.SetActive(false);
             }
-            MelonLogger.Msg(ConsoleColor.Cyan, (ub ? Strings.ModuleFourShrankPrefix() : Strings.ModuleFourHidPrefix()) + player.GetDisplayName() + Strings.NameSuffix() + string.Format(Strings.ModuleFourHeightFormat(), Environment.NewLine, height, ue));
+            MelonLogger.Msg(ConsoleColor.Cyan, (shrinkInstead ? Strings.ModuleFourShrankPrefix() : Strings.ModuleFourHidPrefix()) + player.GetDisplayName() + Strings.NameSuffix() + string.Format(Strings.ModuleFourHeightFormat(), Environment.NewLine, height, maxHeadHeight));
         }
     }
 }

@@ -1,8 +1,8 @@
 /*
  * Gives the local player other movement speeds. While useAlternateSpeeds is on, ApplyMovementSpeeds
- * writes cmd as the walk speed and alternateStrafeSpeed as the strafe speed onto the local player's
- * LocomotionInputController; the speeds the game had are kept from the first apply, and switching
- * off puts them back. The menu calls it after the switch or either slider changes.
+ * writes alternateWalkSpeed as the walk speed and alternateStrafeSpeed as the strafe speed onto the
+ * local player's LocomotionInputController; the speeds the game had are kept from the first apply,
+ * and switching off puts them back. The menu calls it after the switch or either slider changes.
  */
 using UnityEngine;
 
@@ -20,7 +20,7 @@ namespace App.Core
         /// <summary>
         /// Walk speed in force while useAlternateSpeeds is on.
         /// </summary>
-        public static float cmd = 3f;
+        public static float alternateWalkSpeed = 3f;
 
         /// <summary>
         /// The locomotion the original speeds were read from, and those speeds.
@@ -50,7 +50,7 @@ namespace App.Core
                 originalStrafeSpeed = locomotion.strafeSpeed;
             }
 
-            locomotion.walkSpeed = useAlternateSpeeds ? cmd : originalWalkSpeed;
+            locomotion.walkSpeed = useAlternateSpeeds ? alternateWalkSpeed : originalWalkSpeed;
             locomotion.strafeSpeed = useAlternateSpeeds ? alternateStrafeSpeed : originalStrafeSpeed;
         }
     }

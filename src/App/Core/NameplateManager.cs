@@ -208,7 +208,7 @@ namespace App.Core
                 if (atlasTexture == null)
                 {
                     atlasTexture = new Texture2D(1375, 685);
-                    ImageConversion.LoadImage(atlasTexture, ListUtil.acg(LocalizedResources.GetBitmap()));
+                    ImageConversion.LoadImage(atlasTexture, ListUtil.ReadAllBytes(LocalizedResources.GetBitmap()));
                     return atlasTexture;
                 }
                 return atlasTexture;
@@ -234,7 +234,7 @@ namespace App.Core
                     var defaultSprite = QuickMenuNavigator.GetHudOverlay()?.GetComponent<Image>().sprite;
                     if (defaultSprite == null) return cursorSprites;
                     var atlas = LoadAtlasTexture();
-                    var frames = (object) atlas == null ? null : ListUtil.acg(atlas, 64, 64, 5);
+                    var frames = (object) atlas == null ? null : ListUtil.SliceSprites(atlas, 64, 64, 5);
                     if (frames == null) return cursorSprites;
                     // The frames are also attached to an inactive holder next to the HUD overlay
                     // and marked DontDestroyOnLoad, so the objects holding them outlive scene
@@ -336,7 +336,7 @@ namespace App.Core
             yield return null;
             // Uses the avatar renderer's colour when a material exists; otherwise it falls back to
             // a fixed blue (0, 0.573, 1).
-            var avatarColor = avatarRenderer?.material != null ? ListUtil.aci(avatarRenderer.material.GetColor(Localization.Strings.fdb)) : new Color(0f, 0.573f, 1f);
+            var avatarColor = avatarRenderer?.material != null ? ListUtil.CopyColor(avatarRenderer.material.GetColor(Localization.Strings.fdb)) : new Color(0f, 0.573f, 1f);
             // A fresh TMP font asset is created from Unity's built-in font for each player and
             // shared by all labels of that nameplate.
             var font = TMP_FontAsset.CreateFontAsset(Resources.GetBuiltinResource<Font>(Localization.Strings.esj()));
@@ -348,11 +348,11 @@ namespace App.Core
                 HeaderLabel = headerLabel,
                 Background = background,
                 BackgroundMaterial = background.material,
-                BackgroundColor = ListUtil.aci(((Graphic) background).color),
+                BackgroundColor = ListUtil.CopyColor(((Graphic) background).color),
                 SubLabel = subLabel,
                 BorderImage = borderImage,
                 BorderMaterial = borderImage.material,
-                BorderColor = ListUtil.aci(((Graphic) borderImage).color),
+                BorderColor = ListUtil.CopyColor(((Graphic) borderImage).color),
                 IconImage = icon,
                 IconMaterial = icon.material,
                 AvatarMaterial = avatarRenderer?.material,
@@ -445,7 +445,7 @@ namespace App.Core
             entry.FriendLabel = friendLabel;
             // The entry is only handed to playerEntries after every label exists, keyed by the
             // player's API user id, which is the same key RemoveNameplate receives.
-            ListUtil.acg(playerEntries, ((ApiModel) player.Method_Internal_get_APIUser_0()).id, entry);
+            ListUtil.SetEntry(playerEntries, ((ApiModel) player.Method_Internal_get_APIUser_0()).id, entry);
             ApplyEnabled(entry);
         }
 
@@ -462,7 +462,7 @@ namespace App.Core
                 var nameLabel = playerEntries[userId]?.NameLabel;
                 if (nameLabel?.font != null) Object.Destroy(nameLabel.font);
                 if (nameLabel != null) Object.Destroy(nameLabel);
-                ListUtil.acg(playerEntries, userId);
+                ListUtil.RemoveEntry(playerEntries, userId);
             }
         }
 
@@ -497,10 +497,10 @@ namespace App.Core
                     {
                         entry.Value.HeaderLabel.isOverlay = false;
                         ((Graphic) entry.Value.Background).material = entry.Value.BackgroundMaterial;
-                        ((Graphic) entry.Value.Background).color = ListUtil.acg(entry.Value.BackgroundColor, ((Graphic) entry.Value.Background).color.a);
+                        ((Graphic) entry.Value.Background).color = ListUtil.WithAlpha(entry.Value.BackgroundColor, ((Graphic) entry.Value.Background).color.a);
                         entry.Value.SubLabel.isOverlay = false;
                         entry.Value.BorderImage.material = entry.Value.BorderMaterial;
-                        ((Graphic) entry.Value.BorderImage).color = ListUtil.acg(entry.Value.BorderColor, ((Graphic) entry.Value.BorderImage).color.a);
+                        ((Graphic) entry.Value.BorderImage).color = ListUtil.WithAlpha(entry.Value.BorderColor, ((Graphic) entry.Value.BorderImage).color.a);
                         entry.Value.IconImage.material = entry.Value.IconMaterial;
                         ((Graphic) entry.Value.RawIconImage).material = entry.Value.RawIconMaterial;
                     }
@@ -816,7 +816,7 @@ namespace App.Core
                 if (Time.time - lastMenuUpdateTime > 0.1f)
                 {
                     menuTransform.rotation = Quaternion.Euler(angles);
-                    lastMenuRotation = ListUtil.acg(menuTransform.rotation);
+                    lastMenuRotation = ListUtil.CopyRotation(menuTransform.rotation);
                 }
                 else
                 {

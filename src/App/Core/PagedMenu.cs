@@ -357,7 +357,7 @@ namespace App.Core
 				}
 			}
 			
-			List<List<MenuEntry>> list = ListUtil.acg<MenuEntry>(this.entries, PagedMenu.PageSize).ToList();
+			List<List<MenuEntry>> list = ListUtil.SplitIntoRows<MenuEntry>(this.entries, PagedMenu.PageSize).ToList();
 			// The position on the page is the slot key. For example, entry 14 on page 1 is at
 			// index 2, so it uses slot 2 (row 0, grid column 3).
 			List<MenuEntry> source = this.entries.Count > 0 ? list[this.CurrentPage] : null;
@@ -545,7 +545,7 @@ namespace App.Core
 
 				foreach (var a in source)
 				{
-					if (!ListUtil.acg<KeyCode>(keyCodes, a.Keybinds, true))
+					if (!ListUtil.HaveSameItems<KeyCode>(keyCodes, a.Keybinds, true))
 						continue;
 					MelonLogger.Msg(ConsoleColor.Cyan, $"{Localization.Strings.fen()}{string.Join(Localization.Strings.eng(), a.Keybinds.Select(w => w.ToString()))}{Localization.Strings.emq()}{Environment.NewLine}{Localization.Strings.feo()}{a.Tooltip}{Localization.Strings.elp()}{Environment.NewLine}{Localization.Strings.fep()}");
 					try

@@ -1,12 +1,13 @@
 /*
- * Keeps the frame rate up by limiting other players' avatars. Nothing happens until isReady is
- * set. While isLimitEnabled is on, LimitRoutine (started every frame by ModLoader) measures the
- * frame rate over each second: below abs, every other player's avatar is hidden; at abs or above,
- * the avatars it hid are shown again. With isDynamicEnabled the limit follows the frame rate step
- * by step instead: each second below abs hides one more avatar (the farthest one still shown), and
- * each second at abs or above shows one again (the nearest one it hid). While the limiter is on it
- * also caps the target frame rate at maxFrameRate (vSync off; 0 leaves the frame rate alone) and
- * gives back the values it found once it is off. Avatars hidden by anything else are left alone.
+ * Keeps the frame rate up by limiting other players' avatars. Nothing happens until isReady is set.
+ * While isLimitEnabled is on, LimitRoutine (started every frame by ModLoader) measures the frame
+ * rate over each second: below minFrameRate, every other player's avatar is hidden; at minFrameRate
+ * or above, the avatars it hid are shown again. With isDynamicEnabled the limit follows the frame
+ * rate step by step instead: each second below minFrameRate hides one more avatar (the farthest one
+ * still shown), and each second at minFrameRate or above shows one again (the nearest one it hid).
+ * While the limiter is on it also caps the target frame rate at maxFrameRate (vSync off; 0 leaves
+ * the frame rate alone) and gives back the values it found once it is off. Avatars hidden by
+ * anything else are left alone.
  */
 using System;
 using System.Collections;
@@ -28,7 +29,7 @@ namespace App.Core
         /// <summary>
         /// Frames per second below which avatars are hidden.
         /// </summary>
-        public static int abs = 30;
+        public static int minFrameRate = 30;
 
         /// <summary>
         /// Highest target frame rate while the limiter is on; 0 for no cap.
@@ -80,7 +81,7 @@ namespace App.Core
                 float frameRate = (Time.frameCount - windowFrame) / elapsed;
                 windowStart = Time.time;
                 windowFrame = Time.frameCount;
-                int change = AvatarChange(frameRate, abs, isDynamicEnabled);
+                int change = AvatarChange(frameRate, minFrameRate, isDynamicEnabled);
                 if (change > 0)
                 {
                     HideAvatars(change);

@@ -199,8 +199,8 @@ namespace App.Core
             }
 
             // An entry for the same id is rebuilt rather than duplicated: its old camera is
-            // destroyed and the new entry is passed with it to ListUtil.ach instead of being
-            // appended.
+            // destroyed and the new entry is passed with it to ListUtil.ReplaceOrAdd instead of
+            // being appended.
             var existing = entries.FirstOrDefault(entry => entry.PlayerName == playerName);
             if (existing != null)
             {
@@ -217,7 +217,7 @@ namespace App.Core
 
             if (existing != null)
             {
-                ListUtil.ach(entries, existing, created);
+                ListUtil.ReplaceOrAdd(entries, existing, created);
             }
             else
             {
@@ -533,13 +533,13 @@ namespace App.Core
                     {
                         // Any other x rotation switches to perspective, scales the offset by
                         // avatar size, derives a point from the target's angles shifted by -75
-                        // degrees through ListUtil.acg, then faces the target.
+                        // degrees through ListUtil.RotateAround, then faces the target.
                         entry.Camera.orthographic = false;
                         var player = entry.Player;
                         var vector = (player is null) ? Vector3.oneVector : PlayerUtils.GetAvatarScale(player);
                         transform.position = new Vector3(entry.PlayerTransform.position.x + (CameraOffset.x * vector.x), entry.PlayerTransform.position.y + (CameraOffset.y * vector.y), entry.PlayerTransform.position.z + (CameraOffset.z * vector.z));
                         Vector3 vector2 = new Vector3(entry.Target.eulerAngles.x + CameraRotation.x - 75f, entry.Target.eulerAngles.y + CameraRotation.y, entry.Target.eulerAngles.z + CameraRotation.z);
-                        transform.position = ListUtil.acg(transform.position, entry.Target.position, vector2);
+                        transform.position = ListUtil.RotateAround(transform.position, entry.Target.position, vector2);
                         transform.rotation = Quaternion.LookRotation(entry.Target.position - transform.position);
                     }
                 }

@@ -42,56 +42,56 @@ namespace App.Core
         /// </summary>
         public static class SettingsStore
         {
-            public const string bpy = "maxParticles";
-            public const string bpz = "maxParticleSystems";
-            public const string bqa = "maxPolygons";
-            public const string bqb = "maxMeshFilters";
-            public const string bqc = "maxMaterials";
-            public const string bqd = "maxAudioSources";
-            public const string bqe = "maxAnimatorBones";
-            public const string bqf = "maxCollisionBodies";
-            public const string bqg = "maxLightBudget";
-            public const string bqh = "maxPhysicsTransforms";
-            public const string bqi = "maxClothCount";
-            public const string bqj = "maxClothVertices";
-            public const string bqk = "maxClothSolverFrequency";
-            public const string bql = "maxConstraints";
-            public const string bqm = "maxRigidbodies";
-            public const string bqn = "maxTransforms";
-            public const string bqo = "maxDynamicBoneRate";
-            public const string bqp = "maxIkIterations";
-            public const string bqq = "maxLightCount";
-            public const string bqr = "maxColliders";
-            public const string bqs = "maxAnimators";
-            public const string bqt = "eventMaxStringLength";
-            public const string bqu = "eventMaxByteArrayLength";
-            public const string bqv = "eventMaxCustomDataSize";
-            public const string bqw = "nameplateFontSize";
-            public const string bqx = "cappedFrameRate";
-            public const string bqy = "cursorFrame";
-            public const string bqz = "limiterFrameRate";
-            public const string bra = "limiterMaxFrameRate";
-            public const string brx = "movementSpeed";
-            public const string bry = "strafeSpeed";
-            public const string brz = "effectsFirstValue";
-            public const string bsa = "effectsSecondValue";
-            public const string bsb = "headLightIntensity";
-            public const string bsc = "headLightRange";
-            public const string bsd = "previewOrthographicSize";
-            public const string bse = "previewSize";
-            public const string bsg = "moduleFourValue";
-            public const string bsh = "eventMaxPerWindow";
-            public const string bsi = "eventMinGapSeconds";
-            public const string bsj = "autoDistanceRange";
-            public const string bsk = "distanceHideRange";
-            public const string bsm = "previewCameraOffset";
-            public const string bsn = "previewPanelPosition";
-            public const string bso = "thirdPersonOffset";
-            public const string bsp = "launcherPosition";
-            public const string bsq = "mirrorOffset";
-            public const string bsr = "mirrorScale";
-            public const string bss = "previewCameraRotation";
-            public const string bst = "thirdPersonRotation";
+            public const string MaxParticles = "maxParticles";
+            public const string MaxParticleSystems = "maxParticleSystems";
+            public const string MaxPolygons = "maxPolygons";
+            public const string MaxMeshFilters = "maxMeshFilters";
+            public const string MaxMaterials = "maxMaterials";
+            public const string MaxAudioSources = "maxAudioSources";
+            public const string MaxAnimatorBones = "maxAnimatorBones";
+            public const string MaxCollisionBodies = "maxCollisionBodies";
+            public const string MaxLightBudget = "maxLightBudget";
+            public const string MaxPhysicsTransforms = "maxPhysicsTransforms";
+            public const string MaxClothCount = "maxClothCount";
+            public const string MaxClothVertices = "maxClothVertices";
+            public const string MaxClothSolverFrequency = "maxClothSolverFrequency";
+            public const string MaxConstraints = "maxConstraints";
+            public const string MaxRigidbodies = "maxRigidbodies";
+            public const string MaxTransforms = "maxTransforms";
+            public const string MaxDynamicBoneRate = "maxDynamicBoneRate";
+            public const string MaxIkIterations = "maxIkIterations";
+            public const string MaxLightCount = "maxLightCount";
+            public const string MaxColliders = "maxColliders";
+            public const string MaxAnimators = "maxAnimators";
+            public const string EventMaxStringLength = "eventMaxStringLength";
+            public const string EventMaxByteArrayLength = "eventMaxByteArrayLength";
+            public const string EventMaxCustomDataSize = "eventMaxCustomDataSize";
+            public const string NameplateFontSize = "nameplateFontSize";
+            public const string CappedFrameRate = "cappedFrameRate";
+            public const string CursorFrame = "cursorFrame";
+            public const string LimiterFrameRate = "limiterFrameRate";
+            public const string LimiterMaxFrameRate = "limiterMaxFrameRate";
+            public const string MovementSpeed = "movementSpeed";
+            public const string StrafeSpeed = "strafeSpeed";
+            public const string EffectsFirstValue = "effectsFirstValue";
+            public const string EffectsSecondValue = "effectsSecondValue";
+            public const string HeadLightIntensity = "headLightIntensity";
+            public const string HeadLightRange = "headLightRange";
+            public const string PreviewOrthographicSize = "previewOrthographicSize";
+            public const string PreviewSize = "previewSize";
+            public const string ModuleFourValue = "moduleFourValue";
+            public const string EventMaxPerWindow = "eventMaxPerWindow";
+            public const string EventMinGapSeconds = "eventMinGapSeconds";
+            public const string AutoDistanceRange = "autoDistanceRange";
+            public const string DistanceHideRange = "distanceHideRange";
+            public const string PreviewCameraOffset = "previewCameraOffset";
+            public const string PreviewPanelPosition = "previewPanelPosition";
+            public const string ThirdPersonOffset = "thirdPersonOffset";
+            public const string LauncherPosition = "launcherPosition";
+            public const string MirrorOffset = "mirrorOffset";
+            public const string MirrorScale = "mirrorScale";
+            public const string PreviewCameraRotation = "previewCameraRotation";
+            public const string ThirdPersonRotation = "thirdPersonRotation";
 
             public static Dictionary<string, int> IntSettings = Ints.ToDictionary(x => x.Key, x => x.Value.Default);
 
@@ -121,68 +121,68 @@ namespace App.Core
 
         private static readonly Dictionary<string, Setting<int>> Ints = new Dictionary<string, Setting<int>>
         {
-            { SettingsStore.bpy, new Setting<int>(50000, () => AvatarOptimizer.maxParticles, v => AvatarOptimizer.maxParticles = v) },
-            { SettingsStore.bpz, new Setting<int>(50, () => AvatarOptimizer.maxParticleSystems, v => AvatarOptimizer.maxParticleSystems = v) },
-            { SettingsStore.bqa, new Setting<int>(500000, () => AvatarOptimizer.maxPolygons, v => AvatarOptimizer.maxPolygons = v) },
-            { SettingsStore.bqb, new Setting<int>(75, () => AvatarOptimizer.maxMeshFilters, v => AvatarOptimizer.maxMeshFilters = v) },
-            { SettingsStore.bqc, new Setting<int>(75, () => AvatarOptimizer.maxMaterials, v => AvatarOptimizer.maxMaterials = v) },
-            { SettingsStore.bqd, new Setting<int>(32, () => AvatarOptimizer.maxAudioSources, v => AvatarOptimizer.maxAudioSources = v) },
-            { SettingsStore.bqe, new Setting<int>(32, () => AvatarOptimizer.maxAnimatorBones, v => AvatarOptimizer.maxAnimatorBones = v) },
-            { SettingsStore.bqf, new Setting<int>(256, () => AvatarOptimizer.maxCollisionBodies, v => AvatarOptimizer.maxCollisionBodies = v) },
-            { SettingsStore.bqg, new Setting<int>(32, () => AvatarOptimizer.maxLightBudget, v => AvatarOptimizer.maxLightBudget = v) },
-            { SettingsStore.bqh, new Setting<int>(256, () => AvatarOptimizer.maxPhysicsTransforms, v => AvatarOptimizer.maxPhysicsTransforms = v) },
-            { SettingsStore.bqi, new Setting<int>(100, () => AvatarOptimizer.maxClothCount, v => AvatarOptimizer.maxClothCount = v) },
-            { SettingsStore.bqj, new Setting<int>(500000, () => AvatarOptimizer.maxClothVertices, v => AvatarOptimizer.maxClothVertices = v) },
-            { SettingsStore.bqk, new Setting<int>(30, () => AvatarOptimizer.maxClothSolverFrequency, v => AvatarOptimizer.maxClothSolverFrequency = v) },
-            { SettingsStore.bql, new Setting<int>(25, () => AvatarOptimizer.maxConstraints, v => AvatarOptimizer.maxConstraints = v) },
-            { SettingsStore.bqm, new Setting<int>(250, () => AvatarOptimizer.maxRigidbodies, v => AvatarOptimizer.maxRigidbodies = v) },
-            { SettingsStore.bqn, new Setting<int>(500, () => AvatarOptimizer.maxTransforms, v => AvatarOptimizer.maxTransforms = v) },
-            { SettingsStore.bqo, new Setting<int>(30, () => AvatarOptimizer.maxDynamicBoneRate, v => AvatarOptimizer.maxDynamicBoneRate = v) },
-            { SettingsStore.bqp, new Setting<int>(32, () => AvatarOptimizer.maxIkIterations, v => AvatarOptimizer.maxIkIterations = v) },
-            { SettingsStore.bqq, new Setting<int>(32, () => AvatarOptimizer.maxLightCount, v => AvatarOptimizer.maxLightCount = v) },
-            { SettingsStore.bqr, new Setting<int>(175, () => AvatarOptimizer.maxColliders, v => AvatarOptimizer.maxColliders = v) },
-            { SettingsStore.bqs, new Setting<int>(250, () => AvatarOptimizer.maxAnimators, v => AvatarOptimizer.maxAnimators = v) },
-            { SettingsStore.bqt, new Setting<int>(75, () => EventGuard.MaxStringLength, v => EventGuard.MaxStringLength = v) },
-            { SettingsStore.bqu, new Setting<int>(300, () => EventGuard.MaxByteArrayLength, v => EventGuard.MaxByteArrayLength = v) },
-            { SettingsStore.bqv, new Setting<int>(6000, () => EventGuard.MaxCustomDataSize, v => EventGuard.MaxCustomDataSize = v) },
-            { SettingsStore.bqw, new Setting<int>(50, () => NameplateManager.baseFontSize, v => NameplateManager.baseFontSize = v) },
-            { SettingsStore.bqx, new Setting<int>(240, () => FrameRateSettings.cappedFrameRate, v => FrameRateSettings.cappedFrameRate = v) },
-            { SettingsStore.bqy, new Setting<int>(0, () => NameplateManager.cursorFrameIndex, v => NameplateManager.cursorFrameIndex = v) },
-            { SettingsStore.bqz, new Setting<int>(PerformanceLimiter.abs, () => PerformanceLimiter.abs, v => PerformanceLimiter.abs = v) },
-            { SettingsStore.bra, new Setting<int>(PerformanceLimiter.maxFrameRate, () => PerformanceLimiter.maxFrameRate, v => PerformanceLimiter.maxFrameRate = v) }
+            { SettingsStore.MaxParticles, new Setting<int>(50000, () => AvatarOptimizer.maxParticles, v => AvatarOptimizer.maxParticles = v) },
+            { SettingsStore.MaxParticleSystems, new Setting<int>(50, () => AvatarOptimizer.maxParticleSystems, v => AvatarOptimizer.maxParticleSystems = v) },
+            { SettingsStore.MaxPolygons, new Setting<int>(500000, () => AvatarOptimizer.maxPolygons, v => AvatarOptimizer.maxPolygons = v) },
+            { SettingsStore.MaxMeshFilters, new Setting<int>(75, () => AvatarOptimizer.maxMeshFilters, v => AvatarOptimizer.maxMeshFilters = v) },
+            { SettingsStore.MaxMaterials, new Setting<int>(75, () => AvatarOptimizer.maxMaterials, v => AvatarOptimizer.maxMaterials = v) },
+            { SettingsStore.MaxAudioSources, new Setting<int>(32, () => AvatarOptimizer.maxAudioSources, v => AvatarOptimizer.maxAudioSources = v) },
+            { SettingsStore.MaxAnimatorBones, new Setting<int>(32, () => AvatarOptimizer.maxAnimatorBones, v => AvatarOptimizer.maxAnimatorBones = v) },
+            { SettingsStore.MaxCollisionBodies, new Setting<int>(256, () => AvatarOptimizer.maxCollisionBodies, v => AvatarOptimizer.maxCollisionBodies = v) },
+            { SettingsStore.MaxLightBudget, new Setting<int>(32, () => AvatarOptimizer.maxLightBudget, v => AvatarOptimizer.maxLightBudget = v) },
+            { SettingsStore.MaxPhysicsTransforms, new Setting<int>(256, () => AvatarOptimizer.maxPhysicsTransforms, v => AvatarOptimizer.maxPhysicsTransforms = v) },
+            { SettingsStore.MaxClothCount, new Setting<int>(100, () => AvatarOptimizer.maxClothCount, v => AvatarOptimizer.maxClothCount = v) },
+            { SettingsStore.MaxClothVertices, new Setting<int>(500000, () => AvatarOptimizer.maxClothVertices, v => AvatarOptimizer.maxClothVertices = v) },
+            { SettingsStore.MaxClothSolverFrequency, new Setting<int>(30, () => AvatarOptimizer.maxClothSolverFrequency, v => AvatarOptimizer.maxClothSolverFrequency = v) },
+            { SettingsStore.MaxConstraints, new Setting<int>(25, () => AvatarOptimizer.maxConstraints, v => AvatarOptimizer.maxConstraints = v) },
+            { SettingsStore.MaxRigidbodies, new Setting<int>(250, () => AvatarOptimizer.maxRigidbodies, v => AvatarOptimizer.maxRigidbodies = v) },
+            { SettingsStore.MaxTransforms, new Setting<int>(500, () => AvatarOptimizer.maxTransforms, v => AvatarOptimizer.maxTransforms = v) },
+            { SettingsStore.MaxDynamicBoneRate, new Setting<int>(30, () => AvatarOptimizer.maxDynamicBoneRate, v => AvatarOptimizer.maxDynamicBoneRate = v) },
+            { SettingsStore.MaxIkIterations, new Setting<int>(32, () => AvatarOptimizer.maxIkIterations, v => AvatarOptimizer.maxIkIterations = v) },
+            { SettingsStore.MaxLightCount, new Setting<int>(32, () => AvatarOptimizer.maxLightCount, v => AvatarOptimizer.maxLightCount = v) },
+            { SettingsStore.MaxColliders, new Setting<int>(175, () => AvatarOptimizer.maxColliders, v => AvatarOptimizer.maxColliders = v) },
+            { SettingsStore.MaxAnimators, new Setting<int>(250, () => AvatarOptimizer.maxAnimators, v => AvatarOptimizer.maxAnimators = v) },
+            { SettingsStore.EventMaxStringLength, new Setting<int>(75, () => EventGuard.MaxStringLength, v => EventGuard.MaxStringLength = v) },
+            { SettingsStore.EventMaxByteArrayLength, new Setting<int>(300, () => EventGuard.MaxByteArrayLength, v => EventGuard.MaxByteArrayLength = v) },
+            { SettingsStore.EventMaxCustomDataSize, new Setting<int>(6000, () => EventGuard.MaxCustomDataSize, v => EventGuard.MaxCustomDataSize = v) },
+            { SettingsStore.NameplateFontSize, new Setting<int>(50, () => NameplateManager.baseFontSize, v => NameplateManager.baseFontSize = v) },
+            { SettingsStore.CappedFrameRate, new Setting<int>(240, () => FrameRateSettings.cappedFrameRate, v => FrameRateSettings.cappedFrameRate = v) },
+            { SettingsStore.CursorFrame, new Setting<int>(0, () => NameplateManager.cursorFrameIndex, v => NameplateManager.cursorFrameIndex = v) },
+            { SettingsStore.LimiterFrameRate, new Setting<int>(PerformanceLimiter.minFrameRate, () => PerformanceLimiter.minFrameRate, v => PerformanceLimiter.minFrameRate = v) },
+            { SettingsStore.LimiterMaxFrameRate, new Setting<int>(PerformanceLimiter.maxFrameRate, () => PerformanceLimiter.maxFrameRate, v => PerformanceLimiter.maxFrameRate = v) }
         };
 
         private static readonly Dictionary<string, Setting<float>> Floats = new Dictionary<string, Setting<float>>
         {
-            { SettingsStore.bry, new Setting<float>(MovementTuner.alternateStrafeSpeed, () => MovementTuner.alternateStrafeSpeed, v => MovementTuner.alternateStrafeSpeed = v) },
-            { SettingsStore.brx, new Setting<float>(MovementTuner.cmd, () => MovementTuner.cmd, v => MovementTuner.cmd = v) },
-            { SettingsStore.brz, new Setting<float>(CameraEffects.cgd, () => CameraEffects.cgd, v => CameraEffects.cgd = v) },
-            { SettingsStore.bsa, new Setting<float>(CameraEffects.cge, () => CameraEffects.cge, v => CameraEffects.cge = v) },
-            { SettingsStore.bsg, new Setting<float>(ModuleFour.ue, () => ModuleFour.ue, v => ModuleFour.ue = v) },
-            { SettingsStore.bse, new Setting<float>(200f, () => PlayerPreview.PreviewSize, v => PlayerPreview.PreviewSize = v) },
-            { SettingsStore.bsd, new Setting<float>(12f, () => PlayerPreview.OrthographicSize, v => PlayerPreview.OrthographicSize = v) },
-            { SettingsStore.bsh, new Setting<float>(10f, () => EventGuard.MaxEventsPerWindow, v => EventGuard.MaxEventsPerWindow = v) },
-            { SettingsStore.bsi, new Setting<float>(0.5f, () => EventGuard.MinEventGapSeconds, v => EventGuard.MinEventGapSeconds = v) },
-            { SettingsStore.bsj, new Setting<float>(10f, () => NameplateManager.autoDistanceRange, v => NameplateManager.autoDistanceRange = v) },
-            { SettingsStore.bsk, new Setting<float>(20f, () => NameplateManager.distanceHideRange, v => NameplateManager.distanceHideRange = v) },
-            { SettingsStore.bsb, new Setting<float>(2f, () => LightBoost.Intensity, v => LightBoost.Intensity = v) },
-            { SettingsStore.bsc, new Setting<float>(200f, () => LightBoost.Range, v => LightBoost.Range = v) }
+            { SettingsStore.StrafeSpeed, new Setting<float>(MovementTuner.alternateStrafeSpeed, () => MovementTuner.alternateStrafeSpeed, v => MovementTuner.alternateStrafeSpeed = v) },
+            { SettingsStore.MovementSpeed, new Setting<float>(MovementTuner.alternateWalkSpeed, () => MovementTuner.alternateWalkSpeed, v => MovementTuner.alternateWalkSpeed = v) },
+            { SettingsStore.EffectsFirstValue, new Setting<float>(CameraEffects.zoomInDegrees, () => CameraEffects.zoomInDegrees, v => CameraEffects.zoomInDegrees = v) },
+            { SettingsStore.EffectsSecondValue, new Setting<float>(CameraEffects.zoomOutDegrees, () => CameraEffects.zoomOutDegrees, v => CameraEffects.zoomOutDegrees = v) },
+            { SettingsStore.ModuleFourValue, new Setting<float>(ModuleFour.maxHeadHeight, () => ModuleFour.maxHeadHeight, v => ModuleFour.maxHeadHeight = v) },
+            { SettingsStore.PreviewSize, new Setting<float>(200f, () => PlayerPreview.PreviewSize, v => PlayerPreview.PreviewSize = v) },
+            { SettingsStore.PreviewOrthographicSize, new Setting<float>(12f, () => PlayerPreview.OrthographicSize, v => PlayerPreview.OrthographicSize = v) },
+            { SettingsStore.EventMaxPerWindow, new Setting<float>(10f, () => EventGuard.MaxEventsPerWindow, v => EventGuard.MaxEventsPerWindow = v) },
+            { SettingsStore.EventMinGapSeconds, new Setting<float>(0.5f, () => EventGuard.MinEventGapSeconds, v => EventGuard.MinEventGapSeconds = v) },
+            { SettingsStore.AutoDistanceRange, new Setting<float>(10f, () => NameplateManager.autoDistanceRange, v => NameplateManager.autoDistanceRange = v) },
+            { SettingsStore.DistanceHideRange, new Setting<float>(20f, () => NameplateManager.distanceHideRange, v => NameplateManager.distanceHideRange = v) },
+            { SettingsStore.HeadLightIntensity, new Setting<float>(2f, () => LightBoost.Intensity, v => LightBoost.Intensity = v) },
+            { SettingsStore.HeadLightRange, new Setting<float>(200f, () => LightBoost.Range, v => LightBoost.Range = v) }
         };
 
         private static readonly Dictionary<string, Setting<Vector3>> Vectors = new Dictionary<string, Setting<Vector3>>
         {
-            { SettingsStore.bsn, new Setting<Vector3>(new Vector3(400f, 400f, 0f), () => PlayerPreview.PanelPosition, v => PlayerPreview.PanelPosition = v) },
-            { SettingsStore.bsm, new Setting<Vector3>(new Vector3(0f, 2f, 0f), () => PlayerPreview.CameraOffset, v => PlayerPreview.CameraOffset = v) },
-            { SettingsStore.bso, new Setting<Vector3>(new Vector3(-2f, 0f, 0f), () => CameraSwitcher.CameraOffset, v => CameraSwitcher.CameraOffset = v) },
-            { SettingsStore.bsp, new Setting<Vector3>(new Vector3(0f, 0f, 0f), () => HotkeyBinder.Origin, v => HotkeyBinder.Origin = v) },
-            { SettingsStore.bsr, new Setting<Vector3>(new Vector3(2f, 1.5f, 1f), () => MirrorManager.baseScale, v => MirrorManager.baseScale = v) },
-            { SettingsStore.bsq, new Setting<Vector3>(new Vector3(1f, 0f, 0f), () => MirrorManager.followOffset, v => MirrorManager.followOffset = v) }
+            { SettingsStore.PreviewPanelPosition, new Setting<Vector3>(new Vector3(400f, 400f, 0f), () => PlayerPreview.PanelPosition, v => PlayerPreview.PanelPosition = v) },
+            { SettingsStore.PreviewCameraOffset, new Setting<Vector3>(new Vector3(0f, 2f, 0f), () => PlayerPreview.CameraOffset, v => PlayerPreview.CameraOffset = v) },
+            { SettingsStore.ThirdPersonOffset, new Setting<Vector3>(new Vector3(-2f, 0f, 0f), () => CameraSwitcher.CameraOffset, v => CameraSwitcher.CameraOffset = v) },
+            { SettingsStore.LauncherPosition, new Setting<Vector3>(new Vector3(0f, 0f, 0f), () => HotkeyBinder.Origin, v => HotkeyBinder.Origin = v) },
+            { SettingsStore.MirrorScale, new Setting<Vector3>(new Vector3(2f, 1.5f, 1f), () => MirrorManager.baseScale, v => MirrorManager.baseScale = v) },
+            { SettingsStore.MirrorOffset, new Setting<Vector3>(new Vector3(1f, 0f, 0f), () => MirrorManager.followOffset, v => MirrorManager.followOffset = v) }
         };
 
         private static readonly Dictionary<string, Setting<Quaternion>> Quaternions = new Dictionary<string, Setting<Quaternion>>
         {
-            { SettingsStore.bss, new Setting<Quaternion>(new Quaternion(90f, 0f, 0f, 0f), () => PlayerPreview.CameraRotation, v => PlayerPreview.CameraRotation = v) },
-            { SettingsStore.bst, new Setting<Quaternion>(new Quaternion(0f, 0f, 0f, 0f), () => CameraSwitcher.CameraRotation, v => CameraSwitcher.CameraRotation = v) }
+            { SettingsStore.PreviewCameraRotation, new Setting<Quaternion>(new Quaternion(90f, 0f, 0f, 0f), () => PlayerPreview.CameraRotation, v => PlayerPreview.CameraRotation = v) },
+            { SettingsStore.ThirdPersonRotation, new Setting<Quaternion>(new Quaternion(0f, 0f, 0f, 0f), () => CameraSwitcher.CameraRotation, v => CameraSwitcher.CameraRotation = v) }
         };
 
         private const string CameraKey = "camera";

@@ -148,8 +148,8 @@ namespace App.Core
             }
             // Position and rotation are stored before the portal call, so ExitGuardModule already
             // holds them when it runs.
-            ExitGuardModule.pendingPosition = ColorUtil.ack(transform.position);
-            ExitGuardModule.pendingRotation = ColorUtil.ack(transform.eulerAngles);
+            ExitGuardModule.pendingPosition = ColorUtil.CopyVector(transform.position);
+            ExitGuardModule.pendingRotation = ColorUtil.CopyVector(transform.eulerAngles);
             PlayerUtils.PortalToCurrentInstance();
         }
 
@@ -169,8 +169,8 @@ namespace App.Core
             // are left unchanged.
             if (a)
             {
-                ExitGuardModule.pendingPosition = ColorUtil.ack(bVar.position);
-                ExitGuardModule.pendingRotation = ColorUtil.ack(bVar.eulerAngles);
+                ExitGuardModule.pendingPosition = ColorUtil.CopyVector(bVar.position);
+                ExitGuardModule.pendingRotation = ColorUtil.CopyVector(bVar.eulerAngles);
             }
             // Settings are saved and the restart flag is set before Application.Quit, so both are
             // in place when quitting begins.
@@ -291,9 +291,9 @@ namespace App.Core
 
         public static void OpenUserPageById(string a)
         {
-            // Passes a fixed prefix followed by the id to ColorUtil.ach; the id itself is not
+            // Passes a fixed prefix followed by the id to ColorUtil.OpenUrl; the id itself is not
             // validated here.
-            ColorUtil.ach((new StringBuilder()).Append(Localization.Strings.evk()).Append(a).ToString());
+            ColorUtil.OpenUrl((new StringBuilder()).Append(Localization.Strings.evk()).Append(a).ToString());
         }
 
         /// <summary>
@@ -753,8 +753,8 @@ namespace App.Core
         /// <summary>
         /// Waits a frame at a time until the player has an API user, then puts the label and a
         /// separator in front of the current text. After DisplaySeconds of game time, the text is
-        /// passed through ColorUtil.ach with the label and a fixed string, and leading and trailing
-        /// newlines are trimmed.
+        /// passed through ColorUtil.ReplaceText with the label and a fixed string, and leading and
+        /// trailing newlines are trimmed.
         /// </summary>
         public static IEnumerator UpdateJoinTextCoroutine(UnityEngine.UI.Text text, VRC.Player player, bool isJoin)
         {
@@ -776,7 +776,7 @@ namespace App.Core
             {
                 yield return null;
             }
-            text.text = ColorUtil.ach(text.text, label, Localization.Strings.elj()).Trim(new char[]
+            text.text = ColorUtil.ReplaceText(text.text, label, Localization.Strings.elj()).Trim(new char[]
             {
                 '\n'
             });

@@ -98,7 +98,7 @@ namespace App.Menu
             }
             CameraTweaks.ScheduleCameraApply(false);
             SettingsManager.SaveSettings();
-            ColorUtil.ack(Strings.ProfileSwitched() + string.Format(Strings.ProfileLabel(), id));
+            ColorUtil.Announce(Strings.ProfileSwitched() + string.Format(Strings.ProfileLabel(), id));
         }
     }
 }

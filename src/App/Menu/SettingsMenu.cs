@@ -99,7 +99,7 @@ namespace App.Menu
             // The default is read once, here, and captured by both the slider settings and the
             // reset lambda. Later edits to FloatSettings do not reach this page until it is built
             // again. The range scales with the default: a stored 6 gives 2 to 24 in steps of 2.
-            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bry];
+            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.StrafeSpeed];
             // The setter writes the field before it calls ApplyMovementSpeeds, so that call runs
             // when the field already holds the slider's value.
             a.AddSlider(Strings.frr(), s =>
@@ -112,60 +112,60 @@ namespace App.Menu
                 SharedEnums.ToggleState.Default);
             // The reset writes the captured default and reapplies it the same way the slider does.
             // It then calls Refresh(true) so the page shows the restored value. The label is built
-            // once: the description string followed by ColorUtil.acg of the default, with false,
-            // as for every float default on this page.
+            // once: the description string followed by ColorUtil.FormatSliderValue of the default,
+            // with false, as for every float default on this page.
             a.AddButton(Strings.ffr(), () =>
             {
                 MovementTuner.alternateStrafeSpeed = val;
                 MovementTuner.ApplyMovementSpeeds();
                 a.Refresh(true);
-            }, Strings.frt() + ColorUtil.acg(val, false), SharedEnums.ToggleState.Compact);
+            }, Strings.frt() + ColorUtil.FormatSliderValue(val, false), SharedEnums.ToggleState.Compact);
 
             // This range runs from a third of the default to four times it, in steps of 1. For
             // example, a stored 3 gives 1 to 12.
-            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.brx];
+            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.MovementSpeed];
             a.AddSlider(Strings.fru(), s =>
                 {
-                    MovementTuner.cmd = s;
+                    MovementTuner.alternateWalkSpeed = s;
                     MovementTuner.ApplyMovementSpeeds();
-                }, Strings.frv(), () => MovementTuner.cmd,
+                }, Strings.frv(), () => MovementTuner.alternateWalkSpeed,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val2, MinValue = val2 / 3f, MaxValue = val2 * 4, WholeNumbers = false, Step = 1f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                MovementTuner.cmd = val2;
+                MovementTuner.alternateWalkSpeed = val2;
                 MovementTuner.ApplyMovementSpeeds();
                 a.Refresh(true);
-            }, Strings.frw() + ColorUtil.acg(val2, false), SharedEnums.ToggleState.Compact);
+            }, Strings.frw() + ColorUtil.FormatSliderValue(val2, false), SharedEnums.ToggleState.Compact);
 
             // val3 and val4 use a wider band than the movement pair, a quarter to six times the
             // default. A stored 8 gives 2 to 48 in steps of 2. The setter only stores into
-            // CameraEffects.cgd, so any visible effect depends on CameraEffects reading that field
-            // itself.
-            var val3 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.brz];
-            a.AddSlider(Strings.frx(), s => CameraEffects.cgd = s, Strings.fry(), () => CameraEffects.cgd,
+            // CameraEffects.zoomInDegrees, so any visible effect depends on CameraEffects reading
+            // that field itself.
+            var val3 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EffectsFirstValue];
+            a.AddSlider(Strings.frx(), s => CameraEffects.zoomInDegrees = s, Strings.fry(), () => CameraEffects.zoomInDegrees,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val3, MinValue = val3 / 4, MaxValue = val3 * 6, WholeNumbers = false, Step = 2f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraEffects.cgd = val3;
+                CameraEffects.zoomInDegrees = val3;
                 a.Refresh(true);
-            }, Strings.frz() + ColorUtil.acg(val3, false), SharedEnums.ToggleState.Compact);
+            }, Strings.frz() + ColorUtil.FormatSliderValue(val3, false), SharedEnums.ToggleState.Compact);
 
-            // This pair mirrors the previous one for cge: same quarter-to-six-times band, step 2,
-            // and no call after the write.
-            var val4 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsa];
-            a.AddSlider(Strings.fsa(), s => CameraEffects.cge = s, Strings.fsb(), () => CameraEffects.cge,
+            // This pair mirrors the previous one for zoomOutDegrees: same quarter-to-six-times
+            // band, step 2, and no call after the write.
+            var val4 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EffectsSecondValue];
+            a.AddSlider(Strings.fsa(), s => CameraEffects.zoomOutDegrees = s, Strings.fsb(), () => CameraEffects.zoomOutDegrees,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val4, MinValue = val4 / 4, MaxValue = val4 * 6, WholeNumbers = false, Step = 2f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraEffects.cge = val4;
+                CameraEffects.zoomOutDegrees = val4;
                 a.Refresh(true);
-            }, Strings.fsc() + ColorUtil.acg(val4, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fsc() + ColorUtil.FormatSliderValue(val4, false), SharedEnums.ToggleState.Compact);
 
             // The page ends with its description only. Entries are never closed with FillPage
             // here.
@@ -182,7 +182,7 @@ namespace App.Menu
         {
             // Example: a stored limit of 5000 with Step 1000 gives a slider from 0 to 30000.
             // MinValue is 0, so the slider can hand AvatarOptimizer a zero limit.
-            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bpy];
+            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxParticles];
             // WholeNumbers is not set on these sliders, so the widget's float may carry a
             // fraction. The (int) cast drops it before the field is written. No apply call
             // follows, so AvatarOptimizer picks up the new limit on its own.
@@ -190,17 +190,17 @@ namespace App.Menu
                 s => AvatarOptimizer.maxParticles = (int) s, Strings.fsf(), () => AvatarOptimizer.maxParticles,
                 new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 6, Step = 1000f},
                 SharedEnums.ToggleState.Default);
-            // The reset label passes true to ColorUtil.acg, as every IntSettings-based default in
-            // the limit builders does. Float defaults pass false.
+            // The reset label passes true to ColorUtil.FormatSliderValue, as every
+            // IntSettings-based default in the limit builders does. Float defaults pass false.
             a.AddButton(Strings.ffr(), () =>
             {
                 AvatarOptimizer.maxParticles = (int) val;
                 a.Refresh(true);
-            }, Strings.fsg() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsg() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
 
             // The particle-system limit moves in steps of 25. A stored 50 spans 0 to 300 in twelve
             // steps.
-            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bpz];
+            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxParticleSystems];
             a.AddSlider(Strings.fsh(),
                 s => AvatarOptimizer.maxParticleSystems = (int) s, Strings.fsi(), () => AvatarOptimizer.maxParticleSystems,
                 new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 6, Step = 25f},
@@ -209,11 +209,11 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxParticleSystems = (int) val2;
                 a.Refresh(true);
-            }, Strings.fsj() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsj() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
 
             // The polygon limit uses the coarsest step on the page, 10000. A stored 70000 spans 0
             // to 420000 in forty-two steps.
-            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqa];
+            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxPolygons];
             a.AddSlider(Strings.fsk(),
                 s => AvatarOptimizer.maxPolygons = (int) s, Strings.fsl(), () => AvatarOptimizer.maxPolygons,
                 new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 6, Step = 10000f},
@@ -222,11 +222,11 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxPolygons = (int) val3;
                 a.Refresh(true);
-            }, Strings.fsm() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsm() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
 
             // Mesh filters, materials and audio sources below repeat the same shape with steps of
             // 25, 25 and 15. Only the field and the string getters change.
-            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqb];
+            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxMeshFilters];
             a.AddSlider(Strings.fsn(),
                 s => AvatarOptimizer.maxMeshFilters = (int) s, Strings.fso(), () => AvatarOptimizer.maxMeshFilters,
                 new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 6, Step = 25f},
@@ -235,9 +235,9 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxMeshFilters = (int) val4;
                 a.Refresh(true);
-            }, Strings.fsp() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsp() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
 
-            float val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqc];
+            float val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxMaterials];
             a.AddSlider(Strings.fsq(),
                 s => AvatarOptimizer.maxMaterials = (int) s, Strings.fsr(), () => AvatarOptimizer.maxMaterials,
                 new SliderWidget.SliderSettings {DefaultValue = val5, MinValue = 0f, MaxValue = val5 * 6, Step = 25f},
@@ -246,10 +246,10 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxMaterials = (int) val5;
                 a.Refresh(true);
-            }, Strings.fss() + ColorUtil.acg(val5, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fss() + ColorUtil.FormatSliderValue(val5, true), SharedEnums.ToggleState.Compact);
 
             // Example for the audio-source limit: a stored 30 gives 0 to 180 in steps of 15.
-            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqd];
+            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAudioSources];
             a.AddSlider(Strings.fst(),
                 s => AvatarOptimizer.maxAudioSources = (int) s, Strings.fsu(), () => AvatarOptimizer.maxAudioSources,
                 new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 6, Step = 15f},
@@ -258,7 +258,7 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxAudioSources = (int) val6;
                 a.Refresh(true);
-            }, Strings.fsv() + ColorUtil.acg(val6, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsv() + ColorUtil.FormatSliderValue(val6, true), SharedEnums.ToggleState.Compact);
             // FillPage comes before Descriptions.Add here and in the other three limit builders.
             // Keep that pairing when adding entries, so the next builder on the same sub-menu
             // starts after this one's entries.
@@ -268,13 +268,13 @@ namespace App.Menu
 
         /// <summary>
         /// Builds five integer limits whose ranges reach ten times the default, plus one float
-        /// value written to ModuleFour.ue with fixed bounds. The integer entries use the same cast,
-        /// truncation and reset pattern as the avatar limits.
+        /// value written to ModuleFour.maxHeadHeight with fixed bounds. The integer entries use the
+        /// same cast, truncation and reset pattern as the avatar limits.
         /// </summary>
         static void BuildComponentLimitsPage(PagedMenu a)
         {
             // Example: a stored 20 with Step 5 gives 0 to 200, forty positions.
-            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqe];
+            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAnimatorBones];
             a.AddSlider(Strings.fsx(),
                 s => AvatarOptimizer.maxAnimatorBones = (int) s, Strings.fsy(), () => AvatarOptimizer.maxAnimatorBones,
                 new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 10, Step = 5f},
@@ -283,10 +283,10 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxAnimatorBones = (int) val;
                 a.Refresh(true);
-            }, Strings.fsz() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsz() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
 
             // The collision-body limit uses step 10. A stored 15 spans 0 to 150.
-            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqf];
+            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxCollisionBodies];
             a.AddSlider(Strings.fta(),
                 s => AvatarOptimizer.maxCollisionBodies = (int) s, Strings.ftb(), () => AvatarOptimizer.maxCollisionBodies,
                 new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, Step = 10f},
@@ -295,9 +295,9 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxCollisionBodies = (int) val2;
                 a.Refresh(true);
-            }, Strings.ftc() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.ftc() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
 
-            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqg];
+            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxLightBudget];
             a.AddSlider(Strings.ftd(),
                 s => AvatarOptimizer.maxLightBudget = (int) s, Strings.fte(), () => AvatarOptimizer.maxLightBudget,
                 new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 10, Step = 5f},
@@ -306,11 +306,11 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxLightBudget = (int) val3;
                 a.Refresh(true);
-            }, Strings.ftf() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.ftf() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
 
             // The physics-transform limit uses step 100. A stored 300 spans 0 to 3000 in thirty
             // steps.
-            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqh];
+            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxPhysicsTransforms];
             a.AddSlider(Strings.ftg(),
                 s => AvatarOptimizer.maxPhysicsTransforms = (int) s, Strings.fth(), () => AvatarOptimizer.maxPhysicsTransforms,
                 new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 10, Step = 100f},
@@ -319,28 +319,28 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxPhysicsTransforms = (int) val4;
                 a.Refresh(true);
-            }, Strings.fti() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fti() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
 
-            // This value comes from FloatSettings and reaches ModuleFour.ue without a cast. Its
-            // bounds are fixed at 0 to 24 in steps of 0.2, not a multiple of the default, so the
-            // default only sets where the slider starts.
-            var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsg];
+            // This value comes from FloatSettings and reaches ModuleFour.maxHeadHeight without a
+            // cast. Its bounds are fixed at 0 to 24 in steps of 0.2, not a multiple of the default,
+            // so the default only sets where the slider starts.
+            var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.ModuleFourValue];
             a.AddSlider(Strings.ftj(),
-                s => ModuleFour.ue = s, Strings.ftk(), () => ModuleFour.ue,
+                s => ModuleFour.maxHeadHeight = s, Strings.ftk(), () => ModuleFour.maxHeadHeight,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val5, MinValue = 0f, MaxValue = 24f, WholeNumbers = false, Step = 0.2f},
                 SharedEnums.ToggleState.Default);
-            // The reset only stores val5 back into ModuleFour.ue and refreshes. No apply call
-            // follows, as with the slider itself.
+            // The reset only stores val5 back into ModuleFour.maxHeadHeight and refreshes. No apply
+            // call follows, as with the slider itself.
             a.AddButton(Strings.ffr(), () =>
             {
-                ModuleFour.ue = val5;
+                ModuleFour.maxHeadHeight = val5;
                 a.Refresh(true);
-            }, Strings.ftl() + ColorUtil.acg(val5, false), SharedEnums.ToggleState.Compact);
+            }, Strings.ftl() + ColorUtil.FormatSliderValue(val5, false), SharedEnums.ToggleState.Compact);
 
             // The last limit on this page also reaches ten times its default, in steps of 10. A
             // stored 12 spans 0 to 120.
-            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqo];
+            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxDynamicBoneRate];
             a.AddSlider(Strings.ftm(),
                 s => AvatarOptimizer.maxDynamicBoneRate = (int) s, Strings.ftn(), () => AvatarOptimizer.maxDynamicBoneRate,
                 new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 10, Step = 10f},
@@ -349,7 +349,7 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxDynamicBoneRate = (int) val6;
                 a.Refresh(true);
-            }, Strings.fto() + ColorUtil.acg(val6, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fto() + ColorUtil.FormatSliderValue(val6, true), SharedEnums.ToggleState.Compact);
             a.FillPage();
             a.Descriptions.Add(Strings.ftp());
         }
@@ -361,7 +361,7 @@ namespace App.Menu
         static void BuildPhysicsLimitsPage(PagedMenu a)
         {
             // Example: a stored 10 with Step 10 gives 0 to 50, only five positions above zero.
-            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqi];
+            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothCount];
             a.AddSlider(Strings.ftq(),
                 s => AvatarOptimizer.maxClothCount = (int) s, Strings.ftr(), () => AvatarOptimizer.maxClothCount,
                 new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 5, Step = 10f},
@@ -370,10 +370,10 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxClothCount = (int) val;
                 a.Refresh(true);
-            }, Strings.fts() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fts() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
 
             // The vertex limit steps by 10000. A stored 20000 spans 0 to 200000 in twenty steps.
-            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqj];
+            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothVertices];
             a.AddSlider(Strings.ftt(),
                 s => AvatarOptimizer.maxClothVertices = (int) s, Strings.ftu(), () => AvatarOptimizer.maxClothVertices,
                 new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, Step = 10000f},
@@ -382,10 +382,10 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxClothVertices = (int) val2;
                 a.Refresh(true);
-            }, Strings.ftv() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.ftv() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
 
             // The solver-frequency limit steps by 10. A stored 30 spans 0 to 300.
-            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqk];
+            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothSolverFrequency];
             a.AddSlider(Strings.ftw(),
                 s => AvatarOptimizer.maxClothSolverFrequency = (int) s, Strings.ftx(), () => AvatarOptimizer.maxClothSolverFrequency,
                 new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 10, Step = 10f},
@@ -394,10 +394,10 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxClothSolverFrequency = (int) val3;
                 a.Refresh(true);
-            }, Strings.fty() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fty() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
 
             // The constraint limit steps by 5. A stored 20 spans 0 to 200 in forty steps.
-            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bql];
+            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxConstraints];
             a.AddSlider(Strings.ftz(),
                 s => AvatarOptimizer.maxConstraints = (int) s, Strings.fua(), () => AvatarOptimizer.maxConstraints,
                 new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 10, Step = 5f},
@@ -406,10 +406,10 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxConstraints = (int) val4;
                 a.Refresh(true);
-            }, Strings.fub() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fub() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
 
             // The rigidbody limit steps by 100. A stored 200 spans 0 to 2000.
-            float val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqm];
+            float val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxRigidbodies];
             a.AddSlider(Strings.fuc(),
                 s => AvatarOptimizer.maxRigidbodies = (int) s, Strings.fud(), () => AvatarOptimizer.maxRigidbodies,
                 new SliderWidget.SliderSettings {DefaultValue = val5, MinValue = 0f, MaxValue = val5 * 10, Step = 100f},
@@ -418,11 +418,11 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxRigidbodies = (int) val5;
                 a.Refresh(true);
-            }, Strings.fue() + ColorUtil.acg(val5, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fue() + ColorUtil.FormatSliderValue(val5, true), SharedEnums.ToggleState.Compact);
 
             // val6 * 10f is the only multiplier here written as a float literal. The result
             // matches val6 * 10, because val6 is already a float.
-            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqn];
+            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxTransforms];
             a.AddSlider(Strings.fuf(),
                 s => AvatarOptimizer.maxTransforms = (int) s, Strings.fug(), () => AvatarOptimizer.maxTransforms,
                 new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 10f, Step = 100f},
@@ -431,19 +431,19 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxTransforms = (int) val6;
                 a.Refresh(true);
-            }, Strings.fuh() + ColorUtil.acg(val6, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fuh() + ColorUtil.FormatSliderValue(val6, true), SharedEnums.ToggleState.Compact);
             a.FillPage();
             a.Descriptions.Add(Strings.fui());
         }
 
         /// <summary>
         /// Builds four integer limits at five times their defaults, followed by an on/off toggle
-        /// for ModuleFour.ub.
+        /// for ModuleFour.shrinkInstead.
         /// </summary>
         static void BuildDynamicsLimitsPage(PagedMenu a)
         {
             // Example: a stored 8 with Step 5 gives 0 to 40, eight positions.
-            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqp];
+            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxIkIterations];
             a.AddSlider(Strings.fuj(),
                 s => AvatarOptimizer.maxIkIterations = (int) s, Strings.fuk(), () => AvatarOptimizer.maxIkIterations,
                 new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 5, Step = 5f},
@@ -452,11 +452,11 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxIkIterations = (int) val;
                 a.Refresh(true);
-            }, Strings.ful() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.ful() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
 
             // The light-count limit also steps by 5. A stored 4 gives a maximum of 20, which only
             // four steps of 5 cover.
-            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqq];
+            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxLightCount];
             a.AddSlider(Strings.fum(),
                 s => AvatarOptimizer.maxLightCount = (int) s, Strings.fun(), () => AvatarOptimizer.maxLightCount,
                 new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 5, Step = 5f},
@@ -465,11 +465,11 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxLightCount = (int) val2;
                 a.Refresh(true);
-            }, Strings.fuo() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fuo() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
 
             // Colliders and animators below step by 10 with the same five-times range. A stored 20
             // spans 0 to 100.
-            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqr];
+            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxColliders];
             a.AddSlider(Strings.fup(),
                 s => AvatarOptimizer.maxColliders = (int) s, Strings.fuq(), () => AvatarOptimizer.maxColliders,
                 new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 5, Step = 10f},
@@ -478,9 +478,9 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxColliders = (int) val3;
                 a.Refresh(true);
-            }, Strings.fur() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fur() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
 
-            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqs];
+            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAnimators];
             a.AddSlider(Strings.fus(),
                 s => AvatarOptimizer.maxAnimators = (int) s, Strings.fut(), () => AvatarOptimizer.maxAnimators,
                 new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 5, Step = 10f},
@@ -489,21 +489,21 @@ namespace App.Menu
             {
                 AvatarOptimizer.maxAnimators = (int) val4;
                 a.Refresh(true);
-            }, Strings.fuu() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fuu() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
 
-            // Both the on and the off action set ModuleFour.ub and then call ModuleFour.ui(), so
-            // ui always runs after the flag has changed. The third lambda reads ub back to show
-            // the current state.
+            // Both the on and the off action set ModuleFour.shrinkInstead and then call
+            // ModuleFour.Reapply(), so Reapply always runs after the flag has changed. The third
+            // lambda reads shrinkInstead back to show the current state.
             a.AddToggle(Strings.fuv(), () =>
                 {
-                    ModuleFour.ub = true;
-                    ModuleFour.ui();
+                    ModuleFour.shrinkInstead = true;
+                    ModuleFour.Reapply();
                 }, Strings.fuw(), () =>
                 {
-                    ModuleFour.ub = false;
-                    ModuleFour.ui();
+                    ModuleFour.shrinkInstead = false;
+                    ModuleFour.Reapply();
                 }, Strings.fux(),
-                () => ModuleFour.ub,
+                () => ModuleFour.shrinkInstead,
                 true, true);
             // FillPage and the description close this page, as on the other limit pages.
             a.FillPage();
@@ -518,7 +518,7 @@ namespace App.Menu
         {
             // WholeNumbers is true, but the bounds are float expressions. A stored 300 gives 100
             // to 1800 in steps of 50, and val / 3 can be fractional, so 100 gives 33.33.
-            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bse];
+            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.PreviewSize];
             // Each change stores PreviewSize and then calls ResizePreviews. The reset below
             // repeats both steps in the same order.
             a.AddSlider(Strings.fuz(), s =>
@@ -534,12 +534,12 @@ namespace App.Menu
                 PlayerPreview.PreviewSize = val;
                 PlayerPreview.ResizePreviews();
                 a.Refresh(true);
-            }, Strings.fvb() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fvb() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
 
             // The minimum is pinned at 0.01 rather than derived from the default, so the slider
             // never reaches zero. The top is four times the default: a stored 1.5 gives 0.01 to 6
             // in steps of 0.1.
-            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsd];
+            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.PreviewOrthographicSize];
             // Each change starts a fresh PlayerPreview.DestroyRoutine through
             // MelonCoroutines.Start. Dragging starts one coroutine per reported value, and nothing
             // here waits for or stops an earlier one.
@@ -558,12 +558,12 @@ namespace App.Menu
                 PlayerPreview.OrthographicSize = val2;
                 MelonCoroutines.Start(PlayerPreview.DestroyRoutine());
                 a.Refresh(true);
-            }, Strings.fve() + ColorUtil.acg(val2, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fve() + ColorUtil.FormatSliderValue(val2, false), SharedEnums.ToggleState.Compact);
 
             // One Vector3 from Vector3Settings supplies both panel defaults; only its x and y are
             // used. Each axis range is symmetric about zero, with the default at its top end. A
             // stored x of 400 gives -400 to 400, so the default is also the maximum.
-            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsn];
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.PreviewPanelPosition];
             // The setter writes one component of PlayerPreview.PanelPosition and calls nothing
             // afterwards, so the panel moves only when PlayerPreview next reads the field.
             a.AddSlider(Strings.fvf(), s => PlayerPreview.PanelPosition.x = s, Strings.fvg(), () => PlayerPreview.PanelPosition.x,
@@ -574,7 +574,7 @@ namespace App.Menu
             {
                 PlayerPreview.PanelPosition.x = vector.x;
                 a.Refresh(true);
-            }, Strings.fvh() + ColorUtil.acg(vector.x, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fvh() + ColorUtil.FormatSliderValue(vector.x, true), SharedEnums.ToggleState.Compact);
 
             // The Y axis repeats the X pattern: the range runs from minus the stored y to plus it,
             // in steps of 50.
@@ -586,7 +586,7 @@ namespace App.Menu
             {
                 PlayerPreview.PanelPosition.y = vector.y;
                 a.Refresh(true);
-            }, Strings.fvk() + ColorUtil.acg(vector.y, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fvk() + ColorUtil.FormatSliderValue(vector.y, true), SharedEnums.ToggleState.Compact);
             // This is the only hotkey on this page. The keys M and V go through
             // HotkeyBinder.MergeKeys and are passed after two nulls, the same call shape used by
             // the mirror toggles and the interface reset buttons.
@@ -604,7 +604,7 @@ namespace App.Menu
         {
             // The offsets use fixed bounds of -12 to 12 in steps of 0.2, whatever the stored
             // vector holds. Only the starting value comes from it.
-            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsm];
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.PreviewCameraOffset];
             a.AddSlider(Strings.fvp(), s => PlayerPreview.CameraOffset.x = s, Strings.fvq(), () => PlayerPreview.CameraOffset.x,
                 new SliderWidget.SliderSettings
                     {DefaultValue = vector.x, MinValue = -12f, MaxValue = 12f, WholeNumbers = false, Step = 0.2f},
@@ -613,14 +613,14 @@ namespace App.Menu
             {
                 PlayerPreview.CameraOffset.x = vector.x;
                 a.Refresh(true);
-            }, Strings.fvr() + ColorUtil.acg(vector.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fvr() + ColorUtil.FormatSliderValue(vector.x, false), SharedEnums.ToggleState.Compact);
 
             // The rotation defaults come from the x, y and z of a stored Quaternion and are used
             // here as plain numbers; w is never read. The sliders run 0 to 360 in whole steps of
             // 15, which gives 24 positions.
-            var quaternion = SettingsManager.SettingsStore.QuaternionSettings[SettingsManager.SettingsStore.bss];
-            // On this page the rotation labels pass true to ColorUtil.acg and the offset labels
-            // pass false, matching each slider's WholeNumbers setting.
+            var quaternion = SettingsManager.SettingsStore.QuaternionSettings[SettingsManager.SettingsStore.PreviewCameraRotation];
+            // On this page the rotation labels pass true to ColorUtil.FormatSliderValue and the
+            // offset labels pass false, matching each slider's WholeNumbers setting.
             a.AddSlider(Strings.fvs(), s => PlayerPreview.CameraRotation.x = s, Strings.fvt(), () => PlayerPreview.CameraRotation.x,
                 new SliderWidget.SliderSettings
                     {DefaultValue = quaternion.x, MinValue = 0f, MaxValue = 360f, WholeNumbers = true, Step = 15f},
@@ -629,7 +629,7 @@ namespace App.Menu
             {
                 PlayerPreview.CameraRotation.x = quaternion.x;
                 a.Refresh(true);
-            }, Strings.fvu() + ColorUtil.acg(quaternion.x, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fvu() + ColorUtil.FormatSliderValue(quaternion.x, true), SharedEnums.ToggleState.Compact);
 
             // The Y offset is placed between the X and Y rotations, so the page alternates offset
             // and rotation per axis. Keep that order if more axes are added.
@@ -641,7 +641,7 @@ namespace App.Menu
             {
                 PlayerPreview.CameraOffset.y = vector.y;
                 a.Refresh(true);
-            }, Strings.fvx() + ColorUtil.acg(vector.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fvx() + ColorUtil.FormatSliderValue(vector.y, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.fvy(), s => PlayerPreview.CameraRotation.y = s, Strings.fvz(), () => PlayerPreview.CameraRotation.y,
                 new SliderWidget.SliderSettings
@@ -651,7 +651,7 @@ namespace App.Menu
             {
                 PlayerPreview.CameraRotation.y = quaternion.y;
                 a.Refresh(true);
-            }, Strings.fwa() + ColorUtil.acg(quaternion.y, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fwa() + ColorUtil.FormatSliderValue(quaternion.y, true), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.fwb(), s => PlayerPreview.CameraOffset.z = s, Strings.fwc(), () => PlayerPreview.CameraOffset.z,
                 new SliderWidget.SliderSettings
@@ -661,7 +661,7 @@ namespace App.Menu
             {
                 PlayerPreview.CameraOffset.z = vector.z;
                 a.Refresh(true);
-            }, Strings.fwd() + ColorUtil.acg(vector.z, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fwd() + ColorUtil.FormatSliderValue(vector.z, false), SharedEnums.ToggleState.Compact);
 
             // The Z rotation closes the page with the same 0 to 360 range and step 15.
             a.AddSlider(Strings.fwe(), s => PlayerPreview.CameraRotation.z = s, Strings.fwf(), () => PlayerPreview.CameraRotation.z,
@@ -672,7 +672,7 @@ namespace App.Menu
             {
                 PlayerPreview.CameraRotation.z = quaternion.z;
                 a.Refresh(true);
-            }, Strings.fwg() + ColorUtil.acg(quaternion.z, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fwg() + ColorUtil.FormatSliderValue(quaternion.z, true), SharedEnums.ToggleState.Compact);
             a.FillPage();
             a.Descriptions.Add(Strings.fwh());
         }
@@ -685,7 +685,7 @@ namespace App.Menu
         {
             // The offset bounds differ per axis: X runs -2 to 2, Y -1.5 to 1.5 and Z -3 to 3, all
             // in steps of 0.25. X therefore has 16 steps and Y 12.
-            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bso];
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.ThirdPersonOffset];
             a.AddSlider(Strings.fwi(), s => CameraSwitcher.CameraOffset.x = s, Strings.fwj(), () => CameraSwitcher.CameraOffset.x,
                 new SliderWidget.SliderSettings
                     {DefaultValue = vector.x, MinValue = -2f, MaxValue = 2f, WholeNumbers = false, Step = 0.25f},
@@ -694,11 +694,11 @@ namespace App.Menu
             {
                 CameraSwitcher.CameraOffset.x = vector.x;
                 a.Refresh(true);
-            }, Strings.fwk() + ColorUtil.acg(vector.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fwk() + ColorUtil.FormatSliderValue(vector.x, false), SharedEnums.ToggleState.Compact);
 
             // Rotation defaults come from a separate stored Quaternion. Each rotation slider runs
             // -45 to 45 in whole steps of 15, seven positions counting zero.
-            var quaternion = SettingsManager.SettingsStore.QuaternionSettings[SettingsManager.SettingsStore.bst];
+            var quaternion = SettingsManager.SettingsStore.QuaternionSettings[SettingsManager.SettingsStore.ThirdPersonRotation];
             a.AddSlider(Strings.fwl(), s => CameraSwitcher.CameraRotation.x = s, Strings.fwm(), () => CameraSwitcher.CameraRotation.x,
                 new SliderWidget.SliderSettings
                     {DefaultValue = quaternion.x, MinValue = -45f, MaxValue = 45f, WholeNumbers = true, Step = 15f},
@@ -707,7 +707,7 @@ namespace App.Menu
             {
                 CameraSwitcher.CameraRotation.x = quaternion.x;
                 a.Refresh(true);
-            }, Strings.fwn() + ColorUtil.acg(quaternion.x, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fwn() + ColorUtil.FormatSliderValue(quaternion.x, true), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.fwo(), s => CameraSwitcher.CameraOffset.y = s, Strings.fwp(), () => CameraSwitcher.CameraOffset.y,
                 new SliderWidget.SliderSettings
@@ -717,7 +717,7 @@ namespace App.Menu
             {
                 CameraSwitcher.CameraOffset.y = vector.y;
                 a.Refresh(true);
-            }, Strings.fwq() + ColorUtil.acg(vector.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fwq() + ColorUtil.FormatSliderValue(vector.y, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.fwr(), s => CameraSwitcher.CameraRotation.y = s, Strings.fws(), () => CameraSwitcher.CameraRotation.y,
                 new SliderWidget.SliderSettings
@@ -727,7 +727,7 @@ namespace App.Menu
             {
                 CameraSwitcher.CameraRotation.y = quaternion.y;
                 a.Refresh(true);
-            }, Strings.fwt() + ColorUtil.acg(quaternion.y, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fwt() + ColorUtil.FormatSliderValue(quaternion.y, true), SharedEnums.ToggleState.Compact);
 
             // The Z offset has the widest range on this page, 24 steps of 0.25 from -3 to 3.
             a.AddSlider(Strings.fwu(), s => CameraSwitcher.CameraOffset.z = s, Strings.fwv(), () => CameraSwitcher.CameraOffset.z,
@@ -738,7 +738,7 @@ namespace App.Menu
             {
                 CameraSwitcher.CameraOffset.z = vector.z;
                 a.Refresh(true);
-            }, Strings.fww() + ColorUtil.acg(vector.z, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fww() + ColorUtil.FormatSliderValue(vector.z, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.fwx(), s => CameraSwitcher.CameraRotation.z = s, Strings.fwy(), () => CameraSwitcher.CameraRotation.z,
                 new SliderWidget.SliderSettings
@@ -748,7 +748,7 @@ namespace App.Menu
             {
                 CameraSwitcher.CameraRotation.z = quaternion.z;
                 a.Refresh(true);
-            }, Strings.fwz() + ColorUtil.acg(quaternion.z, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fwz() + ColorUtil.FormatSliderValue(quaternion.z, true), SharedEnums.ToggleState.Compact);
             a.FillPage();
             a.Descriptions.Add(Strings.fxa());
         }
@@ -762,7 +762,7 @@ namespace App.Menu
             // MaxEventsPerWindow and MinEventGapSeconds are floats from FloatSettings. Both start
             // at zero and reach ten times the default. A gap default of 0.5 gives 0 to 5 in steps
             // of 0.1.
-            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsh];
+            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EventMaxPerWindow];
             a.AddSlider(Strings.fxb(), s => EventGuard.MaxEventsPerWindow = s, Strings.fxc(), () => EventGuard.MaxEventsPerWindow,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val, MinValue = 0f, MaxValue = val * 10, WholeNumbers = false, Step = 5f},
@@ -771,9 +771,9 @@ namespace App.Menu
             {
                 EventGuard.MaxEventsPerWindow = val;
                 a.Refresh(true);
-            }, Strings.fxd() + ColorUtil.acg(val, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fxd() + ColorUtil.FormatSliderValue(val, false), SharedEnums.ToggleState.Compact);
 
-            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsi];
+            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EventMinGapSeconds];
             a.AddSlider(Strings.fxe(), s => EventGuard.MinEventGapSeconds = s, Strings.fxf(), () => EventGuard.MinEventGapSeconds,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, WholeNumbers = false, Step = 0.1f},
@@ -782,12 +782,12 @@ namespace App.Menu
             {
                 EventGuard.MinEventGapSeconds = val2;
                 a.Refresh(true);
-            }, Strings.fxg() + ColorUtil.acg(val2, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fxg() + ColorUtil.FormatSliderValue(val2, false), SharedEnums.ToggleState.Compact);
 
             // val3 and val4 are ints read from IntSettings, so the resets assign them with no
             // cast, while the sliders still go through (int) s. The product in MaxValue is
             // computed in int and only then becomes the float bound.
-            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqt];
+            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxStringLength];
             a.AddSlider(Strings.fxh(),
                 s => EventGuard.MaxStringLength = (int) s, Strings.fxi(), () => EventGuard.MaxStringLength,
                 new SliderWidget.SliderSettings
@@ -797,11 +797,11 @@ namespace App.Menu
             {
                 EventGuard.MaxStringLength = val3;
                 a.Refresh(true);
-            }, Strings.fxj() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fxj() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
 
             // MaxByteArrayLength reaches a hundred times its default, the widest multiplier on
             // this page. A stored 500 gives 0 to 50000 in steps of 50.
-            var val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqu];
+            var val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxByteArrayLength];
             a.AddSlider(Strings.fxk(),
                 s => EventGuard.MaxByteArrayLength = (int) s, Strings.fxl(), () => EventGuard.MaxByteArrayLength,
                 new SliderWidget.SliderSettings
@@ -811,7 +811,7 @@ namespace App.Menu
             {
                 EventGuard.MaxByteArrayLength = val4;
                 a.Refresh(true);
-            }, Strings.fxm() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fxm() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
 
             // The long description is three localized strings joined with Environment.NewLine, so
             // it shows as three lines. The on and off lambdas only set BlockSpecialCodes, so the
@@ -824,7 +824,7 @@ namespace App.Menu
             a.AddToggle(Strings.fxs(), () => EventGuard.LogBlockedEvents = true, Strings.fxt(), () => EventGuard.LogBlockedEvents = false, Strings.fxu(),
                 () => EventGuard.LogBlockedEvents, true, true);
 
-            var val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqv];
+            var val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxCustomDataSize];
             // The minimum is a fixed 3000 instead of zero, and no Step is given, so
             // SliderSettings' own default step applies. The top is a hundred times the stored
             // value, computed in int.
@@ -837,7 +837,7 @@ namespace App.Menu
             {
                 EventGuard.MaxCustomDataSize = val5;
                 a.Refresh(true);
-            }, Strings.fxx() + ColorUtil.acg(val5, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fxx() + ColorUtil.FormatSliderValue(val5, true), SharedEnums.ToggleState.Compact);
 
             a.FillPage();
             a.Descriptions.Add(Strings.fxy());
@@ -850,55 +850,55 @@ namespace App.Menu
         static void BuildHighlightColorsPage(PagedMenu a)
         {
             // Each entry works on one key of PlayerHighlights.ColorOverrides. OnColorChanged
-            // stores the picked colour through ColorUtil.aci. OnClick puts back that phase's
+            // stores the picked colour through ColorUtil.CopyColor. OnClick puts back that phase's
             // BaseColors value through the same conversion. GetColor reads .Value, so the key must
             // already hold a value when the entry is drawn. All twelve entries share the title fyb
             // and the description fyc.
             a.AddKeybind(Strings.fxz(), Strings.fya(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Local]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Local]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyd(), Strings.fye(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Nuisance]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Nuisance]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyf(), Strings.fyg(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Visitor]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Visitor]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyh(), Strings.fyi(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.NewUser]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.NewUser]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyj(), Strings.fyk(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.User]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.User]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyl(), Strings.fym(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Known]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Known]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known].Value
             }, true, true);
             // This first FillPage closes the six entries Local through Known and attaches the
@@ -912,48 +912,48 @@ namespace App.Menu
             a.AddKeybind(Strings.fyn(), Strings.fyo(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Trusted]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Trusted]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyp(), Strings.fyq(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Veteran]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Veteran]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyr(), Strings.fys(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Legend]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Legend]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyt(), Strings.fyu(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Muted]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Muted]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyv(), Strings.fyw(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Friend]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Friend]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyx(), Strings.fyy(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked] = ColorUtil.aci(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked] = ColorUtil.aci(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Blocked]),
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Blocked]),
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked].Value
             }, true, true);
             // The second FillPage closes Trusted through Blocked and adds the page's closing
@@ -971,7 +971,7 @@ namespace App.Menu
         {
             // val is an int. The bounds are fixed at 30 to 400 in steps of 50, independent of the
             // stored default. The setter truncates with (int) before ApplyFrameRateSettings runs.
-            var val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqx];
+            var val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.CappedFrameRate];
             a.AddSlider(Strings.fza(), s =>
                 {
                     FrameRateSettings.cappedFrameRate = (int) s;
@@ -987,12 +987,12 @@ namespace App.Menu
                 FrameRateSettings.cappedFrameRate = val;
                 FrameRateSettings.ApplyFrameRateSettings();
                 a.Refresh(true);
-            }, Strings.fzc() + ColorUtil.acg(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fzc() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
 
             // The font-size bounds come from the default through float division. A stored 40 gives
             // 8 to 200 in steps of 10. Changes only store baseFontSize and trigger nothing from
             // here.
-            var val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqw];
+            var val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.NameplateFontSize];
             a.AddSlider(Strings.fzd(), s => NameplateManager.baseFontSize = (int) s, Strings.fze(), () => NameplateManager.baseFontSize,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val2, MinValue = val2 / 5f, MaxValue = val2 * 5f, WholeNumbers = true, Step = 10f},
@@ -1001,11 +1001,11 @@ namespace App.Menu
             {
                 NameplateManager.baseFontSize = val2;
                 a.Refresh(true);
-            }, Strings.fzf() + ColorUtil.acg(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fzf() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
 
             // X and Y share one stored Vector3. Only the starting values come from it: X spans
             // -2100 to 0 and Y spans -1260 to 0, both in steps of 100.
-            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsp];
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.LauncherPosition];
             // After writing one component, the setter passes the whole Origin pair to
             // MainControl.SetButtonPosition. Moving one axis therefore re-sends the other axis
             // unchanged.
@@ -1025,7 +1025,7 @@ namespace App.Menu
                 HotkeyBinder.Origin.x = vector.x;
                 HotkeyBinder.MainControl.SetButtonPosition(HotkeyBinder.Origin.x, HotkeyBinder.Origin.y);
                 a.Refresh(true);
-            }, Strings.fzi() + ColorUtil.acg(vector.x, false), SharedEnums.ToggleState.Compact, true, true, null, null,
+            }, Strings.fzi() + ColorUtil.FormatSliderValue(vector.x, false), SharedEnums.ToggleState.Compact, true, true, null, null,
                 HotkeyBinder.MergeKeys(new List<KeyCode>() {KeyCode.LeftControl, KeyCode.M}));
 
             a.AddSlider(Strings.fzj(), s =>
@@ -1041,10 +1041,10 @@ namespace App.Menu
                 HotkeyBinder.Origin.y = vector.y;
                 HotkeyBinder.MainControl.SetButtonPosition(HotkeyBinder.Origin.x, HotkeyBinder.Origin.y);
                 a.Refresh(true);
-            }, Strings.fzl() + ColorUtil.acg(vector.y, false), SharedEnums.ToggleState.Compact, true, true, null, null,
+            }, Strings.fzl() + ColorUtil.FormatSliderValue(vector.y, false), SharedEnums.ToggleState.Compact, true, true, null, null,
                 HotkeyBinder.MergeKeys(new List<KeyCode>() {KeyCode.LeftControl, KeyCode.M}));
 
-            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqy];
+            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.CursorFrame];
             // Each change stores the int frame index and starts UpdateCursorAnimation as a new
             // coroutine. The range is a fixed 0 to 200 in steps of 1.
             a.AddSlider(Strings.fzm(),
@@ -1061,7 +1061,7 @@ namespace App.Menu
                 NameplateManager.cursorFrameIndex = val3;
                 MelonCoroutines.Start(NameplateManager.UpdateCursorAnimation());
                 a.Refresh(true);
-            }, Strings.fzo() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fzo() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
 
             // Unlike the highlight entries, GetColor returns cursorColor directly with no .Value.
             // Each colour change also restarts UpdateCursorAnimation so the running animation uses
@@ -1071,7 +1071,7 @@ namespace App.Menu
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s =>
                 {
-                    NameplateManager.cursorColor = ColorUtil.aci(s);
+                    NameplateManager.cursorColor = ColorUtil.CopyColor(s);
                     MelonCoroutines.Start(NameplateManager.UpdateCursorAnimation());
                 },
                 OnClick = () =>
@@ -1096,7 +1096,7 @@ namespace App.Menu
         {
             // Both distance sliders use fixed bounds of 0 to 150 in steps of 1. Each change only
             // stores the field.
-            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsj];
+            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.AutoDistanceRange];
             a.AddSlider(Strings.fzs(), s => NameplateManager.autoDistanceRange = s, Strings.fzt(), () => NameplateManager.autoDistanceRange,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val, MinValue = 0f, MaxValue = 150f, WholeNumbers = false, Step = 1f},
@@ -1105,9 +1105,9 @@ namespace App.Menu
             {
                 NameplateManager.autoDistanceRange = val;
                 a.Refresh(true);
-            }, Strings.fzu() + ColorUtil.acg(val, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fzu() + ColorUtil.FormatSliderValue(val, false), SharedEnums.ToggleState.Compact);
 
-            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsk];
+            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.DistanceHideRange];
             a.AddSlider(Strings.fzv(), s => NameplateManager.distanceHideRange = s, Strings.fzw(), () => NameplateManager.distanceHideRange,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val2, MinValue = 0f, MaxValue = 150f, WholeNumbers = false, Step = 1f},
@@ -1116,25 +1116,25 @@ namespace App.Menu
             {
                 NameplateManager.distanceHideRange = val2;
                 a.Refresh(true);
-            }, Strings.fzx() + ColorUtil.acg(val2, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fzx() + ColorUtil.FormatSliderValue(val2, false), SharedEnums.ToggleState.Compact);
 
-            // PerformanceLimiter.abs and maxFrameRate are ints from IntSettings with fixed bounds
-            // of 0 to 600 in steps of 10. This maxFrameRate is written separately from
+            // PerformanceLimiter.minFrameRate and maxFrameRate are ints from IntSettings with fixed
+            // bounds of 0 to 600 in steps of 10. This maxFrameRate is written separately from
             // FrameRateSettings.cappedFrameRate on the interface page, and nothing here links the
             // two.
-            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bqz];
+            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.LimiterFrameRate];
             a.AddSlider(Strings.fzy(),
-                s => PerformanceLimiter.abs = (int) s, Strings.fzz(), () => PerformanceLimiter.abs,
+                s => PerformanceLimiter.minFrameRate = (int) s, Strings.fzz(), () => PerformanceLimiter.minFrameRate,
                 new SliderWidget.SliderSettings
                     {DefaultValue = val3, MinValue = 0f, MaxValue = 600f, WholeNumbers = true, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                PerformanceLimiter.abs = val3;
+                PerformanceLimiter.minFrameRate = val3;
                 a.Refresh(true);
-            }, Strings.gaa() + ColorUtil.acg(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.gaa() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
 
-            var val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.bra];
+            var val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.LimiterMaxFrameRate];
             a.AddSlider(Strings.gab(),
                 s => PerformanceLimiter.maxFrameRate = (int) s, Strings.gac(), () => PerformanceLimiter.maxFrameRate,
                 new SliderWidget.SliderSettings
@@ -1144,9 +1144,9 @@ namespace App.Menu
             {
                 PerformanceLimiter.maxFrameRate = val4;
                 a.Refresh(true);
-            }, Strings.gad() + ColorUtil.acg(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.gad() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
 
-            var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsb];
+            var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.HeadLightIntensity];
             // The light-boost sliders can only lower the value: the minimum is a quarter of the
             // default and the maximum is the default itself. A stored 2 gives 0.5 to 2 in steps of
             // 0.5. Each change starts ApplyLightBoost(false) as a new coroutine.
@@ -1164,11 +1164,11 @@ namespace App.Menu
                 LightBoost.Intensity = val5;
                 MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
                 a.Refresh(true);
-            }, Strings.gag() + ColorUtil.acg(val5, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gag() + ColorUtil.FormatSliderValue(val5, false), SharedEnums.ToggleState.Compact);
 
             // The range slider follows the intensity slider's shape. A stored 40 gives 10 to 40 in
             // steps of 10, only three steps down from the default.
-            var val6 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.bsc];
+            var val6 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.HeadLightRange];
             a.AddSlider(Strings.gah(),
                 s =>
                 {
@@ -1183,7 +1183,7 @@ namespace App.Menu
                 LightBoost.Range = val6;
                 MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
                 a.Refresh(true);
-            }, Strings.gaj() + ColorUtil.acg(val6, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gaj() + ColorUtil.FormatSliderValue(val6, false), SharedEnums.ToggleState.Compact);
             a.FillPage();
             a.Descriptions.Add(Strings.gak());
         }
@@ -1196,8 +1196,8 @@ namespace App.Menu
         {
             // vector holds the default scale and offset holds the default follow offset. Both are
             // read once and captured by the reset lambdas.
-            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsr];
-            var offset = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.bsq];
+            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.MirrorScale];
+            var offset = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.MirrorOffset];
 
             // Scale changes only store baseScale and call nothing afterwards, while every
             // follow-offset change calls PositionMirror at once. X scale steps by 0.5 and Y by
@@ -1210,7 +1210,7 @@ namespace App.Menu
             {
                 MirrorManager.baseScale.x = vector.x;
                 a.Refresh(true);
-            }, Strings.gan() + ColorUtil.acg(vector.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gan() + ColorUtil.FormatSliderValue(vector.x, false), SharedEnums.ToggleState.Compact);
 
             // The offset axes share fixed bounds of -2 to 2 in steps of 0.25. The stored offset
             // only sets the starting value.
@@ -1229,7 +1229,7 @@ namespace App.Menu
                 MirrorManager.followOffset.x = offset.x;
                 a.Refresh(true);
                 MirrorManager.PositionMirror();
-            }, Strings.gaq() + ColorUtil.acg(offset.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gaq() + ColorUtil.FormatSliderValue(offset.x, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.gar(), s => MirrorManager.baseScale.y = s, Strings.gas(), () => MirrorManager.baseScale.y,
                 new SliderWidget.SliderSettings
@@ -1239,7 +1239,7 @@ namespace App.Menu
             {
                 MirrorManager.baseScale.y = vector.y;
                 a.Refresh(true);
-            }, Strings.gat() + ColorUtil.acg(vector.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gat() + ColorUtil.FormatSliderValue(vector.y, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.gau(), s =>
                 {
@@ -1254,7 +1254,7 @@ namespace App.Menu
                 MirrorManager.followOffset.y = offset.y;
                 a.Refresh(true);
                 MirrorManager.PositionMirror();
-            }, Strings.gaw() + ColorUtil.acg(offset.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gaw() + ColorUtil.FormatSliderValue(offset.y, false), SharedEnums.ToggleState.Compact);
 
             // The pickup and follow toggles only set their flag. Their hotkeys are M plus P and M
             // plus E, merged through HotkeyBinder.MergeKeys.
@@ -1281,7 +1281,7 @@ namespace App.Menu
                 MirrorManager.followOffset.z = offset.z;
                 a.Refresh(true);
                 MirrorManager.PositionMirror();
-            }, Strings.gbf() + ColorUtil.acg(offset.z, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbf() + ColorUtil.FormatSliderValue(offset.z, false), SharedEnums.ToggleState.Compact);
             a.Descriptions.Add(Strings.gbg());
         }
 
@@ -1314,7 +1314,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FarClip = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FarClip;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbj() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FarClip, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbj() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FarClip, false), SharedEnums.ToggleState.Compact);
 
             // This slider has the smallest bounds on the page, 0.0005 to 0.3 in steps of 0.005,
             // with its default taken from DefaultStates.
@@ -1334,7 +1334,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].NearClip = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].NearClip;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbm() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].NearClip, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbm() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].NearClip, false), SharedEnums.ToggleState.Compact);
 
             // This one runs 10 to 150 in steps of 5.
             a.AddSlider(Strings.gbn(), s =>
@@ -1353,7 +1353,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FieldOfView = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FieldOfView;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbp() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FieldOfView, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbp() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FieldOfView, false), SharedEnums.ToggleState.Compact);
 
             // This one runs 1 to 4 in steps of 0.1, thirty positions.
             a.AddSlider(Strings.gbq(), s =>
@@ -1372,7 +1372,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].Aspect = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Aspect;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbs() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Aspect, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbs() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Aspect, false), SharedEnums.ToggleState.Compact);
 
             // This is the only whole-number slider on the page, and its range starts at -1: twelve
             // positions from -1 to 10.
@@ -1392,7 +1392,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].Depth = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Depth;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbv() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Depth, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbv() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].Depth, false), SharedEnums.ToggleState.Compact);
             // The page ends with its description and no FillPage, like the other two builders on
             // this sub-menu.
             a.Descriptions.Add(Strings.gbw());
@@ -1421,7 +1421,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].FocalLength = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FocalLength;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gbz() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FocalLength, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gbz() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].FocalLength, false), SharedEnums.ToggleState.Compact);
 
             // Whole numbers from 1 to 100 in steps of 1.
             a.AddSlider(Strings.gca(), s =>
@@ -1440,7 +1440,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].StereoConvergence = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoConvergence;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcc() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoConvergence, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcc() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoConvergence, false), SharedEnums.ToggleState.Compact);
 
             // 0.01 to 0.2 in steps of 0.01, nineteen steps.
             a.AddSlider(Strings.gcd(), s =>
@@ -1459,7 +1459,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].StereoSeparation = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoSeparation;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcf() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoSeparation, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcf() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].StereoSeparation, false), SharedEnums.ToggleState.Compact);
 
             // SensorSize.x and SensorSize.y are written as components of the SensorSize field on
             // the stored entry. This works in place because the entry is a reference object that
@@ -1481,7 +1481,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].SensorSize.x = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.x;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gci() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gci() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.x, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.gcj(), s =>
                 {
@@ -1499,7 +1499,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].SensorSize.y = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.y;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcl() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcl() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].SensorSize.y, false), SharedEnums.ToggleState.Compact);
 
             // The LensShift components span 0 to 0.2 in steps of 0.01, twenty positions each, and
             // unlike the SensorSize axes they can reach zero.
@@ -1519,7 +1519,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.x = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.x;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gco() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gco() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.x, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.gcp(), s =>
                 {
@@ -1537,7 +1537,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].LensShift.y = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.y;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcr() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcr() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].LensShift.y, false), SharedEnums.ToggleState.Compact);
             a.Descriptions.Add(Strings.gcs());
         }
 
@@ -1564,7 +1564,7 @@ namespace App.Menu
                 },
                 SharedEnums.ToggleState.Default);
             // The reset label passes the default enum to string.Format with gcv, so it shows the
-            // member's name, while the other labels append ColorUtil.acg output.
+            // member's name, while the other labels append ColorUtil.FormatSliderValue output.
             a.AddButton(Strings.ffr(), () =>
             {
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].GateFit = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].GateFit;
@@ -1590,7 +1590,7 @@ namespace App.Menu
                 CameraTweaks.ActiveStates[SharedEnums.DefaultOption.Main].TerrainScale = CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].TerrainScale;
                 CameraTweaks.ScheduleCameraApply(false);
                 a.Refresh(true);
-            }, Strings.gcy() + ColorUtil.acg(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].TerrainScale.Value, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gcy() + ColorUtil.FormatSliderValue(CameraTweaks.DefaultStates[SharedEnums.DefaultOption.Main].TerrainScale.Value, false), SharedEnums.ToggleState.Compact);
 
             // Every toggle on this page follows one shape. The on and off lambdas set one bool on
             // the Main entry and then call ScheduleCameraApply(false), and the third lambda

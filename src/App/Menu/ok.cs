@@ -46,7 +46,7 @@ namespace App.Menu
                     return;
                 }
                 StationSpawner.SpawnStation(player.position, player.rotation);
-                ColorUtil.ack(string.Format(Strings.StationSpawned(), ColorUtil.Vector3Display(player.position)));
+                ColorUtil.Announce(string.Format(Strings.StationSpawned(), ColorUtil.Vector3Display(player.position)));
             }, Strings.SpawnStationInfo());
 
             subMenu.FillPage();
@@ -55,7 +55,7 @@ namespace App.Menu
 
         private static void AnnouncePreset(string preset)
         {
-            ColorUtil.ack(string.Format(Strings.MirrorsPresetDone(), preset, MirrorManager.mirrorStates.Count));
+            ColorUtil.Announce(string.Format(Strings.MirrorsPresetDone(), preset, MirrorManager.mirrorStates.Count));
         }
     }
 }

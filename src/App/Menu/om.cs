@@ -53,7 +53,7 @@ namespace App.Menu
                 string userId = PlayerUtils.ParsePlayerId(text);
                 if (userId == null)
                 {
-                    ListUtil.acm(Strings.UserIdRejected(), null);
+                    ListUtil.AnnounceError(Strings.UserIdRejected(), null);
                     PopupManager.ShowPopupDelayed(0.5f, title, Strings.UserIdRejected());
                     return;
                 }

@@ -35,7 +35,7 @@ namespace App.Menu
             menu.AddButton(label, () =>
             {
                 clear();
-                ColorUtil.ack(Strings.DataCleared() + label);
+                ColorUtil.Announce(Strings.DataCleared() + label);
             }, info);
         }
     }

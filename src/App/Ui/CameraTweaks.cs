@@ -4,9 +4,9 @@
  * scene load starts a coroutine that records every active terrain's detail and tree distances,
  * which ApplyCameraState later multiplies by the state's TerrainScale. Setup registers
  * HandlePlayerSpawn as a PatchRegistry predicate; when the spawned object belongs to the local
- * user, it calls ScheduleCameraApply, which passes ApplyCameraStates to ColorUtil.acg with 0.1f.
- * Begin needs the main camera to exist, and ApplyCameraStates does nothing until both dictionaries
- * hold the Default key.
+ * user, it calls ScheduleCameraApply, which passes ApplyCameraStates to ColorUtil.RunAfter with
+ * 0.1f. Begin needs the main camera to exist, and ApplyCameraStates does nothing until both
+ * dictionaries hold the Default key.
  */
 using App.Core;
 using Localization;
@@ -190,11 +190,11 @@ namespace App.Ui
                     KeyValuePair<SharedEnums.DefaultOption, CameraState> keyValuePair = enumerator.Current;
                     if (!ActiveStates.ContainsKey(keyValuePair.Key))
                     {
-                        ActiveStates.Add(keyValuePair.Key, ColorUtil.acg<CameraState>(keyValuePair.Value));
+                        ActiveStates.Add(keyValuePair.Key, ColorUtil.DeepCopy<CameraState>(keyValuePair.Value));
                     }
                     else if (ActiveStates[keyValuePair.Key] == null)
                     {
-                        ActiveStates[keyValuePair.Key] = ColorUtil.acg<CameraState>(keyValuePair.Value);
+                        ActiveStates[keyValuePair.Key] = ColorUtil.DeepCopy<CameraState>(keyValuePair.Value);
                     }
 
                     // ApplyCameraState reads TerrainScale.Value, which would throw on a state
@@ -266,7 +266,7 @@ namespace App.Ui
         /// </summary>
         public static void ScheduleCameraApply(bool force = false)
         {
-            ColorUtil.acg(new Action(delegate()
+            ColorUtil.RunAfter(new Action(delegate()
             {
                 ApplyCameraStates(force);
             }), 0.1f);
@@ -274,7 +274,8 @@ namespace App.Ui
 
         /// <summary>
         /// Discards every customised active state for keys in DefaultStates and rebuilds it from
-        /// the default through ColorUtil.acg; keys found only in ActiveStates are left as they are.
+        /// the default through ColorUtil.DeepCopy; keys found only in ActiveStates are left as they
+        /// are.
         /// </summary>
         public static void RefreshCameraStates()
         {
@@ -290,7 +291,7 @@ namespace App.Ui
                     ActiveStates.Remove(keyValuePair.Key);
                 }
 
-                ActiveStates.Add(keyValuePair.Key, ColorUtil.acg<CameraState>(keyValuePair.Value));
+                ActiveStates.Add(keyValuePair.Key, ColorUtil.DeepCopy<CameraState>(keyValuePair.Value));
             }
         }
 

@@ -310,7 +310,7 @@ namespace App.Ui
         internal void UpdatePreview(Color color)
         {
             previewImage.color = color;
-            previewText.color = ColorUtil.ach(color);
+            previewText.color = ColorUtil.ContrastingTextColor(color);
             // Channels are scaled to 0-255 and truncated, e.g. r 0.5 gives 127.5 and shows 127,
             // while r 1 shows 255.
             redLabel.text = $"Red: {(int)(color.r * 255f)}";

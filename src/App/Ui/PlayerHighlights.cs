@@ -89,17 +89,17 @@ namespace App.Ui
 
         /// <summary>
         /// Dictionary.Add throws on a duplicate key, so Begin may run only once; six ranks take
-        /// colours from VRCPlayer static fields through ColorUtil.aci, and the rest use fixed
+        /// colours from VRCPlayer static fields through ColorUtil.CopyColor, and the rest use fixed
         /// colours.
         /// </summary>
         public override void Begin()
         {
-            BaseColors.Add(SharedEnums.InputPhase.Visitor, ColorUtil.aci(VRCPlayer.field_Internal_Static_Color_1));
-            BaseColors.Add(SharedEnums.InputPhase.NewUser, ColorUtil.aci(VRCPlayer.field_Internal_Static_Color_2));
-            BaseColors.Add(SharedEnums.InputPhase.User, ColorUtil.aci(VRCPlayer.field_Internal_Static_Color_3));
-            BaseColors.Add(SharedEnums.InputPhase.Known, ColorUtil.aci(VRCPlayer.field_Internal_Static_Color_4));
-            BaseColors.Add(SharedEnums.InputPhase.Trusted, ColorUtil.aci(VRCPlayer.field_Internal_Static_Color_5));
-            BaseColors.Add(SharedEnums.InputPhase.Veteran, ColorUtil.aci(VRCPlayer.field_Internal_Static_Color_6));
+            BaseColors.Add(SharedEnums.InputPhase.Visitor, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_1));
+            BaseColors.Add(SharedEnums.InputPhase.NewUser, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_2));
+            BaseColors.Add(SharedEnums.InputPhase.User, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_3));
+            BaseColors.Add(SharedEnums.InputPhase.Known, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_4));
+            BaseColors.Add(SharedEnums.InputPhase.Trusted, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_5));
+            BaseColors.Add(SharedEnums.InputPhase.Veteran, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_6));
             BaseColors.Add(SharedEnums.InputPhase.Legendary, new Color(0.82f, 1f, 0.51f));
             BaseColors.Add(SharedEnums.InputPhase.Moderator, Color.magenta);
             BaseColors.Add(SharedEnums.InputPhase.Muted, Color.grey);
@@ -115,11 +115,11 @@ namespace App.Ui
                     KeyValuePair<SharedEnums.InputPhase, Color> keyValuePair = enumerator.Current;
                     if (!ColorOverrides.ContainsKey(keyValuePair.Key))
                     {
-                        ColorOverrides.Add(keyValuePair.Key, new Color?(ColorUtil.acg<Color>(keyValuePair.Value)));
+                        ColorOverrides.Add(keyValuePair.Key, new Color?(ColorUtil.DeepCopy<Color>(keyValuePair.Value)));
                     }
                     else if (!ColorOverrides[keyValuePair.Key].HasValue)
                     {
-                        ColorOverrides[keyValuePair.Key] = new Color?(ColorUtil.acg<Color>(keyValuePair.Value));
+                        ColorOverrides[keyValuePair.Key] = new Color?(ColorUtil.DeepCopy<Color>(keyValuePair.Value));
                     }
                 }
             }
@@ -143,7 +143,7 @@ namespace App.Ui
                     ColorOverrides.Remove(keyValuePair.Key);
                 }
 
-                ColorOverrides.Add(keyValuePair.Key, new Color?(ColorUtil.acg<Color>(keyValuePair.Value)));
+                ColorOverrides.Add(keyValuePair.Key, new Color?(ColorUtil.DeepCopy<Color>(keyValuePair.Value)));
             }
         }
 
@@ -225,7 +225,7 @@ namespace App.Ui
                             // white every tick.
                             if (NameplateManager.fontScaleEnabled)
                             {
-                                keyValuePair.Value.NameLabel.color = ColorUtil.aci(color);
+                                keyValuePair.Value.NameLabel.color = ColorUtil.CopyColor(color);
                             }
                             else
                             {
@@ -239,11 +239,11 @@ namespace App.Ui
                             // AvatarColor instead of the shared colour.
                             if (PulseEnabled)
                             {
-                                keyValuePair.Value.AvatarMaterial?.SetColor(Strings.fdb, ColorUtil.aci(color));
+                                keyValuePair.Value.AvatarMaterial?.SetColor(Strings.fdb, ColorUtil.CopyColor(color));
                             }
                             else
                             {
-                                keyValuePair.Value.AvatarMaterial?.SetColor(Strings.fdb, ColorUtil.aci(keyValuePair.Value.AvatarColor));
+                                keyValuePair.Value.AvatarMaterial?.SetColor(Strings.fdb, ColorUtil.CopyColor(keyValuePair.Value.AvatarColor));
                             }
                         }
 
@@ -252,12 +252,12 @@ namespace App.Ui
                         Color playerColor = GetPlayerColor(keyValuePair.Value.Player);
                         if (keyValuePair.Value?.HeaderLabel != null)
                         {
-                            keyValuePair.Value.HeaderLabel.color = ColorUtil.aci(playerColor);
+                            keyValuePair.Value.HeaderLabel.color = ColorUtil.CopyColor(playerColor);
                         }
 
                         if (keyValuePair.Value?.SubLabel != null)
                         {
-                            keyValuePair.Value.SubLabel.color = ColorUtil.aci(playerColor);
+                            keyValuePair.Value.SubLabel.color = ColorUtil.CopyColor(playerColor);
                         }
                     }
                     catch (Exception ex)
@@ -290,7 +290,7 @@ namespace App.Ui
             SharedEnums.InputPhase key = PlayerCommands.GetTrustRank(user, false);
             // Reading the dictionaries throws if the rank has no BaseColors entry; a null override
             // falls back to the base colour.
-            color = ColorUtil.aci(ColorOverrides[key] ?? BaseColors[key]);
+            color = ColorUtil.CopyColor(ColorOverrides[key] ?? BaseColors[key]);
             return false;
         }
 
@@ -299,8 +299,9 @@ namespace App.Ui
             try
             {
                 // Passes the cached methods, the static VRCPlayer instance and the player's
-                // APIUser to ColorUtil.acg; a non-null tuple carries a method and its result.
-                Tuple<MethodInfo, object> tuple = ColorUtil.acg(GetCachedMethods, (object)VRCPlayer.field_Internal_Static_VRCPlayer_0, new object[]
+                // APIUser to ColorUtil.InvokeFirstWorking; a non-null tuple carries a method and
+                // its result.
+                Tuple<MethodInfo, object> tuple = ColorUtil.InvokeFirstWorking(GetCachedMethods, (object)VRCPlayer.field_Internal_Static_VRCPlayer_0, new object[]
                 {
                     player.Method_Internal_get_APIUser_0()
                 });

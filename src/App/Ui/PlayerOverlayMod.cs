@@ -273,9 +273,9 @@ namespace App.Ui
         {
             OverlayRoot = new GameObject(Strings.fdu());
             OverlayRoot.transform.SetParent(parent.transform, false);
-            // The sorted players are passed with 4 to ColorUtil.acg, and its result is used as the
-            // list of rows.
-            rows = ColorUtil.acg(players.OrderBy((entry) => entry.DisplayName).ToList(), 4).ToList();
+            // The sorted players are passed with 4 to ColorUtil.SplitIntoRows, and its result is
+            // used as the list of rows.
+            rows = ColorUtil.SplitIntoRows(players.OrderBy((entry) => entry.DisplayName).ToList(), 4).ToList();
             // Each row takes 221 + 50 + 4 = 275 units, so 3 rows give a height of 825.
             float height = (rows.Count * 221) + (rows.Count * 50) + (rows.Count * 4);
             rootRect = OverlayRoot.AddComponent<RectTransform>();
@@ -350,7 +350,7 @@ namespace App.Ui
             label.font = Resources.GetBuiltinResource<Font>(Strings.esj());
             // When IsFriend is set, the label gets a suffix made of two localized strings around
             // the cyan hex code 00FFFF.
-            label.text = ColorUtil.acg(entry.DisplayName, 15) + (entry.IsFriend ? Strings.fdx() + ColorUtility.ToHtmlStringRGB(Color.cyan) + Strings.fdy() : string.Empty);
+            label.text = ColorUtil.Truncate(entry.DisplayName, 15) + (entry.IsFriend ? Strings.fdx() + ColorUtility.ToHtmlStringRGB(Color.cyan) + Strings.fdy() : string.Empty);
             MelonCoroutines.Start(LoadThumbnailCoroutine(thumbnail, entry.ThumbnailUrl));
         }
 

@@ -111,7 +111,7 @@ namespace App.Ui
 
         public void SetLabelWithValue(string text, float value, bool wholeNumbers, string suffix = null)
         {
-            SetLabel(text + Localization.Strings.ffa() + ColorUtil.acg(value, wholeNumbers) + (!string.IsNullOrWhiteSpace(suffix) ? Localization.Strings.eum() + suffix : string.Empty) + Localization.Strings.emq());
+            SetLabel(text + Localization.Strings.ffa() + ColorUtil.FormatSliderValue(value, wholeNumbers) + (!string.IsNullOrWhiteSpace(suffix) ? Localization.Strings.eum() + suffix : string.Empty) + Localization.Strings.emq());
         }
 
         public void SetLabel(string text)
@@ -148,9 +148,9 @@ namespace App.Ui
             if (settings.Step.HasValue)
             {
                 decreaseButton.gameObject.active = true;
-                decreaseButton.GetComponent<UiTooltip>().field_Public_String_1 = Localization.Strings.ffb() + ColorUtil.acg(settings.Step.GetValueOrDefault(), settings.WholeNumbers);
+                decreaseButton.GetComponent<UiTooltip>().field_Public_String_1 = Localization.Strings.ffb() + ColorUtil.FormatSliderValue(settings.Step.GetValueOrDefault(), settings.WholeNumbers);
                 increaseButton.gameObject.active = true;
-                increaseButton.GetComponent<UiTooltip>().field_Public_String_0 = Localization.Strings.ffc() + ColorUtil.acg(settings.Step.GetValueOrDefault(), settings.WholeNumbers);
+                increaseButton.GetComponent<UiTooltip>().field_Public_String_0 = Localization.Strings.ffc() + ColorUtil.FormatSliderValue(settings.Step.GetValueOrDefault(), settings.WholeNumbers);
             }
             else
             {
@@ -163,7 +163,7 @@ namespace App.Ui
 
         public void SetLabelWithRange(string text, SliderSettings settings)
         {
-            SetTooltip(text + Localization.Strings.ffd() + (settings != null ? ColorUtil.acg(settings.MinValue, settings.WholeNumbers) : null) + Localization.Strings.ffe() + (settings != null ? ColorUtil.acg(settings.DefaultValue, settings.WholeNumbers) : null) + Localization.Strings.fff() + (settings != null ? ColorUtil.acg(settings.MaxValue, settings.WholeNumbers) : null) + Localization.Strings.ffg());
+            SetTooltip(text + Localization.Strings.ffd() + (settings != null ? ColorUtil.FormatSliderValue(settings.MinValue, settings.WholeNumbers) : null) + Localization.Strings.ffe() + (settings != null ? ColorUtil.FormatSliderValue(settings.DefaultValue, settings.WholeNumbers) : null) + Localization.Strings.fff() + (settings != null ? ColorUtil.FormatSliderValue(settings.MaxValue, settings.WholeNumbers) : null) + Localization.Strings.ffg());
         }
 
         public override void ApplyColor(Color? color)
