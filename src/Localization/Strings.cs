@@ -13,7 +13,7 @@ namespace Localization
 {
     public static class Strings
     {
-        // Keys named by their callers' obfuscated names, in name order.
+        // Keys named as their callers name them, in name order.
         public static string elj() => "";
         public static string elp() => "\"";
 
