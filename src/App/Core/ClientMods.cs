@@ -158,7 +158,7 @@ namespace App.Core
                     this.Root.gameObject.GetComponent<Button>().interactable = interactable;
                     break;
                 case SharedEnums.PanelMode.ColorPicker:
-                    ((ColorPickerPanel)this).SetInteractable2(interactable);
+                    ((ColorPickerPanel)this).SetControlsInteractable(interactable);
                     break;
             }
         }

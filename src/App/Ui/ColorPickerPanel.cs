@@ -109,7 +109,7 @@ namespace App.Ui
             CaptureLayout();
         }
 
-        public void Configure(string title, string text, string applyTooltip, string resetTooltip, Action<Color> applyAction = null,
+        public void Configure(string title, string tooltip, string applyTooltip, string resetTooltip, Action<Color> applyAction = null,
             Action resetAction = null, Func<Color> getResetColor = null)
         {
             // Without getResetColor the panel starts at opaque black; getResetColor is called here
@@ -129,7 +129,7 @@ namespace App.Ui
             BindSliders();
             BindUpperClick(applyAction);
             BindLowerClick(resetAction, getResetColor);
-            SetTooltip(text);
+            SetTooltip(tooltip);
         }
 
         private void BindSliders()
@@ -160,13 +160,13 @@ namespace App.Ui
         /// Locks or unlocks all five controls together; the preview and labels are left as they
         /// are.
         /// </summary>
-        public void SetInteractable2(bool b)
+        public void SetControlsInteractable(bool interactable)
         {
-            redSlider.interactable = b;
-            greenSlider.interactable = b;
-            blueSlider.interactable = b;
-            applyButton.interactable = b;
-            resetButton.interactable = b;
+            redSlider.interactable = interactable;
+            greenSlider.interactable = interactable;
+            blueSlider.interactable = interactable;
+            applyButton.interactable = interactable;
+            resetButton.interactable = interactable;
         }
 
         private Slider CreateSlider(string text, Color color, Vector3 offset)
