@@ -72,7 +72,7 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// Filled when a player is added; only NameColor and IsFriend are recomputed later, by the
+        /// Filled when a player is added; only NameColor and IsMaster are recomputed later, by the
         /// refresh loop.
         /// </summary>
         public class PlayerEntry
@@ -84,7 +84,7 @@ namespace App.Ui
             public string AvatarName;
             public string ThumbnailUrl;
             public Color NameColor;
-            public bool IsFriend;
+            public bool IsMaster;
         }
 
         public override string ModuleName()
@@ -217,7 +217,7 @@ namespace App.Ui
                         players.ForEach((entry) =>
                         {
                             entry.NameColor = PlayerHighlights.GetPlayerColor(PlayerUtils.FindPlayerById(entry.UserId));
-                            entry.IsFriend = NameplateManager.showFriendLabels && entry.Player != null && PlayerUtils.IsMaster(entry.Player);
+                            entry.IsMaster = NameplateManager.showFriendLabels && entry.Player != null && PlayerUtils.IsMaster(entry.Player);
                         });
                         RebuildOverlay();
                     }
@@ -348,9 +348,9 @@ namespace App.Ui
             label.fontStyle = FontStyle.Bold;
             label.color = entry.NameColor;
             label.font = Resources.GetBuiltinResource<Font>(Strings.esj());
-            // When IsFriend is set, the label gets a suffix made of two localized strings around
+            // When IsMaster is set, the label gets a suffix made of two localized strings around
             // the cyan hex code 00FFFF.
-            label.text = ColorUtil.Truncate(entry.DisplayName, 15) + (entry.IsFriend ? Strings.fdx() + ColorUtility.ToHtmlStringRGB(Color.cyan) + Strings.fdy() : string.Empty);
+            label.text = ColorUtil.Truncate(entry.DisplayName, 15) + (entry.IsMaster ? Strings.fdx() + ColorUtility.ToHtmlStringRGB(Color.cyan) + Strings.fdy() : string.Empty);
             MelonCoroutines.Start(LoadThumbnailCoroutine(thumbnail, entry.ThumbnailUrl));
         }
 
