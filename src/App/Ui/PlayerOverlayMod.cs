@@ -36,7 +36,7 @@ namespace App.Ui
         /// </summary>
         public static GameObject OverlayRoot = null;
         /// <summary>
-        /// Tile dimensions; the layout code repeats the same numbers as literals.
+        /// Tile dimensions of the overlay's grid.
         /// </summary>
         private const float TileWidth = 397f;
         private const float TileHeight = 221f;
@@ -277,7 +277,7 @@ namespace App.Ui
             // used as the list of rows.
             rows = ColorUtil.SplitIntoRows(players.OrderBy((entry) => entry.DisplayName).ToList(), 4).ToList();
             // Each row takes 221 + 50 + 4 = 275 units, so 3 rows give a height of 825.
-            float height = (rows.Count * 221) + (rows.Count * 50) + (rows.Count * 4);
+            float height = (rows.Count * TileHeight) + (rows.Count * LabelHeight) + (rows.Count * TileSpacing);
             rootRect = OverlayRoot.AddComponent<RectTransform>();
             rootRect.pivot = new Vector2(0, 1);
             rootRect.rotation = Quaternion.identity;
@@ -317,10 +317,10 @@ namespace App.Ui
         private static void CreatePlayerTile(GameObject parent, int column, int row, Vector2 origin, PlayerEntry entry)
         {
             // The column pitch is 397 + 4 = 401, so column 2 sits at 802 − 800 = 2.
-            float x = ((column * (397)) + (column * 4) + origin.x);
+            float x = (column * TileWidth) + (column * TileSpacing) + origin.x;
             // Rows step down by 275 from origin.y; with 2 rows, origin.y is 275 and row 1 sits at
             // 0.
-            float y = ((-1 * ((row * 221) + (row * 50) + (row * 4)))) + origin.y;
+            float y = (-1 * ((row * TileHeight) + (row * LabelHeight) + (row * TileSpacing))) + origin.y;
             GameObject tile = new GameObject(string.Format(Strings.fdw(), parent.name, column, row));
             tile.transform.SetParent(parent.transform);
             tile.transform.localPosition = new Vector2(x, y);
@@ -328,10 +328,10 @@ namespace App.Ui
             tile.transform.localScale = new Vector3(1, 1, 1);
             RectTransform tileRect = tile.AddComponent<RectTransform>();
             tileRect.pivot = new Vector2(0, 1);
-            tileRect.sizeDelta = new Vector2(397, 221 + 50);
+            tileRect.sizeDelta = new Vector2(TileWidth, TileHeight + LabelHeight);
             RawImage thumbnail = tile.gameObject.AddComponent<RawImage>();
             thumbnail.material = NameplateManager.GetImageMaterial();
-            thumbnail.rectTransform.sizeDelta = new Vector2(397, 221);
+            thumbnail.rectTransform.sizeDelta = new Vector2(TileWidth, TileHeight);
             // The tile stays black until LoadThumbnailCoroutine sets a texture and turns the
             // colour white.
             thumbnail.texture = new Texture();
@@ -341,7 +341,7 @@ namespace App.Ui
             labelObject.transform.SetParent(tile.transform, false);
             label.material = NameplateManager.GetOverlayMaterial();
             // Puts the label's origin 221 units down, just below the thumbnail area.
-            label.transform.localPosition = new Vector2(50, -221);
+            label.transform.localPosition = new Vector2(50, -TileHeight);
             label.alignment = TextAnchor.LowerLeft;
             label.horizontalOverflow = HorizontalWrapMode.Overflow;
             label.fontSize = 40;
