@@ -23,7 +23,7 @@ namespace App.Ui
     public class PlayerHighlights : ModuleBase
     {
         /// <summary>
-        /// Starts null; filled on first read of GetCachedMethods and later narrowed by
+        /// Starts null; filled on first read of CachedMethods and later narrowed by
         /// GetPlayerColor.
         /// </summary>
         private static List<MethodInfo> cachedMethods;
@@ -58,7 +58,7 @@ namespace App.Ui
         /// Collects VRCPlayer's public methods whose names start with Strings.gpj; if that throws,
         /// the cache stays null and the lookup is retried on the next read.
         /// </summary>
-        internal static List<MethodInfo> GetCachedMethods
+        internal static List<MethodInfo> CachedMethods
         {
             get
             {
@@ -301,7 +301,7 @@ namespace App.Ui
                 // Passes the cached methods, the static VRCPlayer instance and the player's
                 // APIUser to ColorUtil.InvokeFirstWorking; a non-null tuple carries a method and
                 // its result.
-                Tuple<MethodInfo, object> tuple = ColorUtil.InvokeFirstWorking(GetCachedMethods, (object)VRCPlayer.field_Internal_Static_VRCPlayer_0, new object[]
+                Tuple<MethodInfo, object> tuple = ColorUtil.InvokeFirstWorking(CachedMethods, VRCPlayer.field_Internal_Static_VRCPlayer_0, new object[]
                 {
                     player.Method_Internal_get_APIUser_0()
                 });
@@ -309,7 +309,7 @@ namespace App.Ui
                 {
                     // Narrows the cache to the method that produced the tuple, so later calls pass
                     // a one-element list.
-                    GetCachedMethods = new List<MethodInfo>
+                    CachedMethods = new List<MethodInfo>
                     {
                         tuple.Item1
                     };
