@@ -69,7 +69,7 @@ namespace App.Ui
                 {
                     userId = PlayerUtils.GetUserId(player);
                 }
-                if ((Object)player == (Object)null || userId == null)
+                if (player == null || userId == null)
                 {
                     return true;
                 }
@@ -92,7 +92,7 @@ namespace App.Ui
         {
             if (activeState != null)
             {
-                if ((Object)activeState.CloneRoot != (Object)null)
+                if (activeState.CloneRoot != null)
                 {
                     activeState.CloneRoot.active = false;
                     Object.Destroy(activeState.CloneRoot);
@@ -105,7 +105,7 @@ namespace App.Ui
         private static void CreateState()
         {
             Camera camera = CameraTweaks.GetMainCamera;
-            if ((Object)camera == (Object)null)
+            if (camera == null)
             {
                 return;
             }
@@ -132,7 +132,7 @@ namespace App.Ui
         {
             try
             {
-                if (activeState != null && (Object)activeState.Camera != (Object)null && (Object)activeState.CloneRoot != (Object)null)
+                if (activeState != null && activeState.Camera != null && activeState.CloneRoot != null)
                 {
                     if (AdjustMode && !NameplateManager.uiHidden && !PlayerUtils.IsUiOpen())
                     {

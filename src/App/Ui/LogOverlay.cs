@@ -78,7 +78,7 @@ namespace App.Ui
         {
             Font font = Resources.GetBuiltinResource<Font>(Strings.esj());
             Transform parent = QuickMenuNavigator.GetRootTransformA();
-            if ((Object)parent != (Object)null)
+            if (parent != null)
             {
                 root = new GameObject(Strings.fdh());
                 root.transform.SetParent(parent, false);
@@ -117,7 +117,7 @@ namespace App.Ui
 
         private static IEnumerator RefreshLoop()
         {
-            if ((Object)root == (Object)null || (Object)textComponent == (Object)null)
+            if (root == null || textComponent == null)
             {
                 yield break;
             }
