@@ -74,9 +74,9 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// Treats the main camera and the camera under CameraSwitcher.activeState?.ww the same way:
-        /// ActiveStates if UseAltSettings, DefaultStates if only force is set, and nothing
-        /// otherwise.
+        /// Treats the main camera and the camera under CameraSwitcher.activeState?.CloneRoot the
+        /// same way: ActiveStates if UseAltSettings, DefaultStates if only force is set, and
+        /// nothing otherwise.
         /// </summary>
         private static void ApplyCameraStates(bool force)
         {
@@ -266,10 +266,10 @@ namespace App.Ui
         /// </summary>
         public static void ScheduleCameraApply(bool force = false)
         {
-            ColorUtil.RunAfter(new Action(delegate()
+            ColorUtil.RunAfter(delegate
             {
                 ApplyCameraStates(force);
-            }), 0.1f);
+            }, 0.1f);
         }
 
         /// <summary>
@@ -335,8 +335,7 @@ namespace App.Ui
             camera.gateFit = state.GateFit;
             // Terrain scaling is global: applying a state to either camera rewrites the same
             // terrains.
-            List<TerrainState> list = terrainStates;
-            if (list != null && list.Any<TerrainState>())
+            if (terrainStates != null && terrainStates.Any())
             {
                 terrainStates.ForEach(delegate(TerrainState terrainState)
                 {
