@@ -50,13 +50,11 @@ namespace App.Ui
 
         public static void AddLogEntry(string message, Color color)
         {
-            List<LogEntry> list = entries;
-            int index = 0;
             LogEntry entry = new LogEntry();
             entry.Text = System.DateTime.Now.ToString(Strings.fdj()) + Strings.fdk() + message;
             entry.Color = color;
             entry.Timestamp = System.DateTime.Now;
-            list.Insert(index, entry);
+            entries.Insert(0, entry);
             List<LogEntry> current = entries;
             List<LogEntry> trimmed;
             if (current == null)
@@ -65,7 +63,7 @@ namespace App.Ui
             }
             else
             {
-                trimmed = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Take((IEnumerable<LogEntry>)current, MaxEntries));
+                trimmed = current.Take(MaxEntries).ToList();
             }
             if (trimmed == null)
             {

@@ -283,7 +283,6 @@ namespace App.Ui
             rootRect.rotation = Quaternion.identity;
             rootRect.localScale = new Vector3(1, 1, 1);
             RectTransform parentRect = parent.GetComponent<RectTransform>();
-            Vector3 parentPosition = parent.transform.localPosition;
             rootRect.anchoredPosition = new Vector2(-2900, 1100);
             rootRect.sizeDelta = new Vector2(parentRect.sizeDelta.x, height);
             Image background = OverlayRoot.AddComponent<Image>();
