@@ -62,13 +62,13 @@ namespace App.Ui
             Root.transform.SetParent(QuickMenuNavigator.GetQuickMenu().transform.Find(BaseName));
             // A temporary ButtonWidget is made only to learn where cell (x, y) sits; the panel is
             // placed 110 units above that position and the button is destroyed right after.
-            var instance = new ButtonWidget(BaseName, x, y, "Color Picker", null, "Color Picker");
+            var placeholder = new ButtonWidget(BaseName, x, y, "Color Picker", null, "Color Picker");
             var component = Root.AddComponent<RectTransform>();
             component.pivot = new Vector2(-1f, 0f);
             component.rotation = Quaternion.identity;
             component.localScale = new Vector3(1f, 1f, 1f);
-            component.localPosition = instance.GetRoot().transform.localPosition + new Vector3(0f, 110f);
-            instance.Destroy();
+            component.localPosition = placeholder.GetRoot().transform.localPosition + new Vector3(0f, 110f);
+            placeholder.Destroy();
             Root.AddComponent<UiTooltip>();
             var gameObject = new GameObject(Root.name + "_Text");
             gameObject.transform.SetParent(Root.transform, false);
@@ -219,16 +219,16 @@ namespace App.Ui
 
         public void CreatePreview()
         {
-            var val = new GameObject(Root.name + "_Preview");
-            val.transform.SetParent(Root.transform, false);
-            previewImage = val.AddComponent<RawImage>();
+            var previewObject = new GameObject(Root.name + "_Preview");
+            previewObject.transform.SetParent(Root.transform, false);
+            previewImage = previewObject.AddComponent<RawImage>();
             var rectTransform = previewImage.rectTransform;
             rectTransform.sizeDelta = new Vector2(375f, 50f);
             // The 375 by 50 swatch sits 70 units below the blue slider.
             rectTransform.localPosition = blueSlider.transform.localPosition + new Vector3(0f, -70f);
             previewImage.texture = new Texture();
-            var gameObject = new GameObject(val.name + "_Text");
-            gameObject.transform.SetParent(val.transform, false);
+            var gameObject = new GameObject(previewObject.name + "_Text");
+            gameObject.transform.SetParent(previewObject.transform, false);
             previewText = gameObject.AddComponent<Text>();
             // The caption is sized like the swatch so its centred text lands in the swatch's
             // middle; UpdatePreview changes its colour but not its text.
