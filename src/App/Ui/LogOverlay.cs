@@ -50,13 +50,11 @@ namespace App.Ui
 
         public static void AddLogEntry(string message, Color color)
         {
-            List<LogEntry> list = entries;
-            int index = 0;
             LogEntry entry = new LogEntry();
             entry.Text = System.DateTime.Now.ToString(Strings.fdj()) + Strings.fdk() + message;
             entry.Color = color;
             entry.Timestamp = System.DateTime.Now;
-            list.Insert(index, entry);
+            entries.Insert(0, entry);
             List<LogEntry> current = entries;
             List<LogEntry> trimmed;
             if (current == null)
@@ -65,7 +63,7 @@ namespace App.Ui
             }
             else
             {
-                trimmed = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Take((IEnumerable<LogEntry>)current, MaxEntries));
+                trimmed = current.Take(MaxEntries).ToList();
             }
             if (trimmed == null)
             {
@@ -78,7 +76,7 @@ namespace App.Ui
         {
             Font font = Resources.GetBuiltinResource<Font>(Strings.esj());
             Transform parent = QuickMenuNavigator.GetRootTransformA();
-            if ((Object)parent != (Object)null)
+            if (parent != null)
             {
                 root = new GameObject(Strings.fdh());
                 root.transform.SetParent(parent, false);
@@ -117,7 +115,7 @@ namespace App.Ui
 
         private static IEnumerator RefreshLoop()
         {
-            if ((Object)root == (Object)null || (Object)textComponent == (Object)null)
+            if (root == null || textComponent == null)
             {
                 yield break;
             }

@@ -36,7 +36,7 @@ namespace App.Ui
         /// </summary>
         public static GameObject OverlayRoot = null;
         /// <summary>
-        /// Tile dimensions; the layout code repeats the same numbers as literals.
+        /// Tile dimensions of the overlay's grid.
         /// </summary>
         private const float TileWidth = 397f;
         private const float TileHeight = 221f;
@@ -72,7 +72,7 @@ namespace App.Ui
         }
 
         /// <summary>
-        /// Filled when a player is added; only NameColor and IsFriend are recomputed later, by the
+        /// Filled when a player is added; only NameColor and IsMaster are recomputed later, by the
         /// refresh loop.
         /// </summary>
         public class PlayerEntry
@@ -84,7 +84,7 @@ namespace App.Ui
             public string AvatarName;
             public string ThumbnailUrl;
             public Color NameColor;
-            public bool IsFriend;
+            public bool IsMaster;
         }
 
         public override string ModuleName()
@@ -217,7 +217,7 @@ namespace App.Ui
                         players.ForEach((entry) =>
                         {
                             entry.NameColor = PlayerHighlights.GetPlayerColor(PlayerUtils.FindPlayerById(entry.UserId));
-                            entry.IsFriend = NameplateManager.showFriendLabels && entry.Player != null && PlayerUtils.IsMaster(entry.Player);
+                            entry.IsMaster = NameplateManager.showFriendLabels && entry.Player != null && PlayerUtils.IsMaster(entry.Player);
                         });
                         RebuildOverlay();
                     }
@@ -277,13 +277,12 @@ namespace App.Ui
             // used as the list of rows.
             rows = ColorUtil.SplitIntoRows(players.OrderBy((entry) => entry.DisplayName).ToList(), 4).ToList();
             // Each row takes 221 + 50 + 4 = 275 units, so 3 rows give a height of 825.
-            float height = (rows.Count * 221) + (rows.Count * 50) + (rows.Count * 4);
+            float height = (rows.Count * TileHeight) + (rows.Count * LabelHeight) + (rows.Count * TileSpacing);
             rootRect = OverlayRoot.AddComponent<RectTransform>();
             rootRect.pivot = new Vector2(0, 1);
             rootRect.rotation = Quaternion.identity;
             rootRect.localScale = new Vector3(1, 1, 1);
             RectTransform parentRect = parent.GetComponent<RectTransform>();
-            Vector3 parentPosition = parent.transform.localPosition;
             rootRect.anchoredPosition = new Vector2(-2900, 1100);
             rootRect.sizeDelta = new Vector2(parentRect.sizeDelta.x, height);
             Image background = OverlayRoot.AddComponent<Image>();
@@ -317,10 +316,10 @@ namespace App.Ui
         private static void CreatePlayerTile(GameObject parent, int column, int row, Vector2 origin, PlayerEntry entry)
         {
             // The column pitch is 397 + 4 = 401, so column 2 sits at 802 − 800 = 2.
-            float x = ((column * (397)) + (column * 4) + origin.x);
+            float x = (column * TileWidth) + (column * TileSpacing) + origin.x;
             // Rows step down by 275 from origin.y; with 2 rows, origin.y is 275 and row 1 sits at
             // 0.
-            float y = ((-1 * ((row * 221) + (row * 50) + (row * 4)))) + origin.y;
+            float y = (-1 * ((row * TileHeight) + (row * LabelHeight) + (row * TileSpacing))) + origin.y;
             GameObject tile = new GameObject(string.Format(Strings.fdw(), parent.name, column, row));
             tile.transform.SetParent(parent.transform);
             tile.transform.localPosition = new Vector2(x, y);
@@ -328,10 +327,10 @@ namespace App.Ui
             tile.transform.localScale = new Vector3(1, 1, 1);
             RectTransform tileRect = tile.AddComponent<RectTransform>();
             tileRect.pivot = new Vector2(0, 1);
-            tileRect.sizeDelta = new Vector2(397, 221 + 50);
+            tileRect.sizeDelta = new Vector2(TileWidth, TileHeight + LabelHeight);
             RawImage thumbnail = tile.gameObject.AddComponent<RawImage>();
             thumbnail.material = NameplateManager.GetImageMaterial();
-            thumbnail.rectTransform.sizeDelta = new Vector2(397, 221);
+            thumbnail.rectTransform.sizeDelta = new Vector2(TileWidth, TileHeight);
             // The tile stays black until LoadThumbnailCoroutine sets a texture and turns the
             // colour white.
             thumbnail.texture = new Texture();
@@ -341,16 +340,16 @@ namespace App.Ui
             labelObject.transform.SetParent(tile.transform, false);
             label.material = NameplateManager.GetOverlayMaterial();
             // Puts the label's origin 221 units down, just below the thumbnail area.
-            label.transform.localPosition = new Vector2(50, -221);
+            label.transform.localPosition = new Vector2(50, -TileHeight);
             label.alignment = TextAnchor.LowerLeft;
             label.horizontalOverflow = HorizontalWrapMode.Overflow;
             label.fontSize = 40;
             label.fontStyle = FontStyle.Bold;
             label.color = entry.NameColor;
             label.font = Resources.GetBuiltinResource<Font>(Strings.esj());
-            // When IsFriend is set, the label gets a suffix made of two localized strings around
+            // When IsMaster is set, the label gets a suffix made of two localized strings around
             // the cyan hex code 00FFFF.
-            label.text = ColorUtil.Truncate(entry.DisplayName, 15) + (entry.IsFriend ? Strings.fdx() + ColorUtility.ToHtmlStringRGB(Color.cyan) + Strings.fdy() : string.Empty);
+            label.text = ColorUtil.Truncate(entry.DisplayName, 15) + (entry.IsMaster ? Strings.fdx() + ColorUtility.ToHtmlStringRGB(Color.cyan) + Strings.fdy() : string.Empty);
             MelonCoroutines.Start(LoadThumbnailCoroutine(thumbnail, entry.ThumbnailUrl));
         }
 
