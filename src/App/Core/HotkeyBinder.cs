@@ -49,12 +49,12 @@ namespace App.Core
             MainControl = new PagedMenu(Localization.Strings.eno(), 5, -1, Localization.Strings.fas() + ModLoader.ModVersion, Localization.Strings.etk(), null, Color.cyan, null, null, null, null, null);
 
             MainControl.SetButtonPosition(Origin.x, Origin.y);
-            ok.efc(MainControl);
+            WorldToolsMenu.BuildWorldToolsMenu(MainControl);
             HotkeyBindings.RegisterBindings(MainControl);
             SettingsMenu.BuildMainPanel(MainControl);
             MenuActions.BuildMenu(MainControl);
-            oq.ehm(MainControl);
-            om.egy(MainControl);
+            StoredDataMenu.BuildStoredDataMenu(MainControl);
+            ModerationMenu.BuildModerationMenu(MainControl);
             HelpMenu.BuildHelpMenu(MainControl);
             ConfigMenuBuilder.Build(MainControl);
             ToggleWindow(MainControl);

@@ -9,12 +9,12 @@ using UnityEngine;
 
 namespace App.Menu
 {
-    public static class ok
+    public static class WorldToolsMenu
     {
         /// <summary>
         /// Adds the world tools sub-menu to the given menu: one page of four buttons.
         /// </summary>
-        public static void efc(PagedMenu menu)
+        public static void BuildWorldToolsMenu(PagedMenu menu)
         {
             PagedMenu subMenu = menu.AddSubMenu(Strings.WorldToolsTitle(), 1, 0, Strings.WorldToolsInfo(), null, true, true);
 

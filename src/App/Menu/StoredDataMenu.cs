@@ -10,12 +10,12 @@ using Localization;
 
 namespace App.Menu
 {
-    public static class oq
+    public static class StoredDataMenu
     {
         /// <summary>
         /// Adds the stored data sub-menu to the given menu: one page of five buttons.
         /// </summary>
-        public static void ehm(PagedMenu menu)
+        public static void BuildStoredDataMenu(PagedMenu menu)
         {
             PagedMenu subMenu = menu.AddSubMenu(Strings.StoredDataTitle(), 1, 1, Strings.StoredDataInfo(), null, true, true);
 

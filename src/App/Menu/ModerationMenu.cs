@@ -10,12 +10,12 @@ using Localization;
 
 namespace App.Menu
 {
-    public static class om
+    public static class ModerationMenu
     {
         /// <summary>
         /// Adds the moderation sub-menu to the given menu: one page of three buttons.
         /// </summary>
-        public static void egy(PagedMenu menu)
+        public static void BuildModerationMenu(PagedMenu menu)
         {
             PagedMenu subMenu = menu.AddSubMenu(Strings.ModerationTitle(), 2, 1, Strings.ModerationInfo(), null, true, true);
 
