@@ -25,68 +25,68 @@ namespace App.Menu
     public class SettingsMenu : HotkeyBinder
     {
         /// <summary>
-        /// Fills the sub-menu it adds to a. The eight children take the slots 0,0 through 0,7 in
-        /// creation order. Three of them (withMenu4, withMenu5 and withMenu3) are shared by several
-        /// builders, so each builder's entries follow the previous builder's on the same PagedMenu,
-        /// in the call order written here. Nothing checks for an earlier call, so each call builds
-        /// the whole tree again.
+        /// Fills the sub-menu it adds to menu. The eight children take the slots 0,0 through 0,7 in
+        /// creation order. Three of them (limitsMenu, previewMenu and cameraMenu) are shared by
+        /// several builders, so each builder's entries follow the previous builder's on the same
+        /// PagedMenu, in the call order written here. Nothing checks for an earlier call, so each
+        /// call builds the whole tree again.
         /// </summary>
-        public static void BuildMainPanel(PagedMenu a)
+        public static void BuildMainPanel(PagedMenu menu)
         {
-            // withMenu7 is the root for everything below. Every remaining builder receives either
-            // withMenu7 or one of its children.
-            var withMenu7 = a.AddSubMenu(Strings.fqy(), 3, 0, Strings.fqz(), null, true, true);
+            // settingsMenu is the root for everything below. Every remaining builder receives
+            // either settingsMenu or one of its children.
+            var settingsMenu = menu.AddSubMenu(Strings.fqy(), 3, 0, Strings.fqz(), null, true, true);
 
-            BuildMovementPage(withMenu7.AddSubMenu(Strings.fra(), 0, 0, Strings.frb(), null, true, true));
+            BuildMovementPage(settingsMenu.AddSubMenu(Strings.fra(), 0, 0, Strings.frb(), null, true, true));
 
             // The four limit builders share this sub-menu. Each one ends with FillPage and then
             // its own Descriptions entry, so the sub-menu holds avatar, component, physics and
             // dynamics entries in that order. Swapping these calls changes the order the user
             // sees.
-            var withMenu4 =
-                withMenu7.AddSubMenu(Strings.frc(), 0, 1, Strings.frd(), null, true, true);
-            BuildAvatarLimitsPage(withMenu4);
-            BuildComponentLimitsPage(withMenu4);
-            BuildPhysicsLimitsPage(withMenu4);
-            BuildDynamicsLimitsPage(withMenu4);
+            var limitsMenu =
+                settingsMenu.AddSubMenu(Strings.frc(), 0, 1, Strings.frd(), null, true, true);
+            BuildAvatarLimitsPage(limitsMenu);
+            BuildComponentLimitsPage(limitsMenu);
+            BuildPhysicsLimitsPage(limitsMenu);
+            BuildDynamicsLimitsPage(limitsMenu);
 
             // The preview sub-menu gets the player preview page first and then the preview camera
             // page. Both end with FillPage.
-            var withMenu5 =
-                withMenu7.AddSubMenu(Strings.fre(), 0, 2, Strings.frf(), null, true, true);
-            BuildPreviewPage(withMenu5);
-            BuildPreviewCameraPage(withMenu5);
+            var previewMenu =
+                settingsMenu.AddSubMenu(Strings.fre(), 0, 2, Strings.frf(), null, true, true);
+            BuildPreviewPage(previewMenu);
+            BuildPreviewCameraPage(previewMenu);
             // The camera switcher page has a child of its own and is the only builder passed to
             // it.
-            BuildCameraSwitcherPage(withMenu7.AddSubMenu(Strings.frg(), 0, 3, Strings.frh(), null, true, true));
+            BuildCameraSwitcherPage(settingsMenu.AddSubMenu(Strings.frg(), 0, 3, Strings.frh(), null, true, true));
 
-            BuildEventGuardPage(withMenu7.AddSubMenu(Strings.fri(), 0, 4, Strings.frj(), null, true, true));
+            BuildEventGuardPage(settingsMenu.AddSubMenu(Strings.fri(), 0, 4, Strings.frj(), null, true, true));
 
-            BuildHighlightColorsPage(withMenu7.AddSubMenu(Strings.frk(), 0, 5, Strings.frl(), null, true, true));
+            BuildHighlightColorsPage(settingsMenu.AddSubMenu(Strings.frk(), 0, 5, Strings.frl(), null, true, true));
 
             // The clipping, lens and toggle builders share this sub-menu. None of the three calls
             // FillPage; each one only appends its own description, unlike the limit builders
             // above.
-            var withMenu3 =
-                withMenu7.AddSubMenu(Strings.frm(), 0, 6, Strings.frn(), null, true, true);
-            BuildCameraClippingPage(withMenu3);
-            BuildCameraLensPage(withMenu3);
-            BuildCameraTogglesPage(withMenu3);
+            var cameraMenu =
+                settingsMenu.AddSubMenu(Strings.frm(), 0, 6, Strings.frn(), null, true, true);
+            BuildCameraClippingPage(cameraMenu);
+            BuildCameraLensPage(cameraMenu);
+            BuildCameraTogglesPage(cameraMenu);
 
-            BuildMirrorPage(withMenu7.AddSubMenu(Strings.fro(), 0, 7, Strings.frp(), null, true, true));
+            BuildMirrorPage(settingsMenu.AddSubMenu(Strings.fro(), 0, 7, Strings.frp(), null, true, true));
 
             // The root's description is added before FillPage. Each page builder does the reverse
             // and adds its description after its own FillPage.
-            withMenu7.Descriptions.Add(Strings.frq());
+            settingsMenu.Descriptions.Add(Strings.frq());
 
-            withMenu7.FillPage();
+            settingsMenu.FillPage();
 
-            // The interface and nameplate builders write straight into withMenu7 after its
+            // The interface and nameplate builders write straight into settingsMenu after its
             // FillPage. Their sliders therefore come after the sub-menu buttons instead of inside
             // a child.
-            BuildInterfacePage(withMenu7);
+            BuildInterfacePage(settingsMenu);
 
-            BuildNameplatePage(withMenu7);
+            BuildNameplatePage(settingsMenu);
         }
 
         /// <summary>
@@ -965,7 +965,7 @@ namespace App.Menu
         /// <summary>
         /// Builds the interface entries: the frame-rate cap, the base font size, the X and Y of
         /// HotkeyBinder.Origin, the cursor frame index and the cursor colour. BuildMainPanel calls
-        /// it on withMenu7 itself.
+        /// it on settingsMenu itself.
         /// </summary>
         static void BuildInterfacePage(PagedMenu a)
         {
@@ -1089,7 +1089,7 @@ namespace App.Menu
 
         /// <summary>
         /// Builds two NameplateManager distance ranges, two PerformanceLimiter integers and two
-        /// LightBoost values. BuildMainPanel adds this directly to withMenu7, after the interface
+        /// LightBoost values. BuildMainPanel adds this directly to settingsMenu, after the interface
         /// page.
         /// </summary>
         static void BuildNameplatePage(PagedMenu a)
