@@ -99,7 +99,7 @@ namespace App.Menu
             // The default is read once, here, and captured by both the slider settings and the
             // reset lambda. Later edits to FloatSettings do not reach this page until it is built
             // again. The range scales with the default: a stored 6 gives 2 to 24 in steps of 2.
-            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.StrafeSpeed];
+            var strafeSpeed = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.StrafeSpeed];
             // The setter writes the field before it calls ApplyMovementSpeeds, so that call runs
             // when the field already holds the slider's value.
             a.AddSlider(Strings.frr(), s =>
@@ -108,7 +108,7 @@ namespace App.Menu
                     MovementTuner.ApplyMovementSpeeds();
                 }, Strings.frs(), () => MovementTuner.alternateStrafeSpeed,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val, MinValue = val / 3f, MaxValue = val * 4, WholeNumbers = false, Step = 2f},
+                    {DefaultValue = strafeSpeed, MinValue = strafeSpeed / 3f, MaxValue = strafeSpeed * 4, WholeNumbers = false, Step = 2f},
                 SharedEnums.ToggleState.Default);
             // The reset writes the captured default and reapplies it the same way the slider does.
             // It then calls Refresh(true) so the page shows the restored value. The label is built
@@ -116,56 +116,56 @@ namespace App.Menu
             // with false, as for every float default on this page.
             a.AddButton(Strings.ffr(), () =>
             {
-                MovementTuner.alternateStrafeSpeed = val;
+                MovementTuner.alternateStrafeSpeed = strafeSpeed;
                 MovementTuner.ApplyMovementSpeeds();
                 a.Refresh(true);
-            }, Strings.frt() + ColorUtil.FormatSliderValue(val, false), SharedEnums.ToggleState.Compact);
+            }, Strings.frt() + ColorUtil.FormatSliderValue(strafeSpeed, false), SharedEnums.ToggleState.Compact);
 
             // This range runs from a third of the default to four times it, in steps of 1. For
             // example, a stored 3 gives 1 to 12.
-            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.MovementSpeed];
+            var walkSpeed = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.MovementSpeed];
             a.AddSlider(Strings.fru(), s =>
                 {
                     MovementTuner.alternateWalkSpeed = s;
                     MovementTuner.ApplyMovementSpeeds();
                 }, Strings.frv(), () => MovementTuner.alternateWalkSpeed,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val2, MinValue = val2 / 3f, MaxValue = val2 * 4, WholeNumbers = false, Step = 1f},
+                    {DefaultValue = walkSpeed, MinValue = walkSpeed / 3f, MaxValue = walkSpeed * 4, WholeNumbers = false, Step = 1f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                MovementTuner.alternateWalkSpeed = val2;
+                MovementTuner.alternateWalkSpeed = walkSpeed;
                 MovementTuner.ApplyMovementSpeeds();
                 a.Refresh(true);
-            }, Strings.frw() + ColorUtil.FormatSliderValue(val2, false), SharedEnums.ToggleState.Compact);
+            }, Strings.frw() + ColorUtil.FormatSliderValue(walkSpeed, false), SharedEnums.ToggleState.Compact);
 
-            // val3 and val4 use a wider band than the movement pair, a quarter to six times the
-            // default. A stored 8 gives 2 to 48 in steps of 2. The setter only stores into
-            // CameraEffects.zoomInDegrees, so any visible effect depends on CameraEffects reading
-            // that field itself.
-            var val3 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EffectsFirstValue];
+            // zoomInDegrees and zoomOutDegrees use a wider band than the movement pair, a quarter
+            // to six times the default. A stored 8 gives 2 to 48 in steps of 2. The setter only
+            // stores into CameraEffects.zoomInDegrees, so any visible effect depends on
+            // CameraEffects reading that field itself.
+            var zoomInDegrees = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EffectsFirstValue];
             a.AddSlider(Strings.frx(), s => CameraEffects.zoomInDegrees = s, Strings.fry(), () => CameraEffects.zoomInDegrees,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val3, MinValue = val3 / 4, MaxValue = val3 * 6, WholeNumbers = false, Step = 2f},
+                    {DefaultValue = zoomInDegrees, MinValue = zoomInDegrees / 4, MaxValue = zoomInDegrees * 6, WholeNumbers = false, Step = 2f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraEffects.zoomInDegrees = val3;
+                CameraEffects.zoomInDegrees = zoomInDegrees;
                 a.Refresh(true);
-            }, Strings.frz() + ColorUtil.FormatSliderValue(val3, false), SharedEnums.ToggleState.Compact);
+            }, Strings.frz() + ColorUtil.FormatSliderValue(zoomInDegrees, false), SharedEnums.ToggleState.Compact);
 
             // This pair mirrors the previous one for zoomOutDegrees: same quarter-to-six-times
             // band, step 2, and no call after the write.
-            var val4 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EffectsSecondValue];
+            var zoomOutDegrees = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EffectsSecondValue];
             a.AddSlider(Strings.fsa(), s => CameraEffects.zoomOutDegrees = s, Strings.fsb(), () => CameraEffects.zoomOutDegrees,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val4, MinValue = val4 / 4, MaxValue = val4 * 6, WholeNumbers = false, Step = 2f},
+                    {DefaultValue = zoomOutDegrees, MinValue = zoomOutDegrees / 4, MaxValue = zoomOutDegrees * 6, WholeNumbers = false, Step = 2f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                CameraEffects.zoomOutDegrees = val4;
+                CameraEffects.zoomOutDegrees = zoomOutDegrees;
                 a.Refresh(true);
-            }, Strings.fsc() + ColorUtil.FormatSliderValue(val4, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fsc() + ColorUtil.FormatSliderValue(zoomOutDegrees, false), SharedEnums.ToggleState.Compact);
 
             // The page ends with its description only. Entries are never closed with FillPage
             // here.
@@ -182,83 +182,83 @@ namespace App.Menu
         {
             // Example: a stored limit of 5000 with Step 1000 gives a slider from 0 to 30000.
             // MinValue is 0, so the slider can hand AvatarOptimizer a zero limit.
-            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxParticles];
+            float maxParticles = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxParticles];
             // WholeNumbers is not set on these sliders, so the widget's float may carry a
             // fraction. The (int) cast drops it before the field is written. No apply call
             // follows, so AvatarOptimizer picks up the new limit on its own.
             a.AddSlider(Strings.fse(),
                 s => AvatarOptimizer.maxParticles = (int) s, Strings.fsf(), () => AvatarOptimizer.maxParticles,
-                new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 6, Step = 1000f},
+                new SliderWidget.SliderSettings {DefaultValue = maxParticles, MinValue = 0f, MaxValue = maxParticles * 6, Step = 1000f},
                 SharedEnums.ToggleState.Default);
             // The reset label passes true to ColorUtil.FormatSliderValue, as every
             // IntSettings-based default in the limit builders does. Float defaults pass false.
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxParticles = (int) val;
+                AvatarOptimizer.maxParticles = (int) maxParticles;
                 a.Refresh(true);
-            }, Strings.fsg() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsg() + ColorUtil.FormatSliderValue(maxParticles, true), SharedEnums.ToggleState.Compact);
 
             // The particle-system limit moves in steps of 25. A stored 50 spans 0 to 300 in twelve
             // steps.
-            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxParticleSystems];
+            float maxParticleSystems = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxParticleSystems];
             a.AddSlider(Strings.fsh(),
                 s => AvatarOptimizer.maxParticleSystems = (int) s, Strings.fsi(), () => AvatarOptimizer.maxParticleSystems,
-                new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 6, Step = 25f},
+                new SliderWidget.SliderSettings {DefaultValue = maxParticleSystems, MinValue = 0f, MaxValue = maxParticleSystems * 6, Step = 25f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxParticleSystems = (int) val2;
+                AvatarOptimizer.maxParticleSystems = (int) maxParticleSystems;
                 a.Refresh(true);
-            }, Strings.fsj() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsj() + ColorUtil.FormatSliderValue(maxParticleSystems, true), SharedEnums.ToggleState.Compact);
 
             // The polygon limit uses the coarsest step on the page, 10000. A stored 70000 spans 0
             // to 420000 in forty-two steps.
-            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxPolygons];
+            float maxPolygons = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxPolygons];
             a.AddSlider(Strings.fsk(),
                 s => AvatarOptimizer.maxPolygons = (int) s, Strings.fsl(), () => AvatarOptimizer.maxPolygons,
-                new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 6, Step = 10000f},
+                new SliderWidget.SliderSettings {DefaultValue = maxPolygons, MinValue = 0f, MaxValue = maxPolygons * 6, Step = 10000f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxPolygons = (int) val3;
+                AvatarOptimizer.maxPolygons = (int) maxPolygons;
                 a.Refresh(true);
-            }, Strings.fsm() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsm() + ColorUtil.FormatSliderValue(maxPolygons, true), SharedEnums.ToggleState.Compact);
 
             // Mesh filters, materials and audio sources below repeat the same shape with steps of
             // 25, 25 and 15. Only the field and the string getters change.
-            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxMeshFilters];
+            float maxMeshFilters = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxMeshFilters];
             a.AddSlider(Strings.fsn(),
                 s => AvatarOptimizer.maxMeshFilters = (int) s, Strings.fso(), () => AvatarOptimizer.maxMeshFilters,
-                new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 6, Step = 25f},
+                new SliderWidget.SliderSettings {DefaultValue = maxMeshFilters, MinValue = 0f, MaxValue = maxMeshFilters * 6, Step = 25f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxMeshFilters = (int) val4;
+                AvatarOptimizer.maxMeshFilters = (int) maxMeshFilters;
                 a.Refresh(true);
-            }, Strings.fsp() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsp() + ColorUtil.FormatSliderValue(maxMeshFilters, true), SharedEnums.ToggleState.Compact);
 
-            float val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxMaterials];
+            float maxMaterials = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxMaterials];
             a.AddSlider(Strings.fsq(),
                 s => AvatarOptimizer.maxMaterials = (int) s, Strings.fsr(), () => AvatarOptimizer.maxMaterials,
-                new SliderWidget.SliderSettings {DefaultValue = val5, MinValue = 0f, MaxValue = val5 * 6, Step = 25f},
+                new SliderWidget.SliderSettings {DefaultValue = maxMaterials, MinValue = 0f, MaxValue = maxMaterials * 6, Step = 25f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxMaterials = (int) val5;
+                AvatarOptimizer.maxMaterials = (int) maxMaterials;
                 a.Refresh(true);
-            }, Strings.fss() + ColorUtil.FormatSliderValue(val5, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fss() + ColorUtil.FormatSliderValue(maxMaterials, true), SharedEnums.ToggleState.Compact);
 
             // Example for the audio-source limit: a stored 30 gives 0 to 180 in steps of 15.
-            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAudioSources];
+            float maxAudioSources = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAudioSources];
             a.AddSlider(Strings.fst(),
                 s => AvatarOptimizer.maxAudioSources = (int) s, Strings.fsu(), () => AvatarOptimizer.maxAudioSources,
-                new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 6, Step = 15f},
+                new SliderWidget.SliderSettings {DefaultValue = maxAudioSources, MinValue = 0f, MaxValue = maxAudioSources * 6, Step = 15f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxAudioSources = (int) val6;
+                AvatarOptimizer.maxAudioSources = (int) maxAudioSources;
                 a.Refresh(true);
-            }, Strings.fsv() + ColorUtil.FormatSliderValue(val6, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsv() + ColorUtil.FormatSliderValue(maxAudioSources, true), SharedEnums.ToggleState.Compact);
             // FillPage comes before Descriptions.Add here and in the other three limit builders.
             // Keep that pairing when adding entries, so the next builder on the same sub-menu
             // starts after this one's entries.
@@ -274,82 +274,82 @@ namespace App.Menu
         static void BuildComponentLimitsPage(PagedMenu a)
         {
             // Example: a stored 20 with Step 5 gives 0 to 200, forty positions.
-            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAnimatorBones];
+            float maxAnimatorBones = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAnimatorBones];
             a.AddSlider(Strings.fsx(),
                 s => AvatarOptimizer.maxAnimatorBones = (int) s, Strings.fsy(), () => AvatarOptimizer.maxAnimatorBones,
-                new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 10, Step = 5f},
+                new SliderWidget.SliderSettings {DefaultValue = maxAnimatorBones, MinValue = 0f, MaxValue = maxAnimatorBones * 10, Step = 5f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxAnimatorBones = (int) val;
+                AvatarOptimizer.maxAnimatorBones = (int) maxAnimatorBones;
                 a.Refresh(true);
-            }, Strings.fsz() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fsz() + ColorUtil.FormatSliderValue(maxAnimatorBones, true), SharedEnums.ToggleState.Compact);
 
             // The collision-body limit uses step 10. A stored 15 spans 0 to 150.
-            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxCollisionBodies];
+            float maxCollisionBodies = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxCollisionBodies];
             a.AddSlider(Strings.fta(),
                 s => AvatarOptimizer.maxCollisionBodies = (int) s, Strings.ftb(), () => AvatarOptimizer.maxCollisionBodies,
-                new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, Step = 10f},
+                new SliderWidget.SliderSettings {DefaultValue = maxCollisionBodies, MinValue = 0f, MaxValue = maxCollisionBodies * 10, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxCollisionBodies = (int) val2;
+                AvatarOptimizer.maxCollisionBodies = (int) maxCollisionBodies;
                 a.Refresh(true);
-            }, Strings.ftc() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.ftc() + ColorUtil.FormatSliderValue(maxCollisionBodies, true), SharedEnums.ToggleState.Compact);
 
-            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxLightBudget];
+            float maxLightBudget = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxLightBudget];
             a.AddSlider(Strings.ftd(),
                 s => AvatarOptimizer.maxLightBudget = (int) s, Strings.fte(), () => AvatarOptimizer.maxLightBudget,
-                new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 10, Step = 5f},
+                new SliderWidget.SliderSettings {DefaultValue = maxLightBudget, MinValue = 0f, MaxValue = maxLightBudget * 10, Step = 5f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxLightBudget = (int) val3;
+                AvatarOptimizer.maxLightBudget = (int) maxLightBudget;
                 a.Refresh(true);
-            }, Strings.ftf() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.ftf() + ColorUtil.FormatSliderValue(maxLightBudget, true), SharedEnums.ToggleState.Compact);
 
             // The physics-transform limit uses step 100. A stored 300 spans 0 to 3000 in thirty
             // steps.
-            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxPhysicsTransforms];
+            float maxPhysicsTransforms = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxPhysicsTransforms];
             a.AddSlider(Strings.ftg(),
                 s => AvatarOptimizer.maxPhysicsTransforms = (int) s, Strings.fth(), () => AvatarOptimizer.maxPhysicsTransforms,
-                new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 10, Step = 100f},
+                new SliderWidget.SliderSettings {DefaultValue = maxPhysicsTransforms, MinValue = 0f, MaxValue = maxPhysicsTransforms * 10, Step = 100f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxPhysicsTransforms = (int) val4;
+                AvatarOptimizer.maxPhysicsTransforms = (int) maxPhysicsTransforms;
                 a.Refresh(true);
-            }, Strings.fti() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fti() + ColorUtil.FormatSliderValue(maxPhysicsTransforms, true), SharedEnums.ToggleState.Compact);
 
             // This value comes from FloatSettings and reaches ModuleFour.maxHeadHeight without a
             // cast. Its bounds are fixed at 0 to 24 in steps of 0.2, not a multiple of the default,
             // so the default only sets where the slider starts.
-            var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.ModuleFourValue];
+            var maxHeadHeight = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.ModuleFourValue];
             a.AddSlider(Strings.ftj(),
                 s => ModuleFour.maxHeadHeight = s, Strings.ftk(), () => ModuleFour.maxHeadHeight,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val5, MinValue = 0f, MaxValue = 24f, WholeNumbers = false, Step = 0.2f},
+                    {DefaultValue = maxHeadHeight, MinValue = 0f, MaxValue = 24f, WholeNumbers = false, Step = 0.2f},
                 SharedEnums.ToggleState.Default);
-            // The reset only stores val5 back into ModuleFour.maxHeadHeight and refreshes. No apply
-            // call follows, as with the slider itself.
+            // The reset only stores maxHeadHeight back into ModuleFour.maxHeadHeight and refreshes.
+            // No apply call follows, as with the slider itself.
             a.AddButton(Strings.ffr(), () =>
             {
-                ModuleFour.maxHeadHeight = val5;
+                ModuleFour.maxHeadHeight = maxHeadHeight;
                 a.Refresh(true);
-            }, Strings.ftl() + ColorUtil.FormatSliderValue(val5, false), SharedEnums.ToggleState.Compact);
+            }, Strings.ftl() + ColorUtil.FormatSliderValue(maxHeadHeight, false), SharedEnums.ToggleState.Compact);
 
             // The last limit on this page also reaches ten times its default, in steps of 10. A
             // stored 12 spans 0 to 120.
-            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxDynamicBoneRate];
+            float maxDynamicBoneRate = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxDynamicBoneRate];
             a.AddSlider(Strings.ftm(),
                 s => AvatarOptimizer.maxDynamicBoneRate = (int) s, Strings.ftn(), () => AvatarOptimizer.maxDynamicBoneRate,
-                new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 10, Step = 10f},
+                new SliderWidget.SliderSettings {DefaultValue = maxDynamicBoneRate, MinValue = 0f, MaxValue = maxDynamicBoneRate * 10, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxDynamicBoneRate = (int) val6;
+                AvatarOptimizer.maxDynamicBoneRate = (int) maxDynamicBoneRate;
                 a.Refresh(true);
-            }, Strings.fto() + ColorUtil.FormatSliderValue(val6, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fto() + ColorUtil.FormatSliderValue(maxDynamicBoneRate, true), SharedEnums.ToggleState.Compact);
             a.FillPage();
             a.Descriptions.Add(Strings.ftp());
         }
@@ -361,77 +361,77 @@ namespace App.Menu
         static void BuildPhysicsLimitsPage(PagedMenu a)
         {
             // Example: a stored 10 with Step 10 gives 0 to 50, only five positions above zero.
-            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothCount];
+            float maxClothCount = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothCount];
             a.AddSlider(Strings.ftq(),
                 s => AvatarOptimizer.maxClothCount = (int) s, Strings.ftr(), () => AvatarOptimizer.maxClothCount,
-                new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 5, Step = 10f},
+                new SliderWidget.SliderSettings {DefaultValue = maxClothCount, MinValue = 0f, MaxValue = maxClothCount * 5, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxClothCount = (int) val;
+                AvatarOptimizer.maxClothCount = (int) maxClothCount;
                 a.Refresh(true);
-            }, Strings.fts() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fts() + ColorUtil.FormatSliderValue(maxClothCount, true), SharedEnums.ToggleState.Compact);
 
             // The vertex limit steps by 10000. A stored 20000 spans 0 to 200000 in twenty steps.
-            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothVertices];
+            float maxClothVertices = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothVertices];
             a.AddSlider(Strings.ftt(),
                 s => AvatarOptimizer.maxClothVertices = (int) s, Strings.ftu(), () => AvatarOptimizer.maxClothVertices,
-                new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, Step = 10000f},
+                new SliderWidget.SliderSettings {DefaultValue = maxClothVertices, MinValue = 0f, MaxValue = maxClothVertices * 10, Step = 10000f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxClothVertices = (int) val2;
+                AvatarOptimizer.maxClothVertices = (int) maxClothVertices;
                 a.Refresh(true);
-            }, Strings.ftv() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.ftv() + ColorUtil.FormatSliderValue(maxClothVertices, true), SharedEnums.ToggleState.Compact);
 
             // The solver-frequency limit steps by 10. A stored 30 spans 0 to 300.
-            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothSolverFrequency];
+            float maxClothSolverFrequency = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxClothSolverFrequency];
             a.AddSlider(Strings.ftw(),
                 s => AvatarOptimizer.maxClothSolverFrequency = (int) s, Strings.ftx(), () => AvatarOptimizer.maxClothSolverFrequency,
-                new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 10, Step = 10f},
+                new SliderWidget.SliderSettings {DefaultValue = maxClothSolverFrequency, MinValue = 0f, MaxValue = maxClothSolverFrequency * 10, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxClothSolverFrequency = (int) val3;
+                AvatarOptimizer.maxClothSolverFrequency = (int) maxClothSolverFrequency;
                 a.Refresh(true);
-            }, Strings.fty() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fty() + ColorUtil.FormatSliderValue(maxClothSolverFrequency, true), SharedEnums.ToggleState.Compact);
 
             // The constraint limit steps by 5. A stored 20 spans 0 to 200 in forty steps.
-            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxConstraints];
+            float maxConstraints = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxConstraints];
             a.AddSlider(Strings.ftz(),
                 s => AvatarOptimizer.maxConstraints = (int) s, Strings.fua(), () => AvatarOptimizer.maxConstraints,
-                new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 10, Step = 5f},
+                new SliderWidget.SliderSettings {DefaultValue = maxConstraints, MinValue = 0f, MaxValue = maxConstraints * 10, Step = 5f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxConstraints = (int) val4;
+                AvatarOptimizer.maxConstraints = (int) maxConstraints;
                 a.Refresh(true);
-            }, Strings.fub() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fub() + ColorUtil.FormatSliderValue(maxConstraints, true), SharedEnums.ToggleState.Compact);
 
             // The rigidbody limit steps by 100. A stored 200 spans 0 to 2000.
-            float val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxRigidbodies];
+            float maxRigidbodies = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxRigidbodies];
             a.AddSlider(Strings.fuc(),
                 s => AvatarOptimizer.maxRigidbodies = (int) s, Strings.fud(), () => AvatarOptimizer.maxRigidbodies,
-                new SliderWidget.SliderSettings {DefaultValue = val5, MinValue = 0f, MaxValue = val5 * 10, Step = 100f},
+                new SliderWidget.SliderSettings {DefaultValue = maxRigidbodies, MinValue = 0f, MaxValue = maxRigidbodies * 10, Step = 100f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxRigidbodies = (int) val5;
+                AvatarOptimizer.maxRigidbodies = (int) maxRigidbodies;
                 a.Refresh(true);
-            }, Strings.fue() + ColorUtil.FormatSliderValue(val5, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fue() + ColorUtil.FormatSliderValue(maxRigidbodies, true), SharedEnums.ToggleState.Compact);
 
-            // val6 * 10f is the only multiplier here written as a float literal. The result
-            // matches val6 * 10, because val6 is already a float.
-            float val6 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxTransforms];
+            // maxTransforms * 10f is the only multiplier here written as a float literal. The
+            // result matches maxTransforms * 10, because maxTransforms is already a float.
+            float maxTransforms = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxTransforms];
             a.AddSlider(Strings.fuf(),
                 s => AvatarOptimizer.maxTransforms = (int) s, Strings.fug(), () => AvatarOptimizer.maxTransforms,
-                new SliderWidget.SliderSettings {DefaultValue = val6, MinValue = 0f, MaxValue = val6 * 10f, Step = 100f},
+                new SliderWidget.SliderSettings {DefaultValue = maxTransforms, MinValue = 0f, MaxValue = maxTransforms * 10f, Step = 100f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxTransforms = (int) val6;
+                AvatarOptimizer.maxTransforms = (int) maxTransforms;
                 a.Refresh(true);
-            }, Strings.fuh() + ColorUtil.FormatSliderValue(val6, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fuh() + ColorUtil.FormatSliderValue(maxTransforms, true), SharedEnums.ToggleState.Compact);
             a.FillPage();
             a.Descriptions.Add(Strings.fui());
         }
@@ -443,53 +443,53 @@ namespace App.Menu
         static void BuildDynamicsLimitsPage(PagedMenu a)
         {
             // Example: a stored 8 with Step 5 gives 0 to 40, eight positions.
-            float val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxIkIterations];
+            float maxIkIterations = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxIkIterations];
             a.AddSlider(Strings.fuj(),
                 s => AvatarOptimizer.maxIkIterations = (int) s, Strings.fuk(), () => AvatarOptimizer.maxIkIterations,
-                new SliderWidget.SliderSettings {DefaultValue = val, MinValue = 0f, MaxValue = val * 5, Step = 5f},
+                new SliderWidget.SliderSettings {DefaultValue = maxIkIterations, MinValue = 0f, MaxValue = maxIkIterations * 5, Step = 5f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxIkIterations = (int) val;
+                AvatarOptimizer.maxIkIterations = (int) maxIkIterations;
                 a.Refresh(true);
-            }, Strings.ful() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.ful() + ColorUtil.FormatSliderValue(maxIkIterations, true), SharedEnums.ToggleState.Compact);
 
             // The light-count limit also steps by 5. A stored 4 gives a maximum of 20, which only
             // four steps of 5 cover.
-            float val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxLightCount];
+            float maxLightCount = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxLightCount];
             a.AddSlider(Strings.fum(),
                 s => AvatarOptimizer.maxLightCount = (int) s, Strings.fun(), () => AvatarOptimizer.maxLightCount,
-                new SliderWidget.SliderSettings {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 5, Step = 5f},
+                new SliderWidget.SliderSettings {DefaultValue = maxLightCount, MinValue = 0f, MaxValue = maxLightCount * 5, Step = 5f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxLightCount = (int) val2;
+                AvatarOptimizer.maxLightCount = (int) maxLightCount;
                 a.Refresh(true);
-            }, Strings.fuo() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fuo() + ColorUtil.FormatSliderValue(maxLightCount, true), SharedEnums.ToggleState.Compact);
 
             // Colliders and animators below step by 10 with the same five-times range. A stored 20
             // spans 0 to 100.
-            float val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxColliders];
+            float maxColliders = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxColliders];
             a.AddSlider(Strings.fup(),
                 s => AvatarOptimizer.maxColliders = (int) s, Strings.fuq(), () => AvatarOptimizer.maxColliders,
-                new SliderWidget.SliderSettings {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 5, Step = 10f},
+                new SliderWidget.SliderSettings {DefaultValue = maxColliders, MinValue = 0f, MaxValue = maxColliders * 5, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxColliders = (int) val3;
+                AvatarOptimizer.maxColliders = (int) maxColliders;
                 a.Refresh(true);
-            }, Strings.fur() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fur() + ColorUtil.FormatSliderValue(maxColliders, true), SharedEnums.ToggleState.Compact);
 
-            float val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAnimators];
+            float maxAnimators = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.MaxAnimators];
             a.AddSlider(Strings.fus(),
                 s => AvatarOptimizer.maxAnimators = (int) s, Strings.fut(), () => AvatarOptimizer.maxAnimators,
-                new SliderWidget.SliderSettings {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 5, Step = 10f},
+                new SliderWidget.SliderSettings {DefaultValue = maxAnimators, MinValue = 0f, MaxValue = maxAnimators * 5, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                AvatarOptimizer.maxAnimators = (int) val4;
+                AvatarOptimizer.maxAnimators = (int) maxAnimators;
                 a.Refresh(true);
-            }, Strings.fuu() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fuu() + ColorUtil.FormatSliderValue(maxAnimators, true), SharedEnums.ToggleState.Compact);
 
             // Both the on and the off action set ModuleFour.shrinkInstead and then call
             // ModuleFour.Reapply(), so Reapply always runs after the flag has changed. The third
@@ -517,8 +517,8 @@ namespace App.Menu
         static void BuildPreviewPage(PagedMenu a)
         {
             // WholeNumbers is true, but the bounds are float expressions. A stored 300 gives 100
-            // to 1800 in steps of 50, and val / 3 can be fractional, so 100 gives 33.33.
-            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.PreviewSize];
+            // to 1800 in steps of 50, and previewSize / 3 can be fractional, so 100 gives 33.33.
+            var previewSize = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.PreviewSize];
             // Each change stores PreviewSize and then calls ResizePreviews. The reset below
             // repeats both steps in the same order.
             a.AddSlider(Strings.fuz(), s =>
@@ -527,19 +527,19 @@ namespace App.Menu
                     PlayerPreview.ResizePreviews();
                 }, Strings.fva(), () => PlayerPreview.PreviewSize,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val, MinValue = val / 3, MaxValue = val * 6, WholeNumbers = true, Step = 50f},
+                    {DefaultValue = previewSize, MinValue = previewSize / 3, MaxValue = previewSize * 6, WholeNumbers = true, Step = 50f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                PlayerPreview.PreviewSize = val;
+                PlayerPreview.PreviewSize = previewSize;
                 PlayerPreview.ResizePreviews();
                 a.Refresh(true);
-            }, Strings.fvb() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fvb() + ColorUtil.FormatSliderValue(previewSize, true), SharedEnums.ToggleState.Compact);
 
             // The minimum is pinned at 0.01 rather than derived from the default, so the slider
             // never reaches zero. The top is four times the default: a stored 1.5 gives 0.01 to 6
             // in steps of 0.1.
-            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.PreviewOrthographicSize];
+            var orthographicSize = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.PreviewOrthographicSize];
             // Each change starts a fresh PlayerPreview.DestroyRoutine through
             // MelonCoroutines.Start. Dragging starts one coroutine per reported value, and nothing
             // here waits for or stops an earlier one.
@@ -549,16 +549,16 @@ namespace App.Menu
                     MelonCoroutines.Start(PlayerPreview.DestroyRoutine());
                 }, Strings.fvd(), () => PlayerPreview.OrthographicSize,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val2, MinValue = 0.01f, MaxValue = val2 * 4, WholeNumbers = false, Step = 0.1f},
+                    {DefaultValue = orthographicSize, MinValue = 0.01f, MaxValue = orthographicSize * 4, WholeNumbers = false, Step = 0.1f},
                 SharedEnums.ToggleState.Default);
             // The reset follows the slider's sequence: store the default, start DestroyRoutine,
             // then refresh the page.
             a.AddButton(Strings.ffr(), () =>
             {
-                PlayerPreview.OrthographicSize = val2;
+                PlayerPreview.OrthographicSize = orthographicSize;
                 MelonCoroutines.Start(PlayerPreview.DestroyRoutine());
                 a.Refresh(true);
-            }, Strings.fve() + ColorUtil.FormatSliderValue(val2, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fve() + ColorUtil.FormatSliderValue(orthographicSize, false), SharedEnums.ToggleState.Compact);
 
             // One Vector3 from Vector3Settings supplies both panel defaults; only its x and y are
             // used. Each axis range is symmetric about zero, with the default at its top end. A
@@ -762,56 +762,56 @@ namespace App.Menu
             // MaxEventsPerWindow and MinEventGapSeconds are floats from FloatSettings. Both start
             // at zero and reach ten times the default. A gap default of 0.5 gives 0 to 5 in steps
             // of 0.1.
-            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EventMaxPerWindow];
+            var maxEventsPerWindow = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EventMaxPerWindow];
             a.AddSlider(Strings.fxb(), s => EventGuard.MaxEventsPerWindow = s, Strings.fxc(), () => EventGuard.MaxEventsPerWindow,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val, MinValue = 0f, MaxValue = val * 10, WholeNumbers = false, Step = 5f},
+                    {DefaultValue = maxEventsPerWindow, MinValue = 0f, MaxValue = maxEventsPerWindow * 10, WholeNumbers = false, Step = 5f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                EventGuard.MaxEventsPerWindow = val;
+                EventGuard.MaxEventsPerWindow = maxEventsPerWindow;
                 a.Refresh(true);
-            }, Strings.fxd() + ColorUtil.FormatSliderValue(val, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fxd() + ColorUtil.FormatSliderValue(maxEventsPerWindow, false), SharedEnums.ToggleState.Compact);
 
-            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EventMinGapSeconds];
+            var minEventGapSeconds = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.EventMinGapSeconds];
             a.AddSlider(Strings.fxe(), s => EventGuard.MinEventGapSeconds = s, Strings.fxf(), () => EventGuard.MinEventGapSeconds,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val2, MinValue = 0f, MaxValue = val2 * 10, WholeNumbers = false, Step = 0.1f},
+                    {DefaultValue = minEventGapSeconds, MinValue = 0f, MaxValue = minEventGapSeconds * 10, WholeNumbers = false, Step = 0.1f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                EventGuard.MinEventGapSeconds = val2;
+                EventGuard.MinEventGapSeconds = minEventGapSeconds;
                 a.Refresh(true);
-            }, Strings.fxg() + ColorUtil.FormatSliderValue(val2, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fxg() + ColorUtil.FormatSliderValue(minEventGapSeconds, false), SharedEnums.ToggleState.Compact);
 
-            // val3 and val4 are ints read from IntSettings, so the resets assign them with no
-            // cast, while the sliders still go through (int) s. The product in MaxValue is
-            // computed in int and only then becomes the float bound.
-            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxStringLength];
+            // maxStringLength and maxByteArrayLength are ints read from IntSettings, so the resets
+            // assign them with no cast, while the sliders still go through (int) s. The product in
+            // MaxValue is computed in int and only then becomes the float bound.
+            var maxStringLength = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxStringLength];
             a.AddSlider(Strings.fxh(),
                 s => EventGuard.MaxStringLength = (int) s, Strings.fxi(), () => EventGuard.MaxStringLength,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val3, MinValue = 0f, MaxValue = val3 * 5, WholeNumbers = true, Step = 25f},
+                    {DefaultValue = maxStringLength, MinValue = 0f, MaxValue = maxStringLength * 5, WholeNumbers = true, Step = 25f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                EventGuard.MaxStringLength = val3;
+                EventGuard.MaxStringLength = maxStringLength;
                 a.Refresh(true);
-            }, Strings.fxj() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fxj() + ColorUtil.FormatSliderValue(maxStringLength, true), SharedEnums.ToggleState.Compact);
 
             // MaxByteArrayLength reaches a hundred times its default, the widest multiplier on
             // this page. A stored 500 gives 0 to 50000 in steps of 50.
-            var val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxByteArrayLength];
+            var maxByteArrayLength = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxByteArrayLength];
             a.AddSlider(Strings.fxk(),
                 s => EventGuard.MaxByteArrayLength = (int) s, Strings.fxl(), () => EventGuard.MaxByteArrayLength,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val4, MinValue = 0f, MaxValue = val4 * 100, WholeNumbers = true, Step = 50f},
+                    {DefaultValue = maxByteArrayLength, MinValue = 0f, MaxValue = maxByteArrayLength * 100, WholeNumbers = true, Step = 50f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                EventGuard.MaxByteArrayLength = val4;
+                EventGuard.MaxByteArrayLength = maxByteArrayLength;
                 a.Refresh(true);
-            }, Strings.fxm() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fxm() + ColorUtil.FormatSliderValue(maxByteArrayLength, true), SharedEnums.ToggleState.Compact);
 
             // The long description is three localized strings joined with Environment.NewLine, so
             // it shows as three lines. The on and off lambdas only set BlockSpecialCodes, so the
@@ -824,20 +824,20 @@ namespace App.Menu
             a.AddToggle(Strings.fxs(), () => EventGuard.LogBlockedEvents = true, Strings.fxt(), () => EventGuard.LogBlockedEvents = false, Strings.fxu(),
                 () => EventGuard.LogBlockedEvents, true, true);
 
-            var val5 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxCustomDataSize];
+            var maxCustomDataSize = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.EventMaxCustomDataSize];
             // The minimum is a fixed 3000 instead of zero, and no Step is given, so
             // SliderSettings' own default step applies. The top is a hundred times the stored
             // value, computed in int.
             a.AddSlider(Strings.fxv(),
                 s => EventGuard.MaxCustomDataSize = (int) s, Strings.fxw(), () => EventGuard.MaxCustomDataSize,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val5, MinValue = 3000f, MaxValue = val5 * 100, WholeNumbers = true},
+                    {DefaultValue = maxCustomDataSize, MinValue = 3000f, MaxValue = maxCustomDataSize * 100, WholeNumbers = true},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                EventGuard.MaxCustomDataSize = val5;
+                EventGuard.MaxCustomDataSize = maxCustomDataSize;
                 a.Refresh(true);
-            }, Strings.fxx() + ColorUtil.FormatSliderValue(val5, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fxx() + ColorUtil.FormatSliderValue(maxCustomDataSize, true), SharedEnums.ToggleState.Compact);
 
             a.FillPage();
             a.Descriptions.Add(Strings.fxy());
@@ -969,39 +969,40 @@ namespace App.Menu
         /// </summary>
         static void BuildInterfacePage(PagedMenu a)
         {
-            // val is an int. The bounds are fixed at 30 to 400 in steps of 50, independent of the
-            // stored default. The setter truncates with (int) before ApplyFrameRateSettings runs.
-            var val = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.CappedFrameRate];
+            // cappedFrameRate is an int. The bounds are fixed at 30 to 400 in steps of 50,
+            // independent of the stored default. The setter truncates with (int) before
+            // ApplyFrameRateSettings runs.
+            var cappedFrameRate = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.CappedFrameRate];
             a.AddSlider(Strings.fza(), s =>
                 {
                     FrameRateSettings.cappedFrameRate = (int) s;
                     FrameRateSettings.ApplyFrameRateSettings();
                 }, Strings.fzb(), () => FrameRateSettings.cappedFrameRate,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val, MinValue = 30f, MaxValue = 400f, WholeNumbers = true, Step = 50f},
+                    {DefaultValue = cappedFrameRate, MinValue = 30f, MaxValue = 400f, WholeNumbers = true, Step = 50f},
                 SharedEnums.ToggleState.Default);
             // The reset repeats the slider's two steps, assigning the int default directly, before
             // it refreshes the page.
             a.AddButton(Strings.ffr(), () =>
             {
-                FrameRateSettings.cappedFrameRate = val;
+                FrameRateSettings.cappedFrameRate = cappedFrameRate;
                 FrameRateSettings.ApplyFrameRateSettings();
                 a.Refresh(true);
-            }, Strings.fzc() + ColorUtil.FormatSliderValue(val, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fzc() + ColorUtil.FormatSliderValue(cappedFrameRate, true), SharedEnums.ToggleState.Compact);
 
             // The font-size bounds come from the default through float division. A stored 40 gives
             // 8 to 200 in steps of 10. Changes only store baseFontSize and trigger nothing from
             // here.
-            var val2 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.NameplateFontSize];
+            var baseFontSize = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.NameplateFontSize];
             a.AddSlider(Strings.fzd(), s => NameplateManager.baseFontSize = (int) s, Strings.fze(), () => NameplateManager.baseFontSize,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val2, MinValue = val2 / 5f, MaxValue = val2 * 5f, WholeNumbers = true, Step = 10f},
+                    {DefaultValue = baseFontSize, MinValue = baseFontSize / 5f, MaxValue = baseFontSize * 5f, WholeNumbers = true, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                NameplateManager.baseFontSize = val2;
+                NameplateManager.baseFontSize = baseFontSize;
                 a.Refresh(true);
-            }, Strings.fzf() + ColorUtil.FormatSliderValue(val2, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fzf() + ColorUtil.FormatSliderValue(baseFontSize, true), SharedEnums.ToggleState.Compact);
 
             // X and Y share one stored Vector3. Only the starting values come from it: X spans
             // -2100 to 0 and Y spans -1260 to 0, both in steps of 100.
@@ -1044,7 +1045,7 @@ namespace App.Menu
             }, Strings.fzl() + ColorUtil.FormatSliderValue(vector.y, false), SharedEnums.ToggleState.Compact, true, true, null, null,
                 HotkeyBinder.MergeKeys(new List<KeyCode>() {KeyCode.LeftControl, KeyCode.M}));
 
-            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.CursorFrame];
+            var cursorFrameIndex = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.CursorFrame];
             // Each change stores the int frame index and starts UpdateCursorAnimation as a new
             // coroutine. The range is a fixed 0 to 200 in steps of 1.
             a.AddSlider(Strings.fzm(),
@@ -1054,14 +1055,14 @@ namespace App.Menu
                     MelonCoroutines.Start(NameplateManager.UpdateCursorAnimation());
                 }, Strings.fzn(), () => NameplateManager.cursorFrameIndex,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val3, MinValue = 0f, MaxValue = 200f, WholeNumbers = true, Step = 1f},
+                    {DefaultValue = cursorFrameIndex, MinValue = 0f, MaxValue = 200f, WholeNumbers = true, Step = 1f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                NameplateManager.cursorFrameIndex = val3;
+                NameplateManager.cursorFrameIndex = cursorFrameIndex;
                 MelonCoroutines.Start(NameplateManager.UpdateCursorAnimation());
                 a.Refresh(true);
-            }, Strings.fzo() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.fzo() + ColorUtil.FormatSliderValue(cursorFrameIndex, true), SharedEnums.ToggleState.Compact);
 
             // Unlike the highlight entries, GetColor returns cursorColor directly with no .Value.
             // Each colour change also restarts UpdateCursorAnimation so the running animation uses
@@ -1089,64 +1090,64 @@ namespace App.Menu
 
         /// <summary>
         /// Builds two NameplateManager distance ranges, two PerformanceLimiter integers and two
-        /// LightBoost values. BuildMainPanel adds this directly to settingsMenu, after the interface
-        /// page.
+        /// LightBoost values. BuildMainPanel adds this directly to settingsMenu, after the
+        /// interface page.
         /// </summary>
         static void BuildNameplatePage(PagedMenu a)
         {
             // Both distance sliders use fixed bounds of 0 to 150 in steps of 1. Each change only
             // stores the field.
-            var val = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.AutoDistanceRange];
+            var autoDistanceRange = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.AutoDistanceRange];
             a.AddSlider(Strings.fzs(), s => NameplateManager.autoDistanceRange = s, Strings.fzt(), () => NameplateManager.autoDistanceRange,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val, MinValue = 0f, MaxValue = 150f, WholeNumbers = false, Step = 1f},
+                    {DefaultValue = autoDistanceRange, MinValue = 0f, MaxValue = 150f, WholeNumbers = false, Step = 1f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                NameplateManager.autoDistanceRange = val;
+                NameplateManager.autoDistanceRange = autoDistanceRange;
                 a.Refresh(true);
-            }, Strings.fzu() + ColorUtil.FormatSliderValue(val, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fzu() + ColorUtil.FormatSliderValue(autoDistanceRange, false), SharedEnums.ToggleState.Compact);
 
-            var val2 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.DistanceHideRange];
+            var distanceHideRange = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.DistanceHideRange];
             a.AddSlider(Strings.fzv(), s => NameplateManager.distanceHideRange = s, Strings.fzw(), () => NameplateManager.distanceHideRange,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val2, MinValue = 0f, MaxValue = 150f, WholeNumbers = false, Step = 1f},
+                    {DefaultValue = distanceHideRange, MinValue = 0f, MaxValue = 150f, WholeNumbers = false, Step = 1f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                NameplateManager.distanceHideRange = val2;
+                NameplateManager.distanceHideRange = distanceHideRange;
                 a.Refresh(true);
-            }, Strings.fzx() + ColorUtil.FormatSliderValue(val2, false), SharedEnums.ToggleState.Compact);
+            }, Strings.fzx() + ColorUtil.FormatSliderValue(distanceHideRange, false), SharedEnums.ToggleState.Compact);
 
             // PerformanceLimiter.minFrameRate and maxFrameRate are ints from IntSettings with fixed
             // bounds of 0 to 600 in steps of 10. This maxFrameRate is written separately from
             // FrameRateSettings.cappedFrameRate on the interface page, and nothing here links the
             // two.
-            var val3 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.LimiterFrameRate];
+            var minFrameRate = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.LimiterFrameRate];
             a.AddSlider(Strings.fzy(),
                 s => PerformanceLimiter.minFrameRate = (int) s, Strings.fzz(), () => PerformanceLimiter.minFrameRate,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val3, MinValue = 0f, MaxValue = 600f, WholeNumbers = true, Step = 10f},
+                    {DefaultValue = minFrameRate, MinValue = 0f, MaxValue = 600f, WholeNumbers = true, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                PerformanceLimiter.minFrameRate = val3;
+                PerformanceLimiter.minFrameRate = minFrameRate;
                 a.Refresh(true);
-            }, Strings.gaa() + ColorUtil.FormatSliderValue(val3, true), SharedEnums.ToggleState.Compact);
+            }, Strings.gaa() + ColorUtil.FormatSliderValue(minFrameRate, true), SharedEnums.ToggleState.Compact);
 
-            var val4 = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.LimiterMaxFrameRate];
+            var maxFrameRate = SettingsManager.SettingsStore.IntSettings[SettingsManager.SettingsStore.LimiterMaxFrameRate];
             a.AddSlider(Strings.gab(),
                 s => PerformanceLimiter.maxFrameRate = (int) s, Strings.gac(), () => PerformanceLimiter.maxFrameRate,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val4, MinValue = 0f, MaxValue = 600f, WholeNumbers = true, Step = 10f},
+                    {DefaultValue = maxFrameRate, MinValue = 0f, MaxValue = 600f, WholeNumbers = true, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                PerformanceLimiter.maxFrameRate = val4;
+                PerformanceLimiter.maxFrameRate = maxFrameRate;
                 a.Refresh(true);
-            }, Strings.gad() + ColorUtil.FormatSliderValue(val4, true), SharedEnums.ToggleState.Compact);
+            }, Strings.gad() + ColorUtil.FormatSliderValue(maxFrameRate, true), SharedEnums.ToggleState.Compact);
 
-            var val5 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.HeadLightIntensity];
+            var lightIntensity = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.HeadLightIntensity];
             // The light-boost sliders can only lower the value: the minimum is a quarter of the
             // default and the maximum is the default itself. A stored 2 gives 0.5 to 2 in steps of
             // 0.5. Each change starts ApplyLightBoost(false) as a new coroutine.
@@ -1157,18 +1158,18 @@ namespace App.Menu
                     MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
                 }, Strings.gaf(), () => LightBoost.Intensity,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val5, MinValue = val5 / 4, MaxValue = val5, WholeNumbers = false, Step = 0.5f},
+                    {DefaultValue = lightIntensity, MinValue = lightIntensity / 4, MaxValue = lightIntensity, WholeNumbers = false, Step = 0.5f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                LightBoost.Intensity = val5;
+                LightBoost.Intensity = lightIntensity;
                 MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
                 a.Refresh(true);
-            }, Strings.gag() + ColorUtil.FormatSliderValue(val5, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gag() + ColorUtil.FormatSliderValue(lightIntensity, false), SharedEnums.ToggleState.Compact);
 
             // The range slider follows the intensity slider's shape. A stored 40 gives 10 to 40 in
             // steps of 10, only three steps down from the default.
-            var val6 = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.HeadLightRange];
+            var lightRange = SettingsManager.SettingsStore.FloatSettings[SettingsManager.SettingsStore.HeadLightRange];
             a.AddSlider(Strings.gah(),
                 s =>
                 {
@@ -1176,14 +1177,14 @@ namespace App.Menu
                     MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
                 }, Strings.gai(), () => LightBoost.Range,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = val6, MinValue = val6 / 4, MaxValue = val6, WholeNumbers = false, Step = 10f},
+                    {DefaultValue = lightRange, MinValue = lightRange / 4, MaxValue = lightRange, WholeNumbers = false, Step = 10f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                LightBoost.Range = val6;
+                LightBoost.Range = lightRange;
                 MelonCoroutines.Start(LightBoost.ApplyLightBoost(false));
                 a.Refresh(true);
-            }, Strings.gaj() + ColorUtil.FormatSliderValue(val6, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gaj() + ColorUtil.FormatSliderValue(lightRange, false), SharedEnums.ToggleState.Compact);
             a.FillPage();
             a.Descriptions.Add(Strings.gak());
         }
