@@ -1195,9 +1195,9 @@ namespace App.Menu
         /// </summary>
         static void BuildMirrorPage(PagedMenu a)
         {
-            // vector holds the default scale and offset holds the default follow offset. Both are
+            // scale holds the default scale and offset holds the default follow offset. Both are
             // read once and captured by the reset lambdas.
-            var vector = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.MirrorScale];
+            var scale = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.MirrorScale];
             var offset = SettingsManager.SettingsStore.Vector3Settings[SettingsManager.SettingsStore.MirrorOffset];
 
             // Scale changes only store baseScale and call nothing afterwards, while every
@@ -1205,13 +1205,13 @@ namespace App.Menu
             // 0.25 across the same 0.25 to 10 range.
             a.AddSlider(Strings.gal(), s => MirrorManager.baseScale.x = s, Strings.gam(), () => MirrorManager.baseScale.x,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = vector.x, MinValue = 0.25f, MaxValue = 10f, WholeNumbers = false, Step = 0.5f},
+                    {DefaultValue = scale.x, MinValue = 0.25f, MaxValue = 10f, WholeNumbers = false, Step = 0.5f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                MirrorManager.baseScale.x = vector.x;
+                MirrorManager.baseScale.x = scale.x;
                 a.Refresh(true);
-            }, Strings.gan() + ColorUtil.FormatSliderValue(vector.x, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gan() + ColorUtil.FormatSliderValue(scale.x, false), SharedEnums.ToggleState.Compact);
 
             // The offset axes share fixed bounds of -2 to 2 in steps of 0.25. The stored offset
             // only sets the starting value.
@@ -1234,13 +1234,13 @@ namespace App.Menu
 
             a.AddSlider(Strings.gar(), s => MirrorManager.baseScale.y = s, Strings.gas(), () => MirrorManager.baseScale.y,
                 new SliderWidget.SliderSettings
-                    {DefaultValue = vector.y, MinValue = 0.25f, MaxValue = 10f, WholeNumbers = false, Step = 0.25f},
+                    {DefaultValue = scale.y, MinValue = 0.25f, MaxValue = 10f, WholeNumbers = false, Step = 0.25f},
                 SharedEnums.ToggleState.Default);
             a.AddButton(Strings.ffr(), () =>
             {
-                MirrorManager.baseScale.y = vector.y;
+                MirrorManager.baseScale.y = scale.y;
                 a.Refresh(true);
-            }, Strings.gat() + ColorUtil.FormatSliderValue(vector.y, false), SharedEnums.ToggleState.Compact);
+            }, Strings.gat() + ColorUtil.FormatSliderValue(scale.y, false), SharedEnums.ToggleState.Compact);
 
             a.AddSlider(Strings.gau(), s =>
                 {
