@@ -318,7 +318,7 @@ namespace App.Menu
                 Strings.BottomLabelInfo(), () => OverlayLabels.showBottomLabel,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.C, KeyCode.Alpha2 }));
 
-            // RefreshPanelVisibility runs right after listEnabled changes, in both directions.
+            // RefreshPanelVisibility runs right after hideAvatarsEnabled changes, in both directions.
             subMenu.AddToggle(
                 Strings.AvatarListOn(), () => { AvatarListController.hideAvatarsEnabled = true; AvatarListController.RefreshPanelVisibility(); },
                 Strings.AvatarListOff(), () => { AvatarListController.hideAvatarsEnabled = false; AvatarListController.RefreshPanelVisibility(); },
