@@ -146,11 +146,11 @@ namespace App.Core
         {
             nextRefreshTime = Time.time + 5f;
             var scene = SceneManager.GetActiveScene();
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearParticlesEnabled, SceneObjectManager.ObjectCategory.Pickup, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearMeshesEnabled, SceneObjectManager.ObjectCategory.Pedestal, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearAudioEnabled, SceneObjectManager.ObjectCategory.Video, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearCollidersEnabled, SceneObjectManager.ObjectCategory.Station, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearLightsEnabled, SceneObjectManager.ObjectCategory.Udon, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearParticlesEnabled, SceneObjectManager.ObjectCategory.Pickup, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearMeshesEnabled, SceneObjectManager.ObjectCategory.Pedestal, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearAudioEnabled, SceneObjectManager.ObjectCategory.Video, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearCollidersEnabled, SceneObjectManager.ObjectCategory.Station, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearLightsEnabled, SceneObjectManager.ObjectCategory.Udon, scene));
             MelonCoroutines.Start(PickupProtection.RestorePickupsRoutine());
             MelonCoroutines.Start(NameplateManager.UpdateRendererVisibility());
             yield break;

@@ -28,7 +28,7 @@ namespace App.Core
                 {
                     continue;
                 }
-                if (!IsMaterialBigger(renderer))
+                if (!IsSmallNonParticleRenderer(renderer))
                 {
                     _FPS_OPTIMIZER_IGNORE_INSTANCE_ID.Add(id);
                     continue;

@@ -4,7 +4,7 @@
  * one scene and restored later. InitializeCoroutine rebuilds all shared static dictionaries, scans
  * for every listed component type in parallel tasks, merges the results into the master list one
  * object per frame, then starts ParseObjects to gather renderers per RendererGroup.
- * RegisterObjectCoroutine adds single objects later without a rescan. SetCategoryActiveCoroutine
+ * RegisterObjectCoroutine adds single objects later without a rescan. SetCategoryHiddenCoroutine
  * hides tracked objects and records them in the active list, and later re-enables exactly those
  * recorded objects. Initialization must run first, because the other members index the
  * dictionaries it fills.
@@ -388,9 +388,9 @@ namespace App.Core
         /// Il2Cpp type name equals Strings.ParticleSystem(). Extents (5,1,1) give false, while
         /// (2,2,2) on a mesh renderer gives true.
         /// </summary>
-        private static bool IsMaterialBigger(Renderer renderer)
+        private static bool IsSmallNonParticleRenderer(Renderer renderer)
         {
-            if (SearchRendererBoundsForExtentSize(renderer.bounds))
+            if (HasLargeExtent(renderer.bounds))
             {
                 return false;
             }
@@ -401,9 +401,9 @@ namespace App.Core
         /// Extents are half-sizes, so 4 on any axis means the bounds span more than 8 units along
         /// it.
         /// </summary>
-        private static bool SearchRendererBoundsForExtentSize(Bounds renderer)
+        private static bool HasLargeExtent(Bounds bounds)
         {
-            if (renderer.extents.x > 4 || renderer.extents.y > 4 || renderer.extents.z > 4)
+            if (bounds.extents.x > 4 || bounds.extents.y > 4 || bounds.extents.z > 4)
             {
                 return true;
             }
@@ -411,15 +411,15 @@ namespace App.Core
         }
 
         /// <summary>
-        /// state true hides the category in the given scene and state false restores it; the false
+        /// hide true hides the category in the given scene and hide false restores it; the false
         /// branch ignores the scene and re-enables everything recorded for the category. All work
         /// finishes on the first MoveNext.
         /// </summary>
-        public static IEnumerator SetCategoryActiveCoroutine(bool state, ObjectCategory type, Scene scene)
+        public static IEnumerator SetCategoryHiddenCoroutine(bool hide, ObjectCategory type, Scene scene)
         {
             try
             {
-                if (!state)
+                if (!hide)
                 {
                     // Only objects this class deactivated are re-enabled, so objects that were
                     // already inactive when hiding stay inactive.
