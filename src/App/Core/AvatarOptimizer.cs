@@ -46,15 +46,15 @@ namespace App.Core
         /// ProcessPlayerCoroutine picks one of these two flags by the result of
         /// PlayerUtils.IsLocalPlayer, then also skips players in FriendStore.
         /// </summary>
-        public static bool blockNonFriendAvatars = true;
-        public static bool blockFriendAvatars = false;
-        public static bool clearParticlesEnabled = true;
-        public static bool clearMeshesEnabled = true;
-        public static bool clearAudioEnabled = true;
+        public static bool limitOtherAvatars = true;
+        public static bool limitOwnAvatar = false;
+        public static bool hidePickups = true;
+        public static bool hidePedestals = true;
+        public static bool hideVideoPlayers = true;
         public static bool urlFilterEnabled = true;
-        public static bool clearCollidersEnabled = false;
-        public static bool clearLightsEnabled = false;
-        public static bool hideFriendAvatars = false;
+        public static bool hideStations = false;
+        public static bool hideUdonObjects = false;
+        public static bool hideOwnTag = false;
         public static bool cleanupAudioEnabled = true;
         /// <summary>
         /// Every limit is compared with a strict greater-than. A count equal to the limit passes:
@@ -146,11 +146,11 @@ namespace App.Core
         {
             nextRefreshTime = Time.time + 5f;
             var scene = SceneManager.GetActiveScene();
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearParticlesEnabled, SceneObjectManager.ObjectCategory.Pickup, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearMeshesEnabled, SceneObjectManager.ObjectCategory.Pedestal, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearAudioEnabled, SceneObjectManager.ObjectCategory.Video, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearCollidersEnabled, SceneObjectManager.ObjectCategory.Station, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(clearLightsEnabled, SceneObjectManager.ObjectCategory.Udon, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hidePickups, SceneObjectManager.ObjectCategory.Pickup, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hidePedestals, SceneObjectManager.ObjectCategory.Pedestal, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hideVideoPlayers, SceneObjectManager.ObjectCategory.Video, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hideStations, SceneObjectManager.ObjectCategory.Station, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hideUdonObjects, SceneObjectManager.ObjectCategory.Udon, scene));
             MelonCoroutines.Start(PickupProtection.RestorePickupsRoutine());
             MelonCoroutines.Start(NameplateManager.UpdateRendererVisibility());
             yield break;
@@ -665,11 +665,11 @@ namespace App.Core
             }
 
             MelonCoroutines.Start(CleanupAudioSourcesCoroutine(a, cache.audioSources));
-            bool flag = PlayerUtils.IsLocalPlayer(a);
+            bool isLocal = PlayerUtils.IsLocalPlayer(a);
             // With the default settings, a player for whom IsLocalPlayer is false is processed
-            // because blockNonFriendAvatars is true. A player for whom it is true is skipped
-            // because blockFriendAvatars is false.
-            if ((flag && blockFriendAvatars) || (!flag && blockNonFriendAvatars)) {
+            // because limitOtherAvatars is true. A player for whom it is true is skipped
+            // because limitOwnAvatar is false.
+            if ((isLocal && limitOwnAvatar) || (!isLocal && limitOtherAvatars)) {
                 // Friends are exempt even when the gate above passes.
                 if (a != null && !FriendStore.IsFriend(a.Method_Internal_get_APIUser_0().id)) {
                     // Clamps are started before removals, but they all run in their first frame,
@@ -708,11 +708,10 @@ namespace App.Core
             if (c == null) {
                 yield break;
             }
-            bool flag = PlayerUtils.IsLocalPlayer(c);
-            // With hideFriendAvatars set and the local-player check true, the name tag is only
+            bool isLocal = PlayerUtils.IsLocalPlayer(c);
+            // With hideOwnTag set and the local-player check true, the name tag is only
             // hidden and the avatar is not processed at all.
-            bool flag2 = flag && hideFriendAvatars;
-            if (flag2) {
+            if (isLocal && hideOwnTag) {
                 PlayerUtils.HideNameTag(c, true);
             } else {
                 IEnumerator enumerator = ProcessPlayerCoroutine(c);

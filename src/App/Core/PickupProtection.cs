@@ -3,7 +3,7 @@
  * pickup (SceneObjectManager's Pickup category) active, its position and rotation are recorded.
  * While ProtectPickups is on, every rescan (five seconds apart) puts a recorded pickup that someone
  * moved back in its place, and shows again one that was switched off, unless the mod hides the
- * pickups itself (AvatarOptimizer.clearParticlesEnabled) or the local player holds it. Restored
+ * pickups itself (AvatarOptimizer.hidePickups) or the local player holds it. Restored
  * pickups are counted in a notice. ClearPickupState forgets the records when a world loads.
  */
 using System.Collections;
@@ -54,7 +54,7 @@ namespace App.Core
                     continue;
                 }
                 bool moved = pickup.transform.position != places[id].Key || pickup.transform.rotation != places[id].Value;
-                bool hidden = !pickup.activeSelf && !AvatarOptimizer.clearParticlesEnabled;
+                bool hidden = !pickup.activeSelf && !AvatarOptimizer.hidePickups;
                 if (moved)
                 {
                     pickup.transform.position = places[id].Key;

@@ -82,12 +82,12 @@ namespace App.Menu
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.P, KeyCode.Alpha2 }));
 
             // Both on and off call PlayerUtils.HideLocalAvatar after assigning the flag. Leaving
-            // either call out would make one direction change only blockNonFriendAvatars without
+            // either call out would make one direction change only limitOtherAvatars without
             // that follow-up step.
             subMenu.AddToggle(
-                Strings.BlockOthersOn(), () => { AvatarOptimizer.blockNonFriendAvatars = true; PlayerUtils.HideLocalAvatar(); },
-                Strings.BlockOthersOff(), () => { AvatarOptimizer.blockNonFriendAvatars = false; PlayerUtils.HideLocalAvatar(); },
-                Strings.BlockOthersInfo(), () => AvatarOptimizer.blockNonFriendAvatars,
+                Strings.BlockOthersOn(), () => { AvatarOptimizer.limitOtherAvatars = true; PlayerUtils.HideLocalAvatar(); },
+                Strings.BlockOthersOff(), () => { AvatarOptimizer.limitOtherAvatars = false; PlayerUtils.HideLocalAvatar(); },
+                Strings.BlockOthersInfo(), () => AvatarOptimizer.limitOtherAvatars,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.C }));
 
             // Both directions pass false to ApplyLightBoost and differ only in the IsBoostEnabled
@@ -173,33 +173,33 @@ namespace App.Menu
             // ScanScenesCoroutine. Each press of any of these five starts a fresh run of that
             // routine, whichever flag changed.
             subMenu.AddToggle(
-                Strings.ClearParticlesOn(), () => { AvatarOptimizer.clearParticlesEnabled = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearParticlesOff(), () => { AvatarOptimizer.clearParticlesEnabled = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearParticlesInfo(), () => AvatarOptimizer.clearParticlesEnabled,
+                Strings.ClearParticlesOn(), () => { AvatarOptimizer.hidePickups = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearParticlesOff(), () => { AvatarOptimizer.hidePickups = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearParticlesInfo(), () => AvatarOptimizer.hidePickups,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.P, KeyCode.I }));
 
             subMenu.AddToggle(
-                Strings.ClearMeshesOn(), () => { AvatarOptimizer.clearMeshesEnabled = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearMeshesOff(), () => { AvatarOptimizer.clearMeshesEnabled = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearMeshesInfo(), () => AvatarOptimizer.clearMeshesEnabled,
+                Strings.ClearMeshesOn(), () => { AvatarOptimizer.hidePedestals = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearMeshesOff(), () => { AvatarOptimizer.hidePedestals = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearMeshesInfo(), () => AvatarOptimizer.hidePedestals,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.P }));
 
             subMenu.AddToggle(
-                Strings.ClearAudioOn(), () => { AvatarOptimizer.clearAudioEnabled = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearAudioOff(), () => { AvatarOptimizer.clearAudioEnabled = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearAudioInfo(), () => AvatarOptimizer.clearAudioEnabled,
+                Strings.ClearAudioOn(), () => { AvatarOptimizer.hideVideoPlayers = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearAudioOff(), () => { AvatarOptimizer.hideVideoPlayers = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearAudioInfo(), () => AvatarOptimizer.hideVideoPlayers,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.V }));
 
             subMenu.AddToggle(
-                Strings.ClearCollidersOn(), () => { AvatarOptimizer.clearCollidersEnabled = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearCollidersOff(), () => { AvatarOptimizer.clearCollidersEnabled = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearCollidersInfo(), () => AvatarOptimizer.clearCollidersEnabled,
+                Strings.ClearCollidersOn(), () => { AvatarOptimizer.hideStations = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearCollidersOff(), () => { AvatarOptimizer.hideStations = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearCollidersInfo(), () => AvatarOptimizer.hideStations,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.H }));
 
             subMenu.AddToggle(
-                Strings.ClearLightsOn(), () => { AvatarOptimizer.clearLightsEnabled = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearLightsOff(), () => { AvatarOptimizer.clearLightsEnabled = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearLightsInfo(), () => AvatarOptimizer.clearLightsEnabled,
+                Strings.ClearLightsOn(), () => { AvatarOptimizer.hideUdonObjects = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearLightsOff(), () => { AvatarOptimizer.hideUdonObjects = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.ClearLightsInfo(), () => AvatarOptimizer.hideUdonObjects,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.U }));
 
             // The URL filter and audio cleanup switches on AvatarOptimizer only set a flag. Unlike
@@ -220,9 +220,9 @@ namespace App.Menu
             // This follows the non-friend block switch: assign the flag, then call HideLocalAvatar
             // in both directions. It is bound to A with R.
             subMenu.AddToggle(
-                Strings.BlockFriendsOn(), () => { AvatarOptimizer.blockFriendAvatars = true; PlayerUtils.HideLocalAvatar(); },
-                Strings.BlockFriendsOff(), () => { AvatarOptimizer.blockFriendAvatars = false; PlayerUtils.HideLocalAvatar(); },
-                Strings.BlockFriendsInfo(), () => AvatarOptimizer.blockFriendAvatars,
+                Strings.BlockFriendsOn(), () => { AvatarOptimizer.limitOwnAvatar = true; PlayerUtils.HideLocalAvatar(); },
+                Strings.BlockFriendsOff(), () => { AvatarOptimizer.limitOwnAvatar = false; PlayerUtils.HideLocalAvatar(); },
+                Strings.BlockFriendsInfo(), () => AvatarOptimizer.limitOwnAvatar,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.R }));
 
             // ModuleFour's on and off paths call two different methods, Activate and Deactivate.
@@ -366,12 +366,12 @@ namespace App.Menu
                 Strings.CameraAdjustInfo(), () => CameraSwitcher.AdjustMode,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.T, KeyCode.P }));
 
-            // This follows the block-friends switch: set hideFriendAvatars, then call
+            // This follows the block-friends switch: set hideOwnTag, then call
             // HideLocalAvatar either way.
             subMenu.AddToggle(
-                Strings.HideFriendsOn(), () => { AvatarOptimizer.hideFriendAvatars = true; PlayerUtils.HideLocalAvatar(); },
-                Strings.HideFriendsOff(), () => { AvatarOptimizer.hideFriendAvatars = false; PlayerUtils.HideLocalAvatar(); },
-                Strings.HideFriendsInfo(), () => AvatarOptimizer.hideFriendAvatars,
+                Strings.HideFriendsOn(), () => { AvatarOptimizer.hideOwnTag = true; PlayerUtils.HideLocalAvatar(); },
+                Strings.HideFriendsOff(), () => { AvatarOptimizer.hideOwnTag = false; PlayerUtils.HideLocalAvatar(); },
+                Strings.HideFriendsInfo(), () => AvatarOptimizer.hideOwnTag,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.H, KeyCode.M }));
 
             // UpdatePanelVisibility is called after panelEnabled changes, in both directions, like
