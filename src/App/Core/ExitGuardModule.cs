@@ -5,7 +5,7 @@
  * restart. After a start, ResumeAfterRestart sends the player to the stored target once; after
  * every scene load, RestoreAfterLoad puts the player back at the stored position when the load
  * was that resumed target, or a rejoin of the same instance while the rejoin-here switch
- * (NameplateManager.groupEventsEnabled) is on.
+ * (NameplateManager.rejoinHereEnabled) is on.
  */
 using System.Collections;
 using UnityEngine;
@@ -69,7 +69,7 @@ namespace App.Core
             ApiWorld world = RoomManager.field_Internal_Static_ApiWorld_0;
             ApiWorldInstance instance = RoomManager.field_Internal_Static_ApiWorldInstance_0;
             string target = world == null || instance == null ? null : world.id + Localization.Strings.eox() + instance.instanceId;
-            bool rejoined = target != null && target == lastTarget && NameplateManager.groupEventsEnabled;
+            bool rejoined = target != null && target == lastTarget && NameplateManager.rejoinHereEnabled;
             bool resumed = target != null && target == resumedTarget;
             lastTarget = target;
             if (resumed)

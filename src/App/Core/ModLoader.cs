@@ -147,7 +147,7 @@ namespace App.Core
             }
             MelonCoroutines.Start(PlayerPreview.StartRoutines());
             MelonCoroutines.Start(NameplateManager.UpdatePingLabels());
-            MelonCoroutines.Start(NameplateManager.UpdateFriendLabels());
+            MelonCoroutines.Start(NameplateManager.UpdateMasterLabels());
             MelonCoroutines.Start(NameplateManager.UpdateDistanceFade());
             // The materials and font sizes have no throttle of their own, so they run every
             // NameplateManager.refreshInterval seconds.

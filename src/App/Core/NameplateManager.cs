@@ -40,7 +40,7 @@ namespace App.Core
         /// </summary>
         public static float nextDistanceTime = 0f;
         public static float nextPingTime = 0f;
-        public static float nextFriendTime = 0f;
+        public static float nextMasterTime = 0f;
         /// <summary>
         /// Base size for the added name label; UpdateFontSizes divides it by 2.5, so the default 50
         /// gives 20, the size CreateNameplate starts with.
@@ -49,7 +49,7 @@ namespace App.Core
         public static bool fontScaleEnabled = false;
         public static bool overlayEnabled = false;
         public static bool showPingText = false;
-        public static bool showFriendLabels = false;
+        public static bool showMasterLabels = false;
         public static bool uiHidden = false;
         public static bool animateCursor = false;
         /// <summary>
@@ -86,7 +86,7 @@ namespace App.Core
         /// <summary>
         /// Rejoin-keeping-position switch; its actions call PlayerUtils directly.
         /// </summary>
-        public static bool groupEventsEnabled = false;
+        public static bool rejoinHereEnabled = false;
         private static bool nameplatesEnabled = true;
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace App.Core
             public TextMeshProUGUI NameLabel;
             public TextMeshProUGUI TitleLabel;
             public TextMeshProUGUI PingLabel;
-            public TextMeshProUGUI FriendLabel;
+            public TextMeshProUGUI MasterLabel;
             public List<TextMeshProUGUI> StatLabels;
             public TextMeshProUGUI HeaderLabel;
             public ImageThreeSlice Background;
@@ -430,19 +430,19 @@ namespace App.Core
             pingObject.GetComponent<RectTransform>().anchoredPosition += new Vector2(5f, -42f);
             pingObject.SetActiveRecursively(true);
             entry.PingLabel = pingLabel;
-            var friendObject = new GameObject(Localization.Strings.fqm());
-            var friendLabel = friendObject.AddComponent<TextMeshProUGUI>();
-            friendObject.transform.SetParent(root, false);
-            friendLabel.alignment = TextAlignmentOptions.Midline;
-            friendLabel.overflowMode = TextOverflowModes.Overflow;
-            friendLabel.fontSize = 15f;
-            friendLabel.fontWeight = FontWeight.Medium;
-            friendLabel.fontStyle = FontStyles.Normal;
-            friendLabel.color = Color.cyan;
-            friendLabel.font = font;
-            friendObject.GetComponent<RectTransform>().anchoredPosition += new Vector2(5f, 26f);
-            friendObject.SetActiveRecursively(true);
-            entry.FriendLabel = friendLabel;
+            var masterObject = new GameObject(Localization.Strings.fqm());
+            var masterLabel = masterObject.AddComponent<TextMeshProUGUI>();
+            masterObject.transform.SetParent(root, false);
+            masterLabel.alignment = TextAlignmentOptions.Midline;
+            masterLabel.overflowMode = TextOverflowModes.Overflow;
+            masterLabel.fontSize = 15f;
+            masterLabel.fontWeight = FontWeight.Medium;
+            masterLabel.fontStyle = FontStyles.Normal;
+            masterLabel.color = Color.cyan;
+            masterLabel.font = font;
+            masterObject.GetComponent<RectTransform>().anchoredPosition += new Vector2(5f, 26f);
+            masterObject.SetActiveRecursively(true);
+            entry.MasterLabel = masterLabel;
             // The entry is only handed to playerEntries after every label exists, keyed by the
             // player's API user id, which is the same key RemoveNameplate receives.
             ListUtil.SetEntry(playerEntries, ((ApiModel) player.Method_Internal_get_APIUser_0()).id, entry);
@@ -578,31 +578,31 @@ namespace App.Core
         }
 
         /// <summary>
-        /// Every 2 s, shows each player's extra label when showFriendLabels and the labels (Enabled)
-        /// are on. Its text is set only for the player PlayerUtils reports as master and is empty
-        /// for everyone else; when either is off the label is hidden and cleared.
+        /// Every 2 s, shows each player's extra label when showMasterLabels and the labels
+        /// (Enabled) are on. Its text is set only for the player PlayerUtils reports as master and
+        /// is empty for everyone else; when either is off the label is hidden and cleared.
         /// </summary>
-        public static IEnumerator UpdateFriendLabels()
+        public static IEnumerator UpdateMasterLabels()
         {
             var now = Time.time;
-            if (now < nextFriendTime) yield break;
-            nextFriendTime = now + 2f;
+            if (now < nextMasterTime) yield break;
+            nextMasterTime = now + 2f;
             foreach (var entry in playerEntries)
                 try
                 {
-                    if (entry.Value?.Player == null || entry.Value?.FriendLabel == null) continue;
-                    if (showFriendLabels && nameplatesEnabled)
+                    if (entry.Value?.Player == null || entry.Value?.MasterLabel == null) continue;
+                    if (showMasterLabels && nameplatesEnabled)
                     {
-                        ((Component) entry.Value.FriendLabel).gameObject.active = true;
-                        var label = entry.Value.FriendLabel;
+                        ((Component) entry.Value.MasterLabel).gameObject.active = true;
+                        var label = entry.Value.MasterLabel;
                         var value = entry.Value;
                         var isMaster = value != null && value.Player != null ? PlayerUtils.IsMaster(value.Player) == true : false;
                         label.text = isMaster ? Localization.Strings.fqp() : string.Empty;
                     }
                     else
                     {
-                        ((Component) entry.Value.FriendLabel).gameObject.active = false;
-                        entry.Value.FriendLabel.text = string.Empty;
+                        ((Component) entry.Value.MasterLabel).gameObject.active = false;
+                        entry.Value.MasterLabel.text = string.Empty;
                     }
                 }
                 catch (Exception ex)
@@ -739,7 +739,7 @@ namespace App.Core
             if (entry == null) return;
             var labels = new List<TextMeshProUGUI> {entry.NameLabel, entry.TitleLabel};
             if (entry.StatLabels != null) labels.AddRange(entry.StatLabels);
-            if (!nameplatesEnabled) labels.AddRange(new[] {entry.PingLabel, entry.FriendLabel});
+            if (!nameplatesEnabled) labels.AddRange(new[] {entry.PingLabel, entry.MasterLabel});
             foreach (var label in labels)
                 if (label != null) ((Component) label).gameObject.active = nameplatesEnabled;
         }

@@ -496,9 +496,9 @@ namespace App.Menu
             // calls QuitWithSavedLocation with false. The info text also carries a note on a
             // second line.
             subMenu.AddToggle(
-                Strings.GroupEventsOn(), () => { NameplateManager.groupEventsEnabled = true; PlayerUtils.SaveLocationAndPortal(); },
-                Strings.GroupEventsOff(), () => { NameplateManager.groupEventsEnabled = false; PlayerUtils.QuitWithSavedLocation(false); },
-                Strings.GroupEventsInfo() + Environment.NewLine + Strings.GroupEventsNote(), () => NameplateManager.groupEventsEnabled,
+                Strings.GroupEventsOn(), () => { NameplateManager.rejoinHereEnabled = true; PlayerUtils.SaveLocationAndPortal(); },
+                Strings.GroupEventsOff(), () => { NameplateManager.rejoinHereEnabled = false; PlayerUtils.QuitWithSavedLocation(false); },
+                Strings.GroupEventsInfo() + Environment.NewLine + Strings.GroupEventsNote(), () => NameplateManager.rejoinHereEnabled,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.C, KeyCode.N }));
 
             // Nameplates use a method in place of a field. Enabled(true) and Enabled(false) set
@@ -546,9 +546,9 @@ namespace App.Menu
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.E }));
 
             subMenu.AddToggle(
-                Strings.FriendLabelsOn(), () => NameplateManager.showFriendLabels = true,
-                Strings.FriendLabelsOff(), () => NameplateManager.showFriendLabels = false,
-                Strings.FriendLabelsInfo(), () => NameplateManager.showFriendLabels,
+                Strings.FriendLabelsOn(), () => NameplateManager.showMasterLabels = true,
+                Strings.FriendLabelsOff(), () => NameplateManager.showMasterLabels = false,
+                Strings.FriendLabelsInfo(), () => NameplateManager.showMasterLabels,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.S, KeyCode.M }));
 
             // ScheduleCameraApply is called with true in both directions after UseAltSettings is

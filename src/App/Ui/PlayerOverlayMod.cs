@@ -217,7 +217,7 @@ namespace App.Ui
                         players.ForEach((entry) =>
                         {
                             entry.NameColor = PlayerHighlights.GetPlayerColor(PlayerUtils.FindPlayerById(entry.UserId));
-                            entry.IsFriend = NameplateManager.showFriendLabels && entry.Player != null && PlayerUtils.IsMaster(entry.Player);
+                            entry.IsFriend = NameplateManager.showMasterLabels && entry.Player != null && PlayerUtils.IsMaster(entry.Player);
                         });
                         RebuildOverlay();
                     }
