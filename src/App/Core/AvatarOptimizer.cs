@@ -890,13 +890,13 @@ namespace App.Core
         }
 
         /// <summary>
-        /// Writes the given text, with a fixed prefix, into label slot b of the player's nameplate
-        /// entry. If the player has no entry, nothing happens.
+        /// Writes the given text, with a fixed prefix, into the given label slot of the player's
+        /// nameplate entry. If the player has no entry, nothing happens.
         /// </summary>
-        public static void SetNameLabel(Player a, int b, string c)
+        public static void SetNameLabel(Player player, int slot, string text)
         {
-            if (NameplateManager.playerEntries.ContainsKey(a.Method_Internal_get_APIUser_0().id)) {
-                NameplateManager.playerEntries[a.Method_Internal_get_APIUser_0().id].StatLabels[b].text = Strings.NameLabelPrefix() + c;
+            if (NameplateManager.playerEntries.ContainsKey(player.Method_Internal_get_APIUser_0().id)) {
+                NameplateManager.playerEntries[player.Method_Internal_get_APIUser_0().id].StatLabels[slot].text = Strings.NameLabelPrefix() + text;
             }
         }
 

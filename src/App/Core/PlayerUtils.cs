@@ -153,7 +153,7 @@ namespace App.Core
             PlayerUtils.PortalToCurrentInstance();
         }
 
-        public static void QuitWithSavedLocation(bool a = true)
+        public static void QuitWithSavedLocation(bool savePosition = true)
         {
             UnityEngine.Transform bVar = VRCPlayer.field_Internal_Static_VRCPlayer_0?.transform;
             ApiWorld apiWorld = RoomManager.field_Internal_Static_ApiWorld_0;
@@ -167,7 +167,7 @@ namespace App.Core
             ExitGuardModule.pendingTarget = new StringBuilder().Append(apiWorld.id).Append(Localization.Strings.eox()).Append(apiWorldInstance.instanceId).ToString();
             // With false, only the target is saved, and any position and rotation stored earlier
             // are left unchanged.
-            if (a)
+            if (savePosition)
             {
                 ExitGuardModule.pendingPosition = ColorUtil.CopyVector(bVar.position);
                 ExitGuardModule.pendingRotation = ColorUtil.CopyVector(bVar.eulerAngles);
@@ -344,10 +344,11 @@ namespace App.Core
         }
 
         /// <summary>
-        /// Deactivates the name tag. With b true (the default), a coroutine then destroys the tag,
-        /// head and badge objects, which ShowNameTag cannot undo because the tag no longer exists.
+        /// Deactivates the name tag. With destroy true (the default), a coroutine then destroys the
+        /// tag, head and badge objects, which ShowNameTag cannot undo because the tag no longer
+        /// exists.
         /// </summary>
-        public static void HideNameTag(this Player a, bool b = true)
+        public static void HideNameTag(this Player a, bool destroy = true)
         {
             if (a?._vrcplayer?.gameObject?.transform == null)
             {
@@ -362,7 +363,7 @@ namespace App.Core
             {
                 transform.gameObject.active = false;
             }
-            if (b)
+            if (destroy)
             {
                 MelonLoader.MelonCoroutines.Start(PlayerUtils.DestroyNameTagCoroutine(a));
             }
@@ -418,11 +419,11 @@ namespace App.Core
             }.ChangeToSelectedAvatar();
         }
 
-        public static void PortalToInstance(string a, string b)
+        public static void PortalToInstance(string worldId, string instanceId)
         {
             // The world id comes first and the instance id second, matching how
             // PortalToCurrentInstance calls it.
-            new PortalInternal().Method_Private_Void_String_String_PDM_0(a, b);
+            new PortalInternal().Method_Private_Void_String_String_PDM_0(worldId, instanceId);
         }
 
         public static string ParseUserId(this string a)
@@ -788,37 +789,37 @@ namespace App.Core
         /// or super powers or VIP access, then everyone else. Join and leave use separate prefixes
         /// but the same suffix. A blank display name is replaced with a fixed placeholder.
         /// </summary>
-        public static string BuildUserLabel(VRC.Core.APIUser a, bool b)
+        public static string BuildUserLabel(VRC.Core.APIUser user, bool isJoin)
         {
-            string displayName = a?.displayName;
+            string displayName = user?.displayName;
             if (string.IsNullOrWhiteSpace(displayName))
             {
                 displayName = Localization.Strings.evu();
             }
-            if (b)
+            if (isJoin)
             {
                 // Friend status comes from PlayerCommands or the API flag, and either one is
                 // enough.
-                if (PlayerCommands.IsFriend(((VRC.Core.ApiModel)a).id) || a.isFriend)
+                if (PlayerCommands.IsFriend(user.id) || user.isFriend)
                 {
                     return new StringBuilder().Append(Localization.Strings.evv()).Append(displayName).Append(Localization.Strings.evw()).ToString();
                 }
 
                 // The single | evaluates both sides; any one of developer type, moderation powers,
                 // super powers or VIP access selects this style.
-                if ((a.developerType != VRC.Core.APIUser.DeveloperType.None | (a.hasModerationPowers || a.hasSuperPowers) || a.hasVIPAccess))
+                if ((user.developerType != VRC.Core.APIUser.DeveloperType.None | (user.hasModerationPowers || user.hasSuperPowers) || user.hasVIPAccess))
                 {
                     return new StringBuilder().Append(Localization.Strings.evx()).Append(displayName).Append(Localization.Strings.evw()).ToString();
                 }
 
                 return new StringBuilder().Append(Localization.Strings.evy()).Append(displayName).Append(Localization.Strings.evw()).ToString();
             }
-            if (PlayerCommands.IsFriend(((VRC.Core.ApiModel)a).id) || a.isFriend)
+            if (PlayerCommands.IsFriend(user.id) || user.isFriend)
             {
                 return new StringBuilder().Append(Localization.Strings.evz()).Append(displayName).Append(Localization.Strings.evw()).ToString();
             }
 
-            if ((a.developerType != VRC.Core.APIUser.DeveloperType.None | (a.hasModerationPowers || a.hasSuperPowers) || a.hasVIPAccess))
+            if ((user.developerType != VRC.Core.APIUser.DeveloperType.None | (user.hasModerationPowers || user.hasSuperPowers) || user.hasVIPAccess))
             {
                 return new StringBuilder().Append(Localization.Strings.ewa()).Append(displayName).Append(Localization.Strings.evw()).ToString();
             }
