@@ -125,11 +125,11 @@ namespace App.Core
                 return;
             }
             // For example, a format of "HH:mm" at 14:05 gives "14:05".
-            string st = DateTime.Now.ToString(timeFormat) ?? Localization.Strings.elj();
+            string timeText = DateTime.Now.ToString(timeFormat) ?? Localization.Strings.elj();
             if (text != null)
             {
                 text.gameObject.SetActive(true);
-                text.text = st;
+                text.text = timeText;
             }
         }
 
@@ -145,11 +145,11 @@ namespace App.Core
                 return;
             }
             // The top label wraps the same time string between two localized strings.
-            string st = Localization.Strings.esm() + DateTime.Now.ToString(timeFormat) + Localization.Strings.esn();
+            string timeText = Localization.Strings.esm() + DateTime.Now.ToString(timeFormat) + Localization.Strings.esn();
             if (text != null)
             {
                 text.gameObject.SetActive(true);
-                text.text = st;
+                text.text = timeText;
             }
         }
     }

@@ -155,10 +155,10 @@ namespace App.Core
 
         public static void QuitWithSavedLocation(bool savePosition = true)
         {
-            UnityEngine.Transform bVar = VRCPlayer.field_Internal_Static_VRCPlayer_0?.transform;
+            UnityEngine.Transform playerTransform = VRCPlayer.field_Internal_Static_VRCPlayer_0?.transform;
             ApiWorld apiWorld = RoomManager.field_Internal_Static_ApiWorld_0;
             ApiWorldInstance apiWorldInstance = RoomManager.field_Internal_Static_ApiWorldInstance_0;
-            if ((bVar == null || apiWorld == null || apiWorldInstance == null))
+            if ((playerTransform == null || apiWorld == null || apiWorldInstance == null))
             {
                 return;
             }
@@ -169,8 +169,8 @@ namespace App.Core
             // are left unchanged.
             if (savePosition)
             {
-                ExitGuardModule.pendingPosition = ColorUtil.CopyVector(bVar.position);
-                ExitGuardModule.pendingRotation = ColorUtil.CopyVector(bVar.eulerAngles);
+                ExitGuardModule.pendingPosition = ColorUtil.CopyVector(playerTransform.position);
+                ExitGuardModule.pendingRotation = ColorUtil.CopyVector(playerTransform.eulerAngles);
             }
             // Settings are saved and the restart flag is set before Application.Quit, so both are
             // in place when quitting begins.
