@@ -729,8 +729,7 @@ namespace App.Core
         private static IEnumerator CollectComponentsCoroutine(Player a, AvatarComponentCache b)
         {
             Transform transform = PlayerUtils.GetNameTagTransform(a);
-            bool flag = transform == null;
-            if (!flag) {
+            if (transform != null) {
                 IEnumerable<Task> tasks = new List<Task>
                 {
                     new Task(delegate {
@@ -738,16 +737,13 @@ namespace App.Core
                         // children, and GetComponents adds the object's own components again.
                         // Components on that object therefore appear in both results, and the same
                         // pattern repeats in the tasks below.
-                        List<ParticleSystem> list11 = ((IEnumerable<ParticleSystem>)transform.GetComponentsInChildren<ParticleSystem>(true)).Concat(transform.GetComponents<ParticleSystem>()).ToList<ParticleSystem>();
-                        bool flag2 = list11 == null;
-                        if (!flag2) {
-                            for (int i = 0; i < list11.Count; i++) {
-                                ParticleSystem particleSystem = list11[i];
-                                bool flag3 = particleSystem != null;
-                                if (flag3) {
+                        List<ParticleSystem> particleSystems = ((IEnumerable<ParticleSystem>)transform.GetComponentsInChildren<ParticleSystem>(true)).Concat(transform.GetComponents<ParticleSystem>()).ToList<ParticleSystem>();
+                        if (particleSystems != null) {
+                            for (int i = 0; i < particleSystems.Count; i++) {
+                                ParticleSystem particleSystem = particleSystems[i];
+                                if (particleSystem != null) {
                                     ParticleSystemRenderer component = particleSystem.GetComponent<ParticleSystemRenderer>();
-                                    bool flag4 = component != null;
-                                    if (flag4) {
+                                    if (component != null) {
                                         // A particle system with no renderer is still added with a
                                         // null second item. ClearParticlesCoroutine checks each
                                         // item for null before using it.
@@ -769,12 +765,10 @@ namespace App.Core
                             int instanceID = material.GetInstanceID();
                             // Only the first sighting of each material is stored and tested
                             // against the shader blacklist.
-                            bool flag2 = !b.materialById.ContainsKey(instanceID);
-                            if (flag2) {
+                            if (!b.materialById.ContainsKey(instanceID)) {
                                 b.materialById.Add(instanceID, material);
                                 // Blank shader names are skipped before the blacklist lookup.
-                                bool flag3 = !string.IsNullOrWhiteSpace(material.shader.name) && IsBlacklistedShader(material.shader.name);
-                                if (flag3) {
+                                if (!string.IsNullOrWhiteSpace(material.shader.name) && IsBlacklistedShader(material.shader.name)) {
                                     b.materials.Add(material);
                                 }
                             }
@@ -791,8 +785,8 @@ namespace App.Core
                         // Child sources whose lowercase name contains the excluded string are left
                         // out. Sources on the object itself come from GetComponents and are added
                         // without that filter.
-                        b.audioSources = childSources == null ? null : ((IEnumerable<AudioSource>)childSources).Where(delegate (AudioSource asd) {
-                            return !asd.name.ToLower().Contains(Strings.ExcludedAudioName());
+                        b.audioSources = childSources == null ? null : ((IEnumerable<AudioSource>)childSources).Where(delegate (AudioSource source) {
+                            return !source.name.ToLower().Contains(Strings.ExcludedAudioName());
                         }).Concat(transform.GetComponents<AudioSource>()).ToList<AudioSource>();
                     }),
                     new Task(delegate {
@@ -806,8 +800,7 @@ namespace App.Core
                             // A cloth with no SkinnedMeshRenderer on its own object, or with no
                             // shared mesh, adds nothing to the vertex total.
                             Mesh sharedMesh = x.gameObject.GetComponent<SkinnedMeshRenderer>()?.sharedMesh;
-                            bool flag2 = sharedMesh != null;
-                            if (flag2) {
+                            if (sharedMesh != null) {
                                 b.clothVertexCount += sharedMesh.vertexCount;
                             }
                         });
@@ -823,8 +816,7 @@ namespace App.Core
                         // Drops transforms that the object's Animator reports as bones. With no
                         // Animator the comparison null != true holds, so every transform is kept.
                         b.transforms = ((IEnumerable<Transform>)transform.GetComponentsInChildren<Transform>(true)).Concat(transform.GetComponents<Transform>()).Where(delegate (Transform x) {
-                            bool num = animator?.IsBoneTransform(x) != true;
-                            return num;
+                            return animator?.IsBoneTransform(x) != true;
                         }).ToList<Transform>();
                     }),
                     new Task(delegate {
@@ -847,10 +839,9 @@ namespace App.Core
                         // Uses AvatarStats for the player instead of the cached lists. It sets
                         // avatarFlagged when the polygon count is over the limit and records the
                         // four stats.
-                        int num = AvatarStats.GetPolygonCount(a);
-                        b.totalPolygons = num;
-                        bool flag2 = num > maxPolygons;
-                        if (flag2) {
+                        int polygons = AvatarStats.GetPolygonCount(a);
+                        b.totalPolygons = polygons;
+                        if (polygons > maxPolygons) {
                             b.avatarFlagged = true;
                         }
                         b.boneCount = AvatarStats.GetBoneCount(a);
@@ -860,8 +851,7 @@ namespace App.Core
                         // Each stat is tested against the limit named here. For example, a
                         // boneCount of 33 against maxAnimatorBones of 32 is enough to set
                         // physicsExceeded.
-                        bool flag3 = b.boneCount > maxAnimatorBones || b.materialCount > maxCollisionBodies || b.meshCount > maxLightBudget || b.lightCount > maxPhysicsTransforms;
-                        if (flag3) {
+                        if (b.boneCount > maxAnimatorBones || b.materialCount > maxCollisionBodies || b.meshCount > maxLightBudget || b.lightCount > maxPhysicsTransforms) {
                             b.physicsExceeded = true;
                         }
                     })
