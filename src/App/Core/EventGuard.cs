@@ -111,12 +111,11 @@ namespace App.Core
             {
                 yield break;
             }
-            List<EventLabel> list = labels;
             EventLabel label = new EventLabel();
             label.Id = id;
             label.Name = name;
             label.Text = text;
-            list.Add(label);
+            labels.Add(label);
         }
 
         /// <summary>
@@ -285,13 +284,12 @@ namespace App.Core
             }
             // Recorded even when blocked, so a sender who keeps sending stays over the limit until
             // five seconds pass without sending.
-            List<RecordedVrcEvent> list = vrcEvents;
             RecordedVrcEvent record = new RecordedVrcEvent();
             record.Sender = senderId;
             record.EventType = vrcEvent.EventType;
             record.Time = now;
             record.ParameterString = vrcEvent.EventType == VRC_EventHandler.VrcEventType.SendRPC ? vrcEvent.ParameterString : null;
-            list.Add(record);
+            vrcEvents.Add(record);
             return allow;
         }
 
@@ -355,12 +353,11 @@ namespace App.Core
                 }
             }
             // Recorded even when blocked, like the game-event path.
-            List<RecordedPhotonEvent> list = photonEvents;
             RecordedPhotonEvent record = new RecordedPhotonEvent();
             record.Code = eventData.Code;
             record.Sender = eventData.Sender;
             record.Time = now;
-            list.Add(record);
+            photonEvents.Add(record);
             return allow;
         }
 
