@@ -46,15 +46,15 @@ namespace App.Core
         /// ProcessPlayerCoroutine picks one of these two flags by the result of
         /// PlayerUtils.IsLocalPlayer, then also skips players in FriendStore.
         /// </summary>
-        public static bool blockNonFriendAvatars = true;
-        public static bool blockFriendAvatars = false;
-        public static bool clearParticlesEnabled = true;
-        public static bool clearMeshesEnabled = true;
-        public static bool clearAudioEnabled = true;
+        public static bool limitOtherAvatars = true;
+        public static bool limitOwnAvatar = false;
+        public static bool hidePickups = true;
+        public static bool hidePedestals = true;
+        public static bool hideVideoPlayers = true;
         public static bool urlFilterEnabled = true;
-        public static bool clearCollidersEnabled = false;
-        public static bool clearLightsEnabled = false;
-        public static bool hideFriendAvatars = false;
+        public static bool hideStations = false;
+        public static bool hideUdonObjects = false;
+        public static bool hideOwnTag = false;
         public static bool cleanupAudioEnabled = true;
         /// <summary>
         /// Every limit is compared with a strict greater-than. A count equal to the limit passes:
@@ -146,11 +146,11 @@ namespace App.Core
         {
             nextRefreshTime = Time.time + 5f;
             var scene = SceneManager.GetActiveScene();
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearParticlesEnabled, SceneObjectManager.ObjectCategory.Pickup, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearMeshesEnabled, SceneObjectManager.ObjectCategory.Pedestal, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearAudioEnabled, SceneObjectManager.ObjectCategory.Video, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearCollidersEnabled, SceneObjectManager.ObjectCategory.Station, scene));
-            MelonCoroutines.Start(SceneObjectManager.SetCategoryActiveCoroutine(clearLightsEnabled, SceneObjectManager.ObjectCategory.Udon, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hidePickups, SceneObjectManager.ObjectCategory.Pickup, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hidePedestals, SceneObjectManager.ObjectCategory.Pedestal, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hideVideoPlayers, SceneObjectManager.ObjectCategory.Video, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hideStations, SceneObjectManager.ObjectCategory.Station, scene));
+            MelonCoroutines.Start(SceneObjectManager.SetCategoryHiddenCoroutine(hideUdonObjects, SceneObjectManager.ObjectCategory.Udon, scene));
             MelonCoroutines.Start(PickupProtection.RestorePickupsRoutine());
             MelonCoroutines.Start(NameplateManager.UpdateRendererVisibility());
             yield break;
@@ -665,11 +665,11 @@ namespace App.Core
             }
 
             MelonCoroutines.Start(CleanupAudioSourcesCoroutine(a, cache.audioSources));
-            bool flag = PlayerUtils.IsLocalPlayer(a);
+            bool isLocal = PlayerUtils.IsLocalPlayer(a);
             // With the default settings, a player for whom IsLocalPlayer is false is processed
-            // because blockNonFriendAvatars is true. A player for whom it is true is skipped
-            // because blockFriendAvatars is false.
-            if ((flag && blockFriendAvatars) || (!flag && blockNonFriendAvatars)) {
+            // because limitOtherAvatars is true. A player for whom it is true is skipped
+            // because limitOwnAvatar is false.
+            if ((isLocal && limitOwnAvatar) || (!isLocal && limitOtherAvatars)) {
                 // Friends are exempt even when the gate above passes.
                 if (a != null && !FriendStore.IsFriend(a.Method_Internal_get_APIUser_0().id)) {
                     // Clamps are started before removals, but they all run in their first frame,
@@ -708,11 +708,10 @@ namespace App.Core
             if (c == null) {
                 yield break;
             }
-            bool flag = PlayerUtils.IsLocalPlayer(c);
-            // With hideFriendAvatars set and the local-player check true, the name tag is only
+            bool isLocal = PlayerUtils.IsLocalPlayer(c);
+            // With hideOwnTag set and the local-player check true, the name tag is only
             // hidden and the avatar is not processed at all.
-            bool flag2 = flag && hideFriendAvatars;
-            if (flag2) {
+            if (isLocal && hideOwnTag) {
                 PlayerUtils.HideNameTag(c, true);
             } else {
                 IEnumerator enumerator = ProcessPlayerCoroutine(c);
@@ -730,8 +729,7 @@ namespace App.Core
         private static IEnumerator CollectComponentsCoroutine(Player a, AvatarComponentCache b)
         {
             Transform transform = PlayerUtils.GetNameTagTransform(a);
-            bool flag = transform == null;
-            if (!flag) {
+            if (transform != null) {
                 IEnumerable<Task> tasks = new List<Task>
                 {
                     new Task(delegate {
@@ -739,16 +737,13 @@ namespace App.Core
                         // children, and GetComponents adds the object's own components again.
                         // Components on that object therefore appear in both results, and the same
                         // pattern repeats in the tasks below.
-                        List<ParticleSystem> list11 = ((IEnumerable<ParticleSystem>)transform.GetComponentsInChildren<ParticleSystem>(true)).Concat(transform.GetComponents<ParticleSystem>()).ToList<ParticleSystem>();
-                        bool flag2 = list11 == null;
-                        if (!flag2) {
-                            for (int i = 0; i < list11.Count; i++) {
-                                ParticleSystem particleSystem = list11[i];
-                                bool flag3 = particleSystem != null;
-                                if (flag3) {
+                        List<ParticleSystem> particleSystems = ((IEnumerable<ParticleSystem>)transform.GetComponentsInChildren<ParticleSystem>(true)).Concat(transform.GetComponents<ParticleSystem>()).ToList<ParticleSystem>();
+                        if (particleSystems != null) {
+                            for (int i = 0; i < particleSystems.Count; i++) {
+                                ParticleSystem particleSystem = particleSystems[i];
+                                if (particleSystem != null) {
                                     ParticleSystemRenderer component = particleSystem.GetComponent<ParticleSystemRenderer>();
-                                    bool flag4 = component != null;
-                                    if (flag4) {
+                                    if (component != null) {
                                         // A particle system with no renderer is still added with a
                                         // null second item. ClearParticlesCoroutine checks each
                                         // item for null before using it.
@@ -770,12 +765,10 @@ namespace App.Core
                             int instanceID = material.GetInstanceID();
                             // Only the first sighting of each material is stored and tested
                             // against the shader blacklist.
-                            bool flag2 = !b.materialById.ContainsKey(instanceID);
-                            if (flag2) {
+                            if (!b.materialById.ContainsKey(instanceID)) {
                                 b.materialById.Add(instanceID, material);
                                 // Blank shader names are skipped before the blacklist lookup.
-                                bool flag3 = !string.IsNullOrWhiteSpace(material.shader.name) && IsBlacklistedShader(material.shader.name);
-                                if (flag3) {
+                                if (!string.IsNullOrWhiteSpace(material.shader.name) && IsBlacklistedShader(material.shader.name)) {
                                     b.materials.Add(material);
                                 }
                             }
@@ -792,8 +785,8 @@ namespace App.Core
                         // Child sources whose lowercase name contains the excluded string are left
                         // out. Sources on the object itself come from GetComponents and are added
                         // without that filter.
-                        b.audioSources = childSources == null ? null : ((IEnumerable<AudioSource>)childSources).Where(delegate (AudioSource asd) {
-                            return !asd.name.ToLower().Contains(Strings.ExcludedAudioName());
+                        b.audioSources = childSources == null ? null : ((IEnumerable<AudioSource>)childSources).Where(delegate (AudioSource source) {
+                            return !source.name.ToLower().Contains(Strings.ExcludedAudioName());
                         }).Concat(transform.GetComponents<AudioSource>()).ToList<AudioSource>();
                     }),
                     new Task(delegate {
@@ -807,8 +800,7 @@ namespace App.Core
                             // A cloth with no SkinnedMeshRenderer on its own object, or with no
                             // shared mesh, adds nothing to the vertex total.
                             Mesh sharedMesh = x.gameObject.GetComponent<SkinnedMeshRenderer>()?.sharedMesh;
-                            bool flag2 = sharedMesh != null;
-                            if (flag2) {
+                            if (sharedMesh != null) {
                                 b.clothVertexCount += sharedMesh.vertexCount;
                             }
                         });
@@ -824,8 +816,7 @@ namespace App.Core
                         // Drops transforms that the object's Animator reports as bones. With no
                         // Animator the comparison null != true holds, so every transform is kept.
                         b.transforms = ((IEnumerable<Transform>)transform.GetComponentsInChildren<Transform>(true)).Concat(transform.GetComponents<Transform>()).Where(delegate (Transform x) {
-                            bool num = animator?.IsBoneTransform(x) != true;
-                            return num;
+                            return animator?.IsBoneTransform(x) != true;
                         }).ToList<Transform>();
                     }),
                     new Task(delegate {
@@ -848,10 +839,9 @@ namespace App.Core
                         // Uses AvatarStats for the player instead of the cached lists. It sets
                         // avatarFlagged when the polygon count is over the limit and records the
                         // four stats.
-                        int num = AvatarStats.GetPolygonCount(a);
-                        b.totalPolygons = num;
-                        bool flag2 = num > maxPolygons;
-                        if (flag2) {
+                        int polygons = AvatarStats.GetPolygonCount(a);
+                        b.totalPolygons = polygons;
+                        if (polygons > maxPolygons) {
                             b.avatarFlagged = true;
                         }
                         b.boneCount = AvatarStats.GetBoneCount(a);
@@ -861,8 +851,7 @@ namespace App.Core
                         // Each stat is tested against the limit named here. For example, a
                         // boneCount of 33 against maxAnimatorBones of 32 is enough to set
                         // physicsExceeded.
-                        bool flag3 = b.boneCount > maxAnimatorBones || b.materialCount > maxCollisionBodies || b.meshCount > maxLightBudget || b.lightCount > maxPhysicsTransforms;
-                        if (flag3) {
+                        if (b.boneCount > maxAnimatorBones || b.materialCount > maxCollisionBodies || b.meshCount > maxLightBudget || b.lightCount > maxPhysicsTransforms) {
                             b.physicsExceeded = true;
                         }
                     })
@@ -891,13 +880,13 @@ namespace App.Core
         }
 
         /// <summary>
-        /// Writes the given text, with a fixed prefix, into label slot b of the player's nameplate
-        /// entry. If the player has no entry, nothing happens.
+        /// Writes the given text, with a fixed prefix, into the given label slot of the player's
+        /// nameplate entry. If the player has no entry, nothing happens.
         /// </summary>
-        public static void SetNameLabel(Player a, int b, string c)
+        public static void SetNameLabel(Player player, int slot, string text)
         {
-            if (NameplateManager.playerEntries.ContainsKey(a.Method_Internal_get_APIUser_0().id)) {
-                NameplateManager.playerEntries[a.Method_Internal_get_APIUser_0().id].StatLabels[b].text = Strings.NameLabelPrefix() + c;
+            if (NameplateManager.playerEntries.ContainsKey(player.Method_Internal_get_APIUser_0().id)) {
+                NameplateManager.playerEntries[player.Method_Internal_get_APIUser_0().id].StatLabels[slot].text = Strings.NameLabelPrefix() + text;
             }
         }
 
