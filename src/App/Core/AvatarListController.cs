@@ -24,7 +24,7 @@ namespace App.Core
 
 		public static void LayoutAvatarItems()
 		{
-			Transform transform = QuickMenuNavigator.GetHudTransform();
+			Transform transform = QuickMenuNavigator.GetAvatarListContent();
 			bool flag = transform == null;
 			if (!flag)
 			{
@@ -92,7 +92,7 @@ namespace App.Core
 			// Objects are hidden only when the option is on and NameplateManager.uiHidden is
 			// false.
 			bool hideAvatars = !NameplateManager.uiHidden && AvatarListController.hideAvatarsEnabled;
-			Transform transform = QuickMenuNavigator.GetHudTransform()?.transform;
+			Transform transform = QuickMenuNavigator.GetAvatarListContent()?.transform;
 			bool flag = transform == null;
 			if (!flag)
 			{
@@ -110,7 +110,7 @@ namespace App.Core
 				{
 					AvatarListController.LayoutAvatarItems();
 				}
-				GameObject panelObject = QuickMenuNavigator.GetUiPanelB();
+				GameObject panelObject = QuickMenuNavigator.GetAvatarPreviewBase();
 				bool flag4 = panelObject != null;
 				if (flag4)
 				{
@@ -128,13 +128,13 @@ namespace App.Core
 			// Every call adds more listeners, so running this twice fires the handler twice per
 			// click.
 			Action onClick = new Action(AvatarListController.OnButtonClicked);
-			Button button = QuickMenuNavigator.GetHudChildA()?.transform?.Find(Strings.ewo())?.GetComponent<Button>();
+			Button button = QuickMenuNavigator.GetAvatarScreen()?.transform?.Find(Strings.ewo())?.GetComponent<Button>();
 			bool flag = button != null;
 			if (flag)
 			{
 				button.onClick.AddListener(DelegateSupport.ConvertDelegate<UnityAction>(onClick));
 			}
-			Button button2 = QuickMenuNavigator.GetHudChildA()?.transform?.Find(Strings.ewp())?.GetComponent<Button>();
+			Button button2 = QuickMenuNavigator.GetAvatarScreen()?.transform?.Find(Strings.ewp())?.GetComponent<Button>();
 			bool flag2 = button2 != null;
 			if (flag2)
 			{

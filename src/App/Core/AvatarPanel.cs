@@ -32,7 +32,7 @@ namespace App.Core
 			{
 				// With no id given, the id comes from the user shown in the PageUserInfo under the
 				// world panel.
-				userId = QuickMenuNavigator.GetWorldPanel().GetComponentInChildren<PageUserInfo>()?.field_Public_APIUser_0?.id;
+				userId = QuickMenuNavigator.GetUserInfoScreen().GetComponentInChildren<PageUserInfo>()?.field_Public_APIUser_0?.id;
 			}
 			VRC.Player player = PlayerUtils.FindPlayerById(userId);
 			bool flag = player == null;
@@ -127,7 +127,7 @@ namespace App.Core
 			AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_Action_3_String_GameObject_AvatarPerformanceStats_0 = Il2CppSystem.Delegate.Combine(AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_Action_3_String_GameObject_AvatarPerformanceStats_0, statsHandler).Cast<Il2CppSystem.Action<string, GameObject, AvatarPerformanceStats>>();
 			// The toggle sits at x -560 under the same HUD child where AvatarSearch puts its
 			// buttons at -230 and 230.
-			AvatarPanel.avatarPopup = ButtonItem.Create(QuickMenuNavigator.GetHudChildA().transform.Find(Strings.exc()), Strings.exd(), -560f, 0f, false, null);
+			AvatarPanel.avatarPopup = ButtonItem.Create(QuickMenuNavigator.GetAvatarScreen().transform.Find(Strings.exc()), Strings.exd(), -560f, 0f, false, null);
 			AvatarPanel.avatarPopup.SetClickHandler(new Action(AvatarPanel.OnAvatarSelected));
 			AvatarPanel.UpdatePanelVisibility();
 		}

@@ -72,7 +72,7 @@ namespace App.Core
 
 		public static void BuildRefreshPanel()
 		{
-			ButtonItem button = ButtonItem.Create(QuickMenuNavigator.GetHudChildA().transform.Find(Strings.exc()), Strings.exg(), 230f, 0f, false, null);
+			ButtonItem button = ButtonItem.Create(QuickMenuNavigator.GetAvatarScreen().transform.Find(Strings.exc()), Strings.exg(), 230f, 0f, false, null);
 			Vector3 localScale = button.RootObject.transform.localScale;
 			// Each scale axis shrinks by 0.1; for example, a scale of 1 becomes 0.9.
 			button.RootObject.transform.localScale = new Vector3(localScale.x - 0.1f, localScale.y - 0.1f, localScale.z - 0.1f);
@@ -81,7 +81,7 @@ namespace App.Core
 
 		public static void BuildAuthorPanel()
 		{
-			ButtonItem button = ButtonItem.Create(QuickMenuNavigator.GetHudChildA().transform.Find(Strings.exc()), Strings.exh(), -230f, 0f, false, null);
+			ButtonItem button = ButtonItem.Create(QuickMenuNavigator.GetAvatarScreen().transform.Find(Strings.exc()), Strings.exh(), -230f, 0f, false, null);
 			Vector3 localScale = button.RootObject.transform.localScale;
 			button.RootObject.transform.localScale = new Vector3(localScale.x - 0.1f, localScale.y - 0.1f, localScale.z - 0.1f);
 			button.SetClickHandler(new Action(AvatarSearch.OnContactAuthorClicked));

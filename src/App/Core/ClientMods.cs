@@ -31,7 +31,7 @@ namespace App.Core
         /// </summary>
         public AvatarRowBuilder CreateRow(string name, int index)
         {
-            GameObject template = QuickMenuNavigator.GetHudTransform().transform.Find(Localization.Strings.emm()).gameObject;
+            GameObject template = QuickMenuNavigator.GetAvatarListContent().transform.Find(Localization.Strings.emm()).gameObject;
             RowObject = GameObject.Instantiate(template, template.transform.parent);
             RowObject.name = name;
 
@@ -298,7 +298,7 @@ namespace App.Core
         public void Initialize(int column, int row, string text, string tooltip, Nullable<Color> primaryColor = null, Nullable<Color> primaryTextColor = null, Nullable<Color> secondaryColor = null, Nullable<Color> secondaryTextColor = null)
         {
             // Clones the template panel under the quick menu to serve as this section's page.
-            Transform panel = UnityEngine.GameObject.Instantiate(QuickMenuNavigator.GetPanelD().transform, QuickMenuNavigator.GetQuickMenu().transform);
+            Transform panel = UnityEngine.GameObject.Instantiate(QuickMenuNavigator.GetCameraMenu().transform, QuickMenuNavigator.GetQuickMenu().transform);
             // The page name joins the parent name, column and row with a separator, so two
             // sections in the same cell of the same parent get the same name.
             this.instanceName = parentName + Localization.Strings.emr() + column.ToString() + Localization.Strings.emr() + row.ToString();
@@ -372,7 +372,7 @@ namespace App.Core
         public static ButtonItem Create(Transform parent, string text, float x, float y, bool keepLabels = false, Action onClick = null)
         {
             ButtonItem item = new ButtonItem();
-            GameObject buttonTemplate = QuickMenuNavigator.GetHudChildAB();
+            GameObject buttonTemplate = QuickMenuNavigator.GetChangeAvatarButton();
             item.RootObject = GameObject.Instantiate(buttonTemplate, parent);
 
             Button button = item.RootObject.GetComponentInChildren<Button>();

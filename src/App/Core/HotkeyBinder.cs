@@ -87,7 +87,7 @@ namespace App.Core
         private static void CreateAvatarButton()
         {
             string buttonLangString = Localization.Strings.fax();
-            _ = ButtonItem.Create(QuickMenuNavigator.GetHudChildA().transform.Find(Localization.Strings.exc()), buttonLangString, 550f, 0f, false, delegate
+            _ = ButtonItem.Create(QuickMenuNavigator.GetAvatarScreen().transform.Find(Localization.Strings.exc()), buttonLangString, 550f, 0f, false, delegate
             {
                 InputPopupHelper.ShowInputPopup(buttonLangString, Localization.Strings.fqr(), delegate (string a)
                 {
@@ -110,7 +110,7 @@ namespace App.Core
         private static void CreateInstanceButton()
         {
             string buttonLangString = Localization.Strings.fay();
-            _ = ButtonItem.Create(QuickMenuNavigator.GetHudChildB().transform.Find(Localization.Strings.faz()), buttonLangString, 550f, 0f, false, delegate
+            _ = ButtonItem.Create(QuickMenuNavigator.GetWorldInfoScreen().transform.Find(Localization.Strings.faz()), buttonLangString, 550f, 0f, false, delegate
             {
                 InputPopupHelper.ShowInputPopup(buttonLangString + Localization.Strings.fqt(), Localization.Strings.fqu(), delegate (string a)
                 {

@@ -231,7 +231,7 @@ namespace App.Core
             {
                 if (cursorSprites == null)
                 {
-                    var defaultSprite = QuickMenuNavigator.GetHudOverlay()?.GetComponent<Image>().sprite;
+                    var defaultSprite = QuickMenuNavigator.GetReticle()?.GetComponent<Image>().sprite;
                     if (defaultSprite == null) return cursorSprites;
                     var atlas = LoadAtlasTexture();
                     var frames = (object) atlas == null ? null : ListUtil.SliceSprites(atlas, 64, 64, 5);
@@ -240,7 +240,7 @@ namespace App.Core
                     // and marked DontDestroyOnLoad, so the objects holding them outlive scene
                     // changes.
                     cursorSpriteHolder = new GameObject(Localization.Strings.fan());
-                    cursorSpriteHolder.transform.SetParent(QuickMenuNavigator.GetHudOverlay().transform.parent);
+                    cursorSpriteHolder.transform.SetParent(QuickMenuNavigator.GetReticle().transform.parent);
                     for (var i = 0; i < frames.Count; i++)
                     {
                         var frameObject = new GameObject(string.Format(Localization.Strings.fao(), i));
@@ -694,11 +694,11 @@ namespace App.Core
                 yield return null;
                 sprites = GetCursorSprites();
             }
-            var cursor = QuickMenuNavigator.GetHudOverlay();
+            var cursor = QuickMenuNavigator.GetReticle();
             while (cursor == null)
             {
                 yield return null;
-                cursor = QuickMenuNavigator.GetHudOverlay();
+                cursor = QuickMenuNavigator.GetReticle();
             }
             var image = cursor.GetComponent<Image>();
             var rect = cursor.GetComponent<RectTransform>();
@@ -794,7 +794,7 @@ namespace App.Core
         {
             var camera = CameraTweaks.GetMainCamera;
             var trackingManager = QuickMenuNavigator.GetTrackingManager();
-            var child = QuickMenuNavigator.GetUiChild().transform;
+            var child = QuickMenuNavigator.GetMenuContent().transform;
             if (((Component) camera)?.transform == null || trackingManager == null || child == null || !cameraFollowEnabled || uiHidden) return true;
             var scale = ((Component) trackingManager)?.transform?.localScale.x ?? 1f;
             var menuTransform = ((Component) uiManager).transform;

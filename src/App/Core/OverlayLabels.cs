@@ -40,7 +40,7 @@ namespace App.Core
             // One built-in font serves both labels; the top label gets a TextMeshPro font asset
             // generated from it.
             Font font = Resources.GetBuiltinResource<Font>(Localization.Strings.esj());
-            Transform rootTransform = QuickMenuNavigator.GetRootTransformA();
+            Transform rootTransform = QuickMenuNavigator.GetHud();
             if (rootTransform != null)
             {
                 GameObject topObject = new GameObject(Localization.Strings.esk());
@@ -67,7 +67,7 @@ namespace App.Core
                 topLabel.material = NameplateManager.GetCursorMaterial();
                 topLabel.isOverlay = true;
             }
-            Transform pageRoot = QuickMenuNavigator.GetPageRoot()?.transform;
+            Transform pageRoot = QuickMenuNavigator.GetNewElements()?.transform;
             if (pageRoot != null)
             {
                 GameObject bottomObject = new GameObject(Localization.Strings.esl());

@@ -91,7 +91,7 @@ namespace App.Core
 			this.Button = new ButtonWidget(a, b, g, this.Title, new Action(this.Close), w, x, y);
 			// The page caption is a copy of the quick menu's sub-panel text, placed beside the
 			// section's secondary root and shifted by (600, 85).
-			PageText = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetSubPanel(), this.Page.GetSecondary().GetRoot().transform.parent);
+			PageText = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetPingText(), this.Page.GetSecondary().GetRoot().transform.parent);
 			var component1 = this.PageText.GetComponent<Text>();
 			component1.fontStyle = FontStyle.Bold;
 			var color = by ?? Color.cyan;

@@ -79,10 +79,10 @@ namespace App.Core
         /// </summary>
         public static void Initialize()
         {
-            var rootTransform = QuickMenuNavigator.GetRootTransformA();
+            var rootTransform = QuickMenuNavigator.GetHud();
             previewPanel = CreatePanel(Localization.Strings.ewc(), rootTransform);
 
-            var childTransform = QuickMenuNavigator.GetRootChildTransform();
+            var childTransform = QuickMenuNavigator.GetVoiceDotParent();
             secondaryPanel = CreatePanel(Localization.Strings.ewd(), childTransform);
 
             // The secondary image keeps a fixed 250x250 size and position; ResizePreviews later

@@ -39,102 +39,102 @@ namespace App.Core
             return GameObject.Find("_Application/TrackingVolume")?.GetComponent<VRCTrackingManager>();
         }
 
-        public static GameObject GetPageChild()
+        public static GameObject GetWorldsButton()
         {
             return GameObject.Find(QuickMenuPath + "/ShortcutMenu/WorldsButton");
         }
 
-        public static GameObject GetTabChild()
+        public static GameObject GetToggleNameplatesButton()
         {
             return GameObject.Find(QuickMenuPath + "/UIElementsMenu/ToggleNameplatesButton");
         }
 
-        public static GameObject GetPanelD()
+        public static GameObject GetCameraMenu()
         {
             return GameObject.Find(QuickMenuPath + "/CameraMenu");
         }
 
-        public static GameObject GetSubPanel()
+        public static GameObject GetPingText()
         {
             return GameObject.Find(QuickMenuPath + "/QuickMenu_NewElements/_InfoBar/PingText");
         }
 
-        public static GameObject GetPageRoot()
+        public static GameObject GetNewElements()
         {
             return GameObject.Find(QuickMenuPath + "/QuickMenu_NewElements");
         }
 
-        public static GameObject GetUiPanelA()
+        public static GameObject GetWorldVolumeSlider()
         {
             return GameObject.Find(ScreensPath + "/Settings/VolumePanel/VolumeGameWorld");
         }
 
-        public static GameObject GetUiPanelB()
+        public static GameObject GetAvatarPreviewBase()
         {
             return GameObject.Find(ScreensPath + "/Avatar/AvatarPreviewBase");
         }
 
-        public static GameObject GetHudChildA()
+        public static GameObject GetAvatarScreen()
         {
             return GameObject.Find(ScreensPath + "/Avatar");
         }
 
-        public static GameObject GetHudChildB()
+        public static GameObject GetWorldInfoScreen()
         {
             return GameObject.Find(ScreensPath + "/WorldInfo");
         }
 
-        public static GameObject GetHudChildAB()
+        public static GameObject GetChangeAvatarButton()
         {
             return GameObject.Find(ScreensPath + "/Avatar/Change Button");
         }
 
-        public static GameObject GetWorldPanel()
+        public static GameObject GetUserInfoScreen()
         {
             return GameObject.Find(ScreensPath + "/UserInfo");
         }
 
-        public static GameObject GetTabPanel()
+        public static GameObject GetUserInfoButtons()
         {
             return GameObject.Find(ScreensPath + "/UserInfo/Buttons/RightSideButtons");
         }
 
-        public static Transform GetHudTransform()
+        public static Transform GetAvatarListContent()
         {
             return GameObject.Find(ScreensPath + "/Avatar/Vertical Scroll View/Viewport/Content")?.transform;
         }
 
-        public static Transform GetRootTransformA()
+        public static Transform GetHud()
         {
             return GameObject.Find(HudPath)?.transform;
         }
 
-        public static Transform GetRootChildTransform()
+        public static Transform GetVoiceDotParent()
         {
             return GameObject.Find(HudPath + "/VoiceDotParent")?.transform;
         }
 
-        public static Transform GetRootChildTransformB()
+        public static Transform GetNotificationDotParent()
         {
             return GameObject.Find(HudPath + "/NotificationDotParent")?.transform;
         }
 
-        public static GameObject GetHudOverlay()
+        public static GameObject GetReticle()
         {
             return GameObject.Find(HudPath + "/ReticleParent/Reticle");
         }
 
-        public static GameObject GetUiChild()
+        public static GameObject GetMenuContent()
         {
             return GameObject.Find("UserInterface/MenuContent");
         }
 
-        public static Transform GetSpawnTransform()
+        public static Transform GetLoadingPopup()
         {
             return GameObject.Find("UserInterface/MenuContent/Popups/LoadingPopup")?.transform;
         }
 
-        public static Transform GetSpawnTransformB()
+        public static Transform GetStandardPopup()
         {
             return GameObject.Find("UserInterface/MenuContent/Popups/StandardPopupV2")?.transform;
         }

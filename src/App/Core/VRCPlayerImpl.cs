@@ -253,7 +253,7 @@ namespace App.Core
             // Reuses the user-info page under the world panel. Its user is replaced with a fresh
             // APIUser holding only the id, and the page's toggle then acts on that user. The
             // previous user is not restored afterwards.
-            PageUserInfo componentInChildren = QuickMenuNavigator.GetWorldPanel().GetComponentInChildren<PageUserInfo>();
+            PageUserInfo componentInChildren = QuickMenuNavigator.GetUserInfoScreen().GetComponentInChildren<PageUserInfo>();
             componentInChildren.field_Public_APIUser_0 = new APIUser()
             {
                 id = a
@@ -271,7 +271,7 @@ namespace App.Core
             {
                 return;
             }
-            PageUserInfo componentInChildren = QuickMenuNavigator.GetWorldPanel().GetComponentInChildren<PageUserInfo>();
+            PageUserInfo componentInChildren = QuickMenuNavigator.GetUserInfoScreen().GetComponentInChildren<PageUserInfo>();
             componentInChildren.field_Public_APIUser_0 = new APIUser()
             {
                 id = a
@@ -532,7 +532,7 @@ namespace App.Core
             // True if any of five UI states is on: three getter flags on the quick menu, popup
             // manager and UI manager, or either spawn transform being active. Each missing object
             // counts as off.
-            return (QuickMenuNavigator.GetQuickMenu()?.Method_Public_get_Boolean_3() == true || QuickMenuNavigator.GetPopupManager()?.Method_Public_get_Boolean_0() == true || QuickMenuNavigator.GetUiManager()?.Method_Internal_get_Boolean_0() == true || QuickMenuNavigator.GetSpawnTransform()?.gameObject.active == true || QuickMenuNavigator.GetSpawnTransformB()?.gameObject.active == true);
+            return (QuickMenuNavigator.GetQuickMenu()?.Method_Public_get_Boolean_3() == true || QuickMenuNavigator.GetPopupManager()?.Method_Public_get_Boolean_0() == true || QuickMenuNavigator.GetUiManager()?.Method_Internal_get_Boolean_0() == true || QuickMenuNavigator.GetLoadingPopup()?.gameObject.active == true || QuickMenuNavigator.GetStandardPopup()?.gameObject.active == true);
         }
 
         public static string GetInstanceBaseId(this ApiWorldInstance a)
@@ -690,7 +690,7 @@ namespace App.Core
             // lookup below fails and setup returns early with hudText unset.
             PlayerEventHub.JoinCallbacks.Add(new PlayerEventHub.PlayerCallback(JoinTextHud.ShowJoinText));
             PlayerEventHub.LeaveCallbacks.Add(new PlayerEventHub.PlayerCallback(JoinTextHud.HideJoinText));
-            UnityEngine.Transform transform = QuickMenuNavigator.GetRootChildTransformB();
+            UnityEngine.Transform transform = QuickMenuNavigator.GetNotificationDotParent();
             UnityEngine.GameObject gameObject = transform?.Find(Localization.Strings.evr())?.gameObject;
             if ((transform == null || gameObject == null))
             {

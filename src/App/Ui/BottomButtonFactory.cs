@@ -24,8 +24,8 @@ namespace App.Ui
     {
         public static void Create(float x, float y, string text, Action onClick, Color? backgroundColor = default(Color?), Color? textColor = default(Color?))
         {
-            Transform parent = QuickMenuNavigator.GetWorldPanel().transform;
-            GameObject template = QuickMenuNavigator.GetHudChildAB();
+            Transform parent = QuickMenuNavigator.GetUserInfoScreen().transform;
+            GameObject template = QuickMenuNavigator.GetChangeAvatarButton();
             ButtonFactory.AddButton(parent, template, x, y, text, onClick, backgroundColor, textColor);
         }
     }
@@ -34,8 +34,8 @@ namespace App.Ui
     {
         public static void Create(float x, float y, string text, Action onClick, Color? backgroundColor = default(Color?), Color? textColor = default(Color?))
         {
-            Transform parent = QuickMenuNavigator.GetTabPanel().transform;
-            GameObject template = QuickMenuNavigator.GetHudChildAB();
+            Transform parent = QuickMenuNavigator.GetUserInfoButtons().transform;
+            GameObject template = QuickMenuNavigator.GetChangeAvatarButton();
             ButtonFactory.AddButton(parent, template, x, y, text, onClick, backgroundColor, textColor);
         }
     }
@@ -44,8 +44,8 @@ namespace App.Ui
     {
         public static void Create(float x, float y, string text, Action onClick, Color? backgroundColor = default(Color?), Color? textColor = default(Color?))
         {
-            Transform parent = QuickMenuNavigator.GetHudChildA().transform;
-            GameObject template = QuickMenuNavigator.GetHudChildAB();
+            Transform parent = QuickMenuNavigator.GetAvatarScreen().transform;
+            GameObject template = QuickMenuNavigator.GetChangeAvatarButton();
             ButtonFactory.AddButton(parent, template, x, y, text, onClick, backgroundColor, textColor);
         }
     }
@@ -80,7 +80,7 @@ namespace App.Ui
         private void Build(int column, int row, string text, Action onEnable, string secondaryText, Action onDisable, string tooltip, Color? backgroundColor = default(Color?), Color? textColor = default(Color?), bool state = false)
         {
             WidgetKind = SharedEnums.PanelMode.Toggle;
-            Root = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetTabChild(), QuickMenuNavigator.GetQuickMenu().transform.Find(BaseName), true);
+            Root = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetToggleNameplatesButton(), QuickMenuNavigator.GetQuickMenu().transform.Find(BaseName), true);
             OnView = Root.transform.Find(Localization.Strings.ffh()).gameObject;
             OffView = Root.transform.Find(Localization.Strings.ffi()).gameObject;
             GridOffset = new Vector2(-3f, -1f);

@@ -35,7 +35,7 @@ namespace App.Ui
         private void Build(int column, int row, string text, Action onClick, string tooltip, Color? backgroundColor = default(Color?), Color? textColor = default(Color?))
         {
             WidgetKind = SharedEnums.PanelMode.Button;
-            Root = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetPageChild(), QuickMenuNavigator.GetQuickMenu().transform.Find(BaseName), true);
+            Root = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetWorldsButton(), QuickMenuNavigator.GetQuickMenu().transform.Find(BaseName), true);
             Root.GetComponentInChildren<UnityEngine.UI.Text>().resizeTextForBestFit = true;
             GridOffset = new Vector2(-1f, 0f);
             PlaceInGrid(column, row);

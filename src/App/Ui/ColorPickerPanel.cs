@@ -171,8 +171,8 @@ namespace App.Ui
 
         private Slider CreateSlider(string text, Color color, Vector3 offset)
         {
-            // Clones the Slider found on the object GetUiPanelA returns, parented to Root.
-            var slider = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetUiPanelA().GetComponent<Slider>(), Root.transform);
+            // Clones the Slider found on the object GetWorldVolumeSlider returns, parented to Root.
+            var slider = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetWorldVolumeSlider().GetComponent<Slider>(), Root.transform);
             slider.StopAllCoroutines();
             // A fresh SliderEvent discards listeners carried over from the cloned template, so
             // only handlers added through AddSliderListener run.
@@ -242,9 +242,9 @@ namespace App.Ui
 
         public Button CreateButton(string buttonName)
         {
-            // Clones the Button found on the object GetPageChild returns and moves it 110 units
+            // Clones the Button found on the object GetWorldsButton returns and moves it 110 units
             // right; callers adjust size and position afterwards.
-            var button = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetPageChild().GetComponent<Button>(), Root.transform);
+            var button = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetWorldsButton().GetComponent<Button>(), Root.transform);
             button.transform.localPosition += new Vector3(110f, 0f, 0f);
             button.GetComponentInChildren<Text>().resizeTextForBestFit = true;
             button.GetComponentInChildren<Text>().text = buttonName;

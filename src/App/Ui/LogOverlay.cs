@@ -77,7 +77,7 @@ namespace App.Ui
         public override void Begin()
         {
             Font font = Resources.GetBuiltinResource<Font>(Strings.esj());
-            Transform parent = QuickMenuNavigator.GetRootTransformA();
+            Transform parent = QuickMenuNavigator.GetHud();
             if ((Object)parent != (Object)null)
             {
                 root = new GameObject(Strings.fdh());

@@ -240,7 +240,7 @@ namespace App.Ui
             {
                 return;
             }
-            GameObject pageRoot = QuickMenuNavigator.GetPageRoot();
+            GameObject pageRoot = QuickMenuNavigator.GetNewElements();
             if (pageRoot == null)
             {
                 return;

@@ -68,7 +68,7 @@ namespace App.Ui
             labelText.alignment = TextAnchor.MiddleCenter;
             labelText.resizeTextForBestFit = true;
             labelText.GetComponent<RectTransform>().sizeDelta = new Vector2(600f, (float) labelText.fontSize);
-            slider = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetUiPanelA().GetComponent<Slider>(), Root.transform);
+            slider = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetWorldVolumeSlider().GetComponent<Slider>(), Root.transform);
             slider.StopAllCoroutines();
             slider.onValueChanged = new Slider.SliderEvent();
             slider.name = Localization.Strings.fev();
@@ -77,7 +77,7 @@ namespace App.Ui
             sliderRect.anchorMin += new Vector2(0.06f, 0);
             sliderRect.anchorMax += new Vector2(0.1f, 0);
             sliderRect.localPosition = new Vector3(140f, -10f, 0f);
-            decreaseButton = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetPageChild().GetComponent<Button>(), Root.transform);
+            decreaseButton = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetWorldsButton().GetComponent<Button>(), Root.transform);
             decreaseButton.name = Localization.Strings.few();
             Text decreaseText = decreaseButton.GetComponentInChildren<Text>();
             decreaseText.text = Localization.Strings.fex();
@@ -87,7 +87,7 @@ namespace App.Ui
             decreaseRect.sizeDelta = new Vector2(110f, 110f);
             decreaseRect.localPosition = new Vector3(-210f, 80f, 0f);
             BindButton(decreaseButton, () => StepDown());
-            increaseButton = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetPageChild().GetComponent<Button>(), Root.transform);
+            increaseButton = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetWorldsButton().GetComponent<Button>(), Root.transform);
             increaseButton.name = Localization.Strings.fey();
             Text increaseText = increaseButton.GetComponentInChildren<Text>();
             increaseText.text = Localization.Strings.fez();
