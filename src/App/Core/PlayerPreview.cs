@@ -71,7 +71,7 @@ namespace App.Core
         private static GameObject previewPanel;
         private static GameObject secondaryPanel;
         private static PreviewEntry currentEntry = null;
-        private static oz<PreviewEntry> entries = new oz<PreviewEntry>();
+        private static CyclicList<PreviewEntry> entries = new CyclicList<PreviewEntry>();
 
         /// <summary>
         /// The panels must exist before ResizePreviews, which dereferences both and sizes the first
@@ -413,7 +413,7 @@ namespace App.Core
 
             if (advance)
             {
-                entries.ein();
+                entries.Advance();
             }
         }
 
@@ -449,15 +449,15 @@ namespace App.Core
                     yield break;
                 }
 
-                // The loop stops when eii() reports the value recorded here again, or when eij()
-                // returns an entry that has a player and is not the local one.
-                int count = entries.eii();
+                // The loop stops when CursorIndex() reports the value recorded here again, or when
+                // Next() returns an entry that has a player and is not the local one.
+                int count = entries.CursorIndex();
                 PreviewEntry next;
                 do
                 {
-                    next = entries.eij();
+                    next = entries.Next();
                 }
-                while (entries.eii() != count && (next.Player == null || next.PlayerName == localUserId));
+                while (entries.CursorIndex() != count && (next.Player == null || next.PlayerName == localUserId));
 
                 // If the loop exhausted its stop condition, next can still be the local entry or
                 // one without a player, and it is selected anyway.

@@ -1,20 +1,20 @@
 /*
- * A list with a cursor that wraps around, used by PlayerPreview to take its entries in turn. eii
- * reports the cursor, eij moves it to the next entry and returns that entry, and ein moves it
- * without returning anything. Adding and removing work as on any list.
+ * A list with a cursor that wraps around, used by PlayerPreview to take its entries in turn.
+ * CursorIndex reports the cursor, Next moves it to the next entry and returns that entry, and
+ * Advance moves it without returning anything. Adding and removing work as on any list.
  */
 using System.Collections.Generic;
 
 namespace App.Core
 {
-    public class oz<T> : List<T>
+    public class CyclicList<T> : List<T>
     {
         private int cursor;
 
         /// <summary>
         /// The cursor's index; 0 for an empty list.
         /// </summary>
-        public int eii()
+        public int CursorIndex()
         {
             if (cursor >= Count)
             {
@@ -26,18 +26,18 @@ namespace App.Core
         /// <summary>
         /// Moves the cursor to the next entry, back to the first after the last, and returns it.
         /// </summary>
-        public T eij()
+        public T Next()
         {
-            ein();
+            Advance();
             return this[cursor];
         }
 
         /// <summary>
         /// Moves the cursor to the next entry, back to the first after the last.
         /// </summary>
-        public void ein()
+        public void Advance()
         {
-            cursor = Count == 0 ? 0 : (eii() + 1) % Count;
+            cursor = Count == 0 ? 0 : (CursorIndex() + 1) % Count;
         }
     }
 }
