@@ -64,8 +64,8 @@ namespace App.Core
 		private static Tuple<int, int> gridSize =
 			new Tuple<int, int>(4, 3);
 
-		public PagedMenu(MenuSection a, int b, int g, string r, string w, Color? x = null, Color? y = null, Color? z = null, Color? @as = null, Color? by = null, Action<PagedMenu> @do = null, Action<PagedMenu> id = null)
-			: this(a.GetInstanceName(), b, g, r, w, x, y, z, @as, by, @do, id)
+		public PagedMenu(MenuSection parent, int column, int row, string title, string tooltip, Color? backgroundColor = null, Color? textColor = null, Color? secondaryColor = null, Color? secondaryTextColor = null, Color? captionColor = null, Action<PagedMenu> onClose = null, Action<PagedMenu> onReset = null)
+			: this(parent.GetInstanceName(), column, row, title, tooltip, backgroundColor, textColor, secondaryColor, secondaryTextColor, captionColor, onClose, onReset)
 		{
 		}
 
@@ -79,22 +79,22 @@ namespace App.Core
 		/// </summary>
 		private int CurrentPage { get; set; }
 
-		public PagedMenu(string a, int b, int g, string r, string w, Color? x = null, Color? y = null, Color? z = null, Color? @as = null, Color? by = null, Action<PagedMenu> @do = null, Action<PagedMenu> id = null)
+		public PagedMenu(string parent, int column, int row, string title, string tooltip, Color? backgroundColor = null, Color? textColor = null, Color? secondaryColor = null, Color? secondaryTextColor = null, Color? captionColor = null, Action<PagedMenu> onClose = null, Action<PagedMenu> onReset = null)
 		{
-			Title = r;
-			onClose = @do;
+			Title = title;
+			this.onClose = onClose;
 			
 			// The section's primary element is removed right after creation, and the launcher
 			// button below opens the page through Close.
-			Page = new MenuSection(a, b, g, Title, Localization.Strings.elj(), x, y, z, @as);
+			Page = new MenuSection(parent, column, row, Title, Localization.Strings.elj(), backgroundColor, textColor, secondaryColor, secondaryTextColor);
 			this.Page.GetPrimary().Destroy();
-			this.Button = new ButtonWidget(a, b, g, this.Title, new Action(this.Close), w, x, y);
+			this.Button = new ButtonWidget(parent, column, row, this.Title, this.Close, tooltip, backgroundColor, textColor);
 			// The page caption is a copy of the quick menu's sub-panel text, placed beside the
 			// section's secondary root and shifted by (600, 85).
 			PageText = UnityEngine.Object.Instantiate(QuickMenuNavigator.GetPingText(), this.Page.GetSecondary().GetRoot().transform.parent);
 			var component1 = this.PageText.GetComponent<Text>();
 			component1.fontStyle = FontStyle.Bold;
-			var color = by ?? Color.cyan;
+			var color = captionColor ?? Color.cyan;
 			component1.color = color;
 			component1.alignment = TextAnchor.MiddleCenter;
 			component1.text = Localization.Strings.elj();
@@ -120,14 +120,14 @@ namespace App.Core
 
 			// The reset control exists only when a reset callback is given. It runs that callback,
 			// then returns to the first page and rebuilds.
-			if (id != null)
+			if (onReset != null)
 			{
 				this.resetButton = new ButtonWidget(this.Page, 5, -1, Localization.Strings.emv(), new Action(() =>
 				{
-					id.Invoke(this);
+					onReset.Invoke(this);
 					this.CurrentPage = 0;
 					this.Refresh(false);
-				}), Localization.Strings.emw(), x, new Color?(Color.yellow));
+				}), Localization.Strings.emw(), backgroundColor, Color.yellow);
 				// Halving the height by 2.0175 and raising it by 96 places it in the top half of
 				// the cell above the previous button.
 				this.resetButton.GetRoot().GetComponent<RectTransform>().sizeDelta /= new Vector2(1f, 2.0175f);
@@ -150,7 +150,7 @@ namespace App.Core
 				}
 
 				this.Refresh(false);
-			}), Localization.Strings.emx(), x, y);
+			}), Localization.Strings.emx(), backgroundColor, textColor);
 			this.previousButton.GetRoot().GetComponent<Image>().sprite = QuickMenuNavigator.GetQuickMenu().transform.Find(Localization.Strings.emy()).GetComponent<Image>().sprite;
 			this.previousButton.GetRoot().GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, -225f);
 			this.pageIndicator = new ButtonWidget(this.Page, 5, 0, Localization.Strings.emz(), (Action) null, Localization.Strings.ena(), new Color?(), new Color?());
@@ -171,7 +171,7 @@ namespace App.Core
 				}
 
 				this.Refresh(false);
-			}), Localization.Strings.enb(), x, y);
+			}), Localization.Strings.enb(), backgroundColor, textColor);
 			this.nextButton.GetRoot().GetComponent<Image>().sprite = QuickMenuNavigator.GetQuickMenu().transform.Find(Localization.Strings.enc()).GetComponent<Image>().sprite;
 			this.nextButton.GetRoot().GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, -225f);
 			// Stripping the reaction, tooltip and image components leaves the page indicator as a
@@ -204,32 +204,30 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// Creates a child section named Title + separator + a under this page and adds an entry
+		/// Creates a child section named Title + separator + label under this page and adds an entry
 		/// that opens it. The section is returned so the caller can fill it.
 		/// </summary>
-		public MenuSection AddPage(string a, int b, int g, string r, SharedEnums.ToggleState? w = null, bool x = true, bool y = true, Color? z = null, Color? @as = null, Color? by = null, Color? @do = null)
+		public MenuSection AddPage(string label, int column, int row, string tooltip, SharedEnums.ToggleState? mode = null, bool isVisible = true, bool isPersistent = true, Color? backgroundColor = null, Color? textColor = null, Color? secondaryColor = null, Color? secondaryTextColor = null)
 		{
-			var packagePath = this.Title + Localization.Strings.emr() + a;
-			MenuSection val = new MenuSection(this.Page, b, g, packagePath, r, z, @as, by, @do);
+			var path = this.Title + Localization.Strings.emr() + label;
+			MenuSection val = new MenuSection(this.Page, column, row, path, tooltip, backgroundColor, textColor, secondaryColor, secondaryTextColor);
 			val.GetPrimary().Destroy();
 			// The entry captures the new section, so clicking it opens that section by its
 			// instance name.
-			MenuEntry @if = new MenuEntry(a, () => QuickMenuNavigator.OpenQuickMenuPage(val.GetInstanceName()), r, x, y, w, z, @as, null);
-			this.entries.Add(@if);
+			this.entries.Add(new MenuEntry(label, () => QuickMenuNavigator.OpenQuickMenuPage(val.GetInstanceName()), tooltip, isVisible, isPersistent, mode, backgroundColor, textColor, null));
 			return val;
 		}
 
-		public PagedMenu AddSubMenu(string a, int b, int g, string r, SharedEnums.ToggleState? w = null, bool x = true, bool y = true, Color? z = null, Color? @as = null, Color? by = null, Color? @do = null, Color? id = null, Action<PagedMenu> @if = null, Action<PagedMenu> @in = null)
+		public PagedMenu AddSubMenu(string title, int column, int row, string tooltip, SharedEnums.ToggleState? mode = null, bool isVisible = true, bool isPersistent = true, Color? backgroundColor = null, Color? textColor = null, Color? secondaryColor = null, Color? secondaryTextColor = null, Color? captionColor = null, Action<PagedMenu> onClose = null, Action<PagedMenu> onReset = null)
 		{
 			// The nested menu is built inside this page. Its own launcher button is destroyed
 			// because the entry added here takes its place.
-			var pageTable = new PagedMenu(this.Page, b, g, a, r, z, @as, by, @do, id, @if, @in);
+			var pageTable = new PagedMenu(this.Page, column, row, title, tooltip, backgroundColor, textColor, secondaryColor, secondaryTextColor, captionColor, onClose, onReset);
 			this.Page.GetPrimary().Destroy();
 			pageTable.Button.Destroy();
 			// Opening goes through the sub-menu's Close, which resets it to its first page before
 			// showing it.
-			MenuEntry @is = new MenuEntry(a, () => pageTable.Close(), r, x, y, w, z, @as, null);
-			this.entries.Add(@is);
+			this.entries.Add(new MenuEntry(title, () => pageTable.Close(), tooltip, isVisible, isPersistent, mode, backgroundColor, textColor, null));
 			return pageTable;
 		}
 
@@ -242,31 +240,27 @@ namespace App.Core
 			this.Descriptions.Clear();
 		}
 
-		public void AddButton(string a, Action b, string g, SharedEnums.ToggleState? r = null, bool w = true, bool x = true, Color? y = null, Color? z = null, List<KeyCode> @as = null)
+		public void AddButton(string label, Action onActivate, string tooltip, SharedEnums.ToggleState? mode = null, bool isVisible = true, bool isPersistent = true, Color? backgroundColor = null, Color? textColor = null, List<KeyCode> keybinds = null)
 		{
-			MenuEntry @by = new MenuEntry(a, b, g, w, x, r, y, z, @as);
-			this.entries.Add(@by);
+			this.entries.Add(new MenuEntry(label, onActivate, tooltip, isVisible, isPersistent, mode, backgroundColor, textColor, keybinds));
 		}
 
-		public void AddToggle(string a, Action b, string g, Action r, string w, Func<bool> x, bool y = true, bool z = true, Color? @as = null, Color? by = null, List<KeyCode> @do = null)
+		public void AddToggle(string onText, Action onEnable, string offText, Action onDisable, string tooltip, Func<bool> enabledCheck, bool isVisible = true, bool isPersistent = true, Color? backgroundColor = null, Color? textColor = null, List<KeyCode> keybinds = null)
 		{
-			MenuEntry @if = new MenuEntry(a, b, g, r, w, x, y, z, @as, by, @do);
-			this.entries.Add(@if);
+			this.entries.Add(new MenuEntry(onText, onEnable, offText, onDisable, tooltip, enabledCheck, isVisible, isPersistent, backgroundColor, textColor, keybinds));
 		}
 
-		public void AddSlider(string a, Action<float> b, string g, Func<float> r, SliderWidget.SliderSettings w, SharedEnums.ToggleState? x = null, bool y = true, bool z = true, Color? @as = null, Color? by = null, List<KeyCode> @do = null)
+		public void AddSlider(string label, Action<float> onValueChanged, string tooltip, Func<float> valueGetter, SliderWidget.SliderSettings sliderOptions, SharedEnums.ToggleState? mode = null, bool isVisible = true, bool isPersistent = true, Color? backgroundColor = null, Color? textColor = null, List<KeyCode> keybinds = null)
 		{
-			MenuEntry @if = new MenuEntry(a, b, g, r, w, y, z, x, @as, by, @do);
-			this.entries.Add(@if);
+			this.entries.Add(new MenuEntry(label, onValueChanged, tooltip, valueGetter, sliderOptions, isVisible, isPersistent, mode, backgroundColor, textColor, keybinds));
 		}
 
 		/// <summary>
 		/// Each keybind entry is followed by a spacer, so it uses two slots of the page.
 		/// </summary>
-		public void AddKeybind(string a, string b, EntryDetails g, bool r = true, bool w = true)
+		public void AddKeybind(string label, string tooltip, EntryDetails details, bool isVisible = true, bool isPersistent = true)
 		{
-			MenuEntry @x = new MenuEntry(a, b, g, r, w);
-			this.entries.Add(@x);
+			this.entries.Add(new MenuEntry(label, tooltip, details, isVisible, isPersistent));
 			this.AddSpacer();
 		}
 
@@ -288,7 +282,7 @@ namespace App.Core
 		/// <summary>
 		/// The argument is passed only to each toggle's SetState.
 		/// </summary>
-		public void Refresh(bool a = false)
+		public void Refresh(bool invokeToggles = false)
 		{
 			// Every slot widget is hidden and made non-interactive first, so only cells with an
 			// entry on the current page reappear. Slider and picker callbacks are unbound so
@@ -372,7 +366,7 @@ namespace App.Core
 							this.ApplyButton(this.buttons[index], source[index]);
 							continue;
 						case SharedEnums.PanelMode.Toggle:
-							this.ApplyToggle(this.toggles[index], source[index], a);
+							this.ApplyToggle(this.toggles[index], source[index], invokeToggles);
 							continue;
 						case SharedEnums.PanelMode.Slider:
 							this.ApplySlider(this.sliders[index], source[index]);
