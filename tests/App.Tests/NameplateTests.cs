@@ -226,22 +226,22 @@ namespace App.Tests
         {
             const string basic = "system_trust_basic", known = "system_trust_known", trusted = "system_trust_trusted",
                 veteran = "system_trust_veteran", legend = "system_trust_legend";
-            Assert.Equal(SharedEnums.InputPhase.Visitor, PlayerCommands.GetTrustRank(User("a"), false));
-            Assert.Equal(SharedEnums.InputPhase.Visitor, PlayerCommands.GetTrustRank(null, false));
-            Assert.Equal(SharedEnums.InputPhase.NewUser, PlayerCommands.GetTrustRank(User("a", basic), false));
-            Assert.Equal(SharedEnums.InputPhase.User, PlayerCommands.GetTrustRank(User("a", basic, known), false));
-            Assert.Equal(SharedEnums.InputPhase.Known, PlayerCommands.GetTrustRank(User("a", basic, known, trusted), false));
-            Assert.Equal(SharedEnums.InputPhase.Trusted, PlayerCommands.GetTrustRank(User("a", basic, known, trusted, veteran), false));
-            Assert.Equal(SharedEnums.InputPhase.Veteran, PlayerCommands.GetTrustRank(User("a", basic, known, trusted, veteran, legend), false));
-            Assert.Equal(SharedEnums.InputPhase.Legendary, PlayerCommands.GetTrustRank(User("a", basic, legend, "system_legend"), false));
+            Assert.Equal(SharedEnums.TrustRank.Visitor, PlayerCommands.GetTrustRank(User("a"), false));
+            Assert.Equal(SharedEnums.TrustRank.Visitor, PlayerCommands.GetTrustRank(null, false));
+            Assert.Equal(SharedEnums.TrustRank.NewUser, PlayerCommands.GetTrustRank(User("a", basic), false));
+            Assert.Equal(SharedEnums.TrustRank.User, PlayerCommands.GetTrustRank(User("a", basic, known), false));
+            Assert.Equal(SharedEnums.TrustRank.Known, PlayerCommands.GetTrustRank(User("a", basic, known, trusted), false));
+            Assert.Equal(SharedEnums.TrustRank.Trusted, PlayerCommands.GetTrustRank(User("a", basic, known, trusted, veteran), false));
+            Assert.Equal(SharedEnums.TrustRank.Veteran, PlayerCommands.GetTrustRank(User("a", basic, known, trusted, veteran, legend), false));
+            Assert.Equal(SharedEnums.TrustRank.Legendary, PlayerCommands.GetTrustRank(User("a", basic, legend, "system_legend"), false));
 
             APIUser friend = User("a", basic, known);
             friend.isFriend = true;
-            Assert.Equal(SharedEnums.InputPhase.Friend, PlayerCommands.GetTrustRank(friend, false));
+            Assert.Equal(SharedEnums.TrustRank.Friend, PlayerCommands.GetTrustRank(friend, false));
             friend.hasModerationPowers = true;
-            Assert.Equal(SharedEnums.InputPhase.Moderator, PlayerCommands.GetTrustRank(friend, false));
+            Assert.Equal(SharedEnums.TrustRank.Moderator, PlayerCommands.GetTrustRank(friend, false));
             friend.tags.Add("system_probable_troll");
-            Assert.Equal(SharedEnums.InputPhase.Nuisance, PlayerCommands.GetTrustRank(friend, false));
+            Assert.Equal(SharedEnums.TrustRank.Nuisance, PlayerCommands.GetTrustRank(friend, false));
         }
 
         [Fact]

@@ -22,27 +22,27 @@ namespace App.Core
         /// friendship; otherwise the system trust tags decide, from Visitor (no tag) up to
         /// Legendary. trustOnly is not read (the caller passes false).
         /// </summary>
-        public static SharedEnums.InputPhase GetTrustRank(APIUser user, bool trustOnly)
+        public static SharedEnums.TrustRank GetTrustRank(APIUser user, bool trustOnly)
         {
-            if (user == null) return SharedEnums.InputPhase.Visitor;
+            if (user == null) return SharedEnums.TrustRank.Visitor;
             if (user.id != null)
             {
                 var moderations = ModerationManager.Method_Public_Static_get_ModerationManager_0()?.field_Private_Dictionary_2_String_List_1_ApiPlayerModeration_0;
                 ApiPlayerModeration[] own = null;
                 if (moderations != null && moderations.ContainsKey(user.id)) own = moderations[user.id]?.ToArray();
-                if (own != null && System.Array.Exists(own, m => m.moderationType == ApiPlayerModeration.ModerationType.Block)) return SharedEnums.InputPhase.Blocked;
-                if (own != null && System.Array.Exists(own, m => m.moderationType == ApiPlayerModeration.ModerationType.Mute)) return SharedEnums.InputPhase.Muted;
+                if (own != null && System.Array.Exists(own, m => m.moderationType == ApiPlayerModeration.ModerationType.Block)) return SharedEnums.TrustRank.Blocked;
+                if (own != null && System.Array.Exists(own, m => m.moderationType == ApiPlayerModeration.ModerationType.Mute)) return SharedEnums.TrustRank.Muted;
             }
-            if (user.hasNegativeTrustLevel || user.hasVeryNegativeTrustLevel) return SharedEnums.InputPhase.Nuisance;
-            if (user.hasModerationPowers || user.hasSuperPowers || user.developerType >= APIUser.DeveloperType.Internal) return SharedEnums.InputPhase.Moderator;
-            if (user.isFriend) return SharedEnums.InputPhase.Friend;
-            if (user.tags != null && user.tags.Contains("system_legend")) return SharedEnums.InputPhase.Legendary;
-            if (user.hasLegendTrustLevel) return SharedEnums.InputPhase.Veteran;
-            if (user.hasVeteranTrustLevel) return SharedEnums.InputPhase.Trusted;
-            if (user.hasTrustedTrustLevel) return SharedEnums.InputPhase.Known;
-            if (user.hasKnownTrustLevel) return SharedEnums.InputPhase.User;
-            if (user.hasBasicTrustLevel) return SharedEnums.InputPhase.NewUser;
-            return SharedEnums.InputPhase.Visitor;
+            if (user.hasNegativeTrustLevel || user.hasVeryNegativeTrustLevel) return SharedEnums.TrustRank.Nuisance;
+            if (user.hasModerationPowers || user.hasSuperPowers || user.developerType >= APIUser.DeveloperType.Internal) return SharedEnums.TrustRank.Moderator;
+            if (user.isFriend) return SharedEnums.TrustRank.Friend;
+            if (user.tags != null && user.tags.Contains("system_legend")) return SharedEnums.TrustRank.Legendary;
+            if (user.hasLegendTrustLevel) return SharedEnums.TrustRank.Veteran;
+            if (user.hasVeteranTrustLevel) return SharedEnums.TrustRank.Trusted;
+            if (user.hasTrustedTrustLevel) return SharedEnums.TrustRank.Known;
+            if (user.hasKnownTrustLevel) return SharedEnums.TrustRank.User;
+            if (user.hasBasicTrustLevel) return SharedEnums.TrustRank.NewUser;
+            return SharedEnums.TrustRank.Visitor;
         }
 
         public static bool IsFriend(string userId)

@@ -225,7 +225,7 @@ namespace App.Core
             Apply(Quaternions, SettingsStore.QuaternionSettings, ConfigManager2.AddRotation, ConfigManager2.GetRotation);
             // Stored rank colours and the camera state become the active ones; PlayerHighlights
             // and CameraTweaks keep them when they fill in what is missing.
-            foreach (SharedEnums.InputPhase rank in Enum.GetValues(typeof(SharedEnums.InputPhase)))
+            foreach (SharedEnums.TrustRank rank in Enum.GetValues(typeof(SharedEnums.TrustRank)))
             {
                 if (profile.colors.ContainsKey(ColorKeyPrefix + rank))
                 {
@@ -289,7 +289,7 @@ namespace App.Core
             Save(Floats, SettingsStore.FloatSettings, ConfigManager2.SetFloat);
             Save(Vectors, SettingsStore.Vector3Settings, ConfigManager2.SetPosition);
             Save(Quaternions, SettingsStore.QuaternionSettings, ConfigManager2.SetRotation);
-            foreach (KeyValuePair<SharedEnums.InputPhase, Color?> color in PlayerHighlights.ColorOverrides)
+            foreach (KeyValuePair<SharedEnums.TrustRank, Color?> color in PlayerHighlights.ColorOverrides)
             {
                 ConfigManager2.SetColor(id, ColorKeyPrefix + color.Key, color.Value);
             }

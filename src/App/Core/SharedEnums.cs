@@ -23,7 +23,7 @@ namespace App.Core
             Compact = Lower
         }
 
-        public enum InputPhase
+        public enum TrustRank
         {
             Visitor,
             NewUser,

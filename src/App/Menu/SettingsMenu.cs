@@ -844,117 +844,117 @@ namespace App.Menu
         }
 
         /// <summary>
-        /// Builds twelve colour entries, one per SharedEnums.InputPhase key, split into two groups
+        /// Builds twelve colour entries, one per SharedEnums.TrustRank key, split into two groups
         /// of six by two FillPage calls, each followed by its own description.
         /// </summary>
         static void BuildHighlightColorsPage(PagedMenu a)
         {
             // Each entry works on one key of PlayerHighlights.ColorOverrides. OnColorChanged
-            // stores the picked colour through ColorUtil.CopyColor. OnClick puts back that phase's
+            // stores the picked colour through ColorUtil.CopyColor. OnClick puts back that rank's
             // BaseColors value through the same conversion. GetColor reads .Value, so the key must
             // already hold a value when the entry is drawn. All twelve entries share the title fyb
             // and the description fyc.
             a.AddKeybind(Strings.fxz(), Strings.fya(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Local]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Local].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Local] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Local] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Local]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Local].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyd(), Strings.fye(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Nuisance]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Nuisance].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Nuisance] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Nuisance] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Nuisance]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Nuisance].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyf(), Strings.fyg(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Visitor]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Visitor].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Visitor] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Visitor] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Visitor]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Visitor].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyh(), Strings.fyi(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.NewUser]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.NewUser].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.NewUser] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.NewUser] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.NewUser]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.NewUser].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyj(), Strings.fyk(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.User]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.User].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.User] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.User] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.User]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.User].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyl(), Strings.fym(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Known]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Known].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Known] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Known] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Known]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Known].Value
             }, true, true);
             // This first FillPage closes the six entries Local through Known and attaches the
             // description fcy. The next six entries follow after it.
             a.FillPage();
             a.Descriptions.Add(Strings.fcy);
 
-            // Trusted through Blocked follow the same shape. A new phase needs its key in both
+            // Trusted through Blocked follow the same shape. A new rank needs its key in both
             // ColorOverrides and BaseColors, since the entry indexes both, and it must sit before
             // the final FillPage to join this group.
             a.AddKeybind(Strings.fyn(), Strings.fyo(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Trusted]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Trusted].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Trusted] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Trusted] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Trusted]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Trusted].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyp(), Strings.fyq(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Veteran]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Veteran].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Veteran] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Veteran] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Veteran]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Veteran].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyr(), Strings.fys(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Legend]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Legend].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Legend] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Legend] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Legend]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Legend].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyt(), Strings.fyu(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Muted]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Muted].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Muted] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Muted] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Muted]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Muted].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyv(), Strings.fyw(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Friend]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Friend].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Friend] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Friend] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Friend]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Friend].Value
             }, true, true);
 
             a.AddKeybind(Strings.fyx(), Strings.fyy(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
-                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked] = ColorUtil.CopyColor(s),
-                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.InputPhase.Blocked]),
-                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.InputPhase.Blocked].Value
+                OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Blocked] = ColorUtil.CopyColor(s),
+                OnClick = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Blocked] = ColorUtil.CopyColor(PlayerHighlights.BaseColors[SharedEnums.TrustRank.Blocked]),
+                GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Blocked].Value
             }, true, true);
             // The second FillPage closes Trusted through Blocked and adds the page's closing
             // description.

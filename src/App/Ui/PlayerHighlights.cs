@@ -44,9 +44,9 @@ namespace App.Ui
         /// </summary>
         private static float nextTick = 0f;
 
-        public static Dictionary<SharedEnums.InputPhase, Color> BaseColors = new Dictionary<SharedEnums.InputPhase, Color>();
+        public static Dictionary<SharedEnums.TrustRank, Color> BaseColors = new Dictionary<SharedEnums.TrustRank, Color>();
 
-        public static Dictionary<SharedEnums.InputPhase, Color?> ColorOverrides = new Dictionary<SharedEnums.InputPhase, Color?>();
+        public static Dictionary<SharedEnums.TrustRank, Color?> ColorOverrides = new Dictionary<SharedEnums.TrustRank, Color?>();
 
         public static bool PulseEnabled = true;
 
@@ -94,25 +94,25 @@ namespace App.Ui
         /// </summary>
         public override void Begin()
         {
-            BaseColors.Add(SharedEnums.InputPhase.Visitor, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_1));
-            BaseColors.Add(SharedEnums.InputPhase.NewUser, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_2));
-            BaseColors.Add(SharedEnums.InputPhase.User, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_3));
-            BaseColors.Add(SharedEnums.InputPhase.Known, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_4));
-            BaseColors.Add(SharedEnums.InputPhase.Trusted, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_5));
-            BaseColors.Add(SharedEnums.InputPhase.Veteran, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_6));
-            BaseColors.Add(SharedEnums.InputPhase.Legendary, new Color(0.82f, 1f, 0.51f));
-            BaseColors.Add(SharedEnums.InputPhase.Moderator, Color.magenta);
-            BaseColors.Add(SharedEnums.InputPhase.Muted, Color.grey);
-            BaseColors.Add(SharedEnums.InputPhase.Blocked, Color.black);
-            BaseColors.Add(SharedEnums.InputPhase.Friend, new Color(1f, 0.64f, 0f));
-            BaseColors.Add(SharedEnums.InputPhase.Nuisance, Color.red);
+            BaseColors.Add(SharedEnums.TrustRank.Visitor, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_1));
+            BaseColors.Add(SharedEnums.TrustRank.NewUser, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_2));
+            BaseColors.Add(SharedEnums.TrustRank.User, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_3));
+            BaseColors.Add(SharedEnums.TrustRank.Known, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_4));
+            BaseColors.Add(SharedEnums.TrustRank.Trusted, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_5));
+            BaseColors.Add(SharedEnums.TrustRank.Veteran, ColorUtil.CopyColor(VRCPlayer.field_Internal_Static_Color_6));
+            BaseColors.Add(SharedEnums.TrustRank.Legendary, new Color(0.82f, 1f, 0.51f));
+            BaseColors.Add(SharedEnums.TrustRank.Moderator, Color.magenta);
+            BaseColors.Add(SharedEnums.TrustRank.Muted, Color.grey);
+            BaseColors.Add(SharedEnums.TrustRank.Blocked, Color.black);
+            BaseColors.Add(SharedEnums.TrustRank.Friend, new Color(1f, 0.64f, 0f));
+            BaseColors.Add(SharedEnums.TrustRank.Nuisance, Color.red);
             // Existing overrides are kept; only ranks with no override entry, or one without a
             // value, are seeded from their base colour.
-            using (Dictionary<SharedEnums.InputPhase, Color>.Enumerator enumerator = BaseColors.GetEnumerator())
+            using (Dictionary<SharedEnums.TrustRank, Color>.Enumerator enumerator = BaseColors.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
-                    KeyValuePair<SharedEnums.InputPhase, Color> keyValuePair = enumerator.Current;
+                    KeyValuePair<SharedEnums.TrustRank, Color> keyValuePair = enumerator.Current;
                     if (!ColorOverrides.ContainsKey(keyValuePair.Key))
                     {
                         ColorOverrides.Add(keyValuePair.Key, new Color?(ColorUtil.DeepCopy<Color>(keyValuePair.Value)));
@@ -136,7 +136,7 @@ namespace App.Ui
                 return;
             }
 
-            foreach (KeyValuePair<SharedEnums.InputPhase, Color> keyValuePair in BaseColors)
+            foreach (KeyValuePair<SharedEnums.TrustRank, Color> keyValuePair in BaseColors)
             {
                 if (ColorOverrides.ContainsKey(keyValuePair.Key))
                 {
@@ -287,7 +287,7 @@ namespace App.Ui
                 return true;
             }
 
-            SharedEnums.InputPhase key = PlayerCommands.GetTrustRank(user, false);
+            SharedEnums.TrustRank key = PlayerCommands.GetTrustRank(user, false);
             // Reading the dictionaries throws if the rank has no BaseColors entry; a null override
             // falls back to the base colour.
             color = ColorUtil.CopyColor(ColorOverrides[key] ?? BaseColors[key]);
