@@ -208,7 +208,7 @@ namespace App.Core
                 if (atlasTexture == null)
                 {
                     atlasTexture = new Texture2D(1375, 685);
-                    ImageConversion.LoadImage(atlasTexture, ListUtil.ReadAllBytes(LocalizedResources.GetBitmap()));
+                    ImageConversion.LoadImage(atlasTexture, ListUtil.ReadAllBytes(EmbeddedResources.GetCursorAtlas()));
                     return atlasTexture;
                 }
                 return atlasTexture;

@@ -6,12 +6,12 @@ using System.Reflection;
 
 namespace App.Core
 {
-    public static class LocalizedResources
+    public static class EmbeddedResources
     {
         /// <summary>
         /// The cursor atlas image (PNG), read from the embedded resource.
         /// </summary>
-        public static Stream GetBitmap()
+        public static Stream GetCursorAtlas()
         {
             return Assembly.GetExecutingAssembly().GetManifestResourceStream("App.Resources.CursorAtlas.png");
         }
