@@ -621,12 +621,12 @@ namespace Localization
         public static string AvatarPanelOff() => "Favorites Row OFF";
         public static string AvatarPanelOn() => "Favorites Row ON";
 
-        public static string BlockFriendsInfo() => "Applies the avatar limits to your own avatar too";
-        public static string BlockFriendsOff() => "Limit Self OFF";
-        public static string BlockFriendsOn() => "Limit Self ON";
-        public static string BlockOthersInfo() => "Applies the avatar limits to other players (friends are exempt)";
-        public static string BlockOthersOff() => "Limit Others OFF";
-        public static string BlockOthersOn() => "Limit Others ON";
+        public static string LimitSelfInfo() => "Applies the avatar limits to your own avatar too";
+        public static string LimitSelfOff() => "Limit Self OFF";
+        public static string LimitSelfOn() => "Limit Self ON";
+        public static string LimitOthersInfo() => "Applies the avatar limits to other players (friends are exempt)";
+        public static string LimitOthersOff() => "Limit Others OFF";
+        public static string LimitOthersOn() => "Limit Others ON";
 
         public static string BlockedUrlMessage() => "Blocked URL: ";
 
@@ -653,21 +653,21 @@ namespace Localization
         public static string CameraTweaksOff() => "Camera Tweaks OFF";
         public static string CameraTweaksOn() => "Camera Tweaks ON";
 
-        public static string ClearAudioInfo() => "Hides the video players of the current world";
-        public static string ClearAudioOff() => "Hide Video Players OFF";
-        public static string ClearAudioOn() => "Hide Video Players ON";
-        public static string ClearCollidersInfo() => "Hides the stations (seats) of the current world";
-        public static string ClearCollidersOff() => "Hide Stations OFF";
-        public static string ClearCollidersOn() => "Hide Stations ON";
-        public static string ClearLightsInfo() => "Hides the Udon objects of the current world";
-        public static string ClearLightsOff() => "Hide Udon Objects OFF";
-        public static string ClearLightsOn() => "Hide Udon Objects ON";
-        public static string ClearMeshesInfo() => "Hides the avatar pedestals of the current world";
-        public static string ClearMeshesOff() => "Hide Pedestals OFF";
-        public static string ClearMeshesOn() => "Hide Pedestals ON";
-        public static string ClearParticlesInfo() => "Hides the pickups of the current world";
-        public static string ClearParticlesOff() => "Hide Pickups OFF";
-        public static string ClearParticlesOn() => "Hide Pickups ON";
+        public static string HideVideoPlayersInfo() => "Hides the video players of the current world";
+        public static string HideVideoPlayersOff() => "Hide Video Players OFF";
+        public static string HideVideoPlayersOn() => "Hide Video Players ON";
+        public static string HideStationsInfo() => "Hides the stations (seats) of the current world";
+        public static string HideStationsOff() => "Hide Stations OFF";
+        public static string HideStationsOn() => "Hide Stations ON";
+        public static string HideUdonObjectsInfo() => "Hides the Udon objects of the current world";
+        public static string HideUdonObjectsOff() => "Hide Udon Objects OFF";
+        public static string HideUdonObjectsOn() => "Hide Udon Objects ON";
+        public static string HidePedestalsInfo() => "Hides the avatar pedestals of the current world";
+        public static string HidePedestalsOff() => "Hide Pedestals OFF";
+        public static string HidePedestalsOn() => "Hide Pedestals ON";
+        public static string HidePickupsInfo() => "Hides the pickups of the current world";
+        public static string HidePickupsOff() => "Hide Pickups OFF";
+        public static string HidePickupsOn() => "Hide Pickups ON";
 
         public static string ClothCountFormat() => "{0}  cloth components: {1}";
         public static string ClothLabel() => "Cloth removed";
@@ -728,7 +728,7 @@ namespace Localization
         public static string FontScaleOn() => "Name Labels ON";
 
         public static string FpsOptimizerInteractables() => "interactables";
-        public static string FpsOptimizerMirrors() => "avatar pedestals";
+        public static string FpsOptimizerPedestals() => "avatar pedestals";
         public static string FpsOptimizerPickups() => "pickups";
         public static string FpsOptimizerStations() => "stations";
         public static string FpsOptimizerTriggers() => "triggers";
@@ -739,18 +739,18 @@ namespace Localization
         public static string FrameLimitOff() => "Frame Limit OFF";
         public static string FrameLimitOn() => "Frame Limit ON";
 
-        public static string FriendLabelsInfo() => "Shows which player is the instance master on the nameplates";
-        public static string FriendLabelsOff() => "Master Label OFF";
-        public static string FriendLabelsOn() => "Master Label ON";
+        public static string MasterLabelsInfo() => "Shows which player is the instance master on the nameplates";
+        public static string MasterLabelsOff() => "Master Label OFF";
+        public static string MasterLabelsOn() => "Master Label ON";
 
-        public static string GroupEventsInfo() => "ON rejoins this instance where you stand; OFF quits and restarts here";
-        public static string GroupEventsNote() => "Your position and rotation are saved first.";
-        public static string GroupEventsOff() => "Rejoin Here OFF";
-        public static string GroupEventsOn() => "Rejoin Here ON";
+        public static string RejoinHereInfo() => "ON rejoins this instance where you stand; OFF quits and restarts here";
+        public static string RejoinHereNote() => "Your position and rotation are saved first.";
+        public static string RejoinHereOff() => "Rejoin Here OFF";
+        public static string RejoinHereOn() => "Rejoin Here ON";
 
-        public static string HideFriendsInfo() => "Hides your own name tag and leaves your avatar unlimited";
-        public static string HideFriendsOff() => "Hide Own Tag OFF";
-        public static string HideFriendsOn() => "Hide Own Tag ON";
+        public static string HideOwnTagInfo() => "Hides your own name tag and leaves your avatar unlimited";
+        public static string HideOwnTagOff() => "Hide Own Tag OFF";
+        public static string HideOwnTagOn() => "Hide Own Tag ON";
         public static string HideUiInfo() => "Hides everything the mod draws";
         public static string HideUiOff() => "Hide Mod UI OFF";
         public static string HideUiOn() => "Hide Mod UI ON";

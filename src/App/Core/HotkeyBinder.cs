@@ -1,7 +1,7 @@
 /*
  * Builds the add-on's main paged menu and two quick-menu buttons when Setup runs. Setup creates
  * the shared MainControl, places it at Origin, then passes it to each menu builder in turn, so
- * their buttons are added in that order, with ToggleWindow's buttons last. Button hotkeys come
+ * their buttons are added in that order, with AddSaveButtons' buttons last. Button hotkeys come
  * from MergeKeys, which puts BaseKeys in front of each button's own keys. Each quick-menu button
  * opens an input popup, and the instance button may open a second popup from a coroutine after a
  * half-second wait.
@@ -57,13 +57,13 @@ namespace App.Core
             ModerationMenu.BuildModerationMenu(MainControl);
             HelpMenu.BuildHelpMenu(MainControl);
             ConfigMenuBuilder.Build(MainControl);
-            ToggleWindow(MainControl);
+            AddSaveButtons(MainControl);
 
             CreateAvatarButton();
             CreateInstanceButton();
         }
 
-        private static void ToggleWindow(PagedMenu mainWindow)
+        private static void AddSaveButtons(PagedMenu mainWindow)
         {
             // Settings are saved before colours and camera states refresh and before the panel
             // redraws, and the rejoin of the current session comes last.

@@ -256,9 +256,9 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// Each keybind entry is followed by a spacer, so it uses two slots of the page.
+		/// Each colour picker entry is followed by a spacer, so it uses two slots of the page.
 		/// </summary>
-		public void AddKeybind(string label, string tooltip, EntryDetails details, bool isVisible = true, bool isPersistent = true)
+		public void AddColorPicker(string label, string tooltip, EntryDetails details, bool isVisible = true, bool isPersistent = true)
 		{
 			this.entries.Add(new MenuEntry(label, tooltip, details, isVisible, isPersistent));
 			this.AddSpacer();

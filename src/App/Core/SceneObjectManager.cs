@@ -128,7 +128,7 @@ namespace App.Core
                 ObjectCategory.Video, Strings.FpsOptimizerVideo()
             },
             {
-                ObjectCategory.Pedestal, Strings.FpsOptimizerMirrors()
+                ObjectCategory.Pedestal, Strings.FpsOptimizerPedestals()
             },
             {
                 ObjectCategory.Station, Strings.FpsOptimizerStations()

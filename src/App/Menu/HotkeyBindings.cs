@@ -85,9 +85,9 @@ namespace App.Menu
             // either call out would make one direction change only limitOtherAvatars without
             // that follow-up step.
             subMenu.AddToggle(
-                Strings.BlockOthersOn(), () => { AvatarOptimizer.limitOtherAvatars = true; PlayerUtils.HideLocalAvatar(); },
-                Strings.BlockOthersOff(), () => { AvatarOptimizer.limitOtherAvatars = false; PlayerUtils.HideLocalAvatar(); },
-                Strings.BlockOthersInfo(), () => AvatarOptimizer.limitOtherAvatars,
+                Strings.LimitOthersOn(), () => { AvatarOptimizer.limitOtherAvatars = true; PlayerUtils.HideLocalAvatar(); },
+                Strings.LimitOthersOff(), () => { AvatarOptimizer.limitOtherAvatars = false; PlayerUtils.HideLocalAvatar(); },
+                Strings.LimitOthersInfo(), () => AvatarOptimizer.limitOtherAvatars,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.C }));
 
             // Both directions pass false to ApplyLightBoost and differ only in the IsBoostEnabled
@@ -173,33 +173,33 @@ namespace App.Menu
             // ScanScenesCoroutine. Each press of any of these five starts a fresh run of that
             // routine, whichever flag changed.
             subMenu.AddToggle(
-                Strings.ClearParticlesOn(), () => { AvatarOptimizer.hidePickups = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearParticlesOff(), () => { AvatarOptimizer.hidePickups = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearParticlesInfo(), () => AvatarOptimizer.hidePickups,
+                Strings.HidePickupsOn(), () => { AvatarOptimizer.hidePickups = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HidePickupsOff(), () => { AvatarOptimizer.hidePickups = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HidePickupsInfo(), () => AvatarOptimizer.hidePickups,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.P, KeyCode.I }));
 
             subMenu.AddToggle(
-                Strings.ClearMeshesOn(), () => { AvatarOptimizer.hidePedestals = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearMeshesOff(), () => { AvatarOptimizer.hidePedestals = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearMeshesInfo(), () => AvatarOptimizer.hidePedestals,
+                Strings.HidePedestalsOn(), () => { AvatarOptimizer.hidePedestals = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HidePedestalsOff(), () => { AvatarOptimizer.hidePedestals = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HidePedestalsInfo(), () => AvatarOptimizer.hidePedestals,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.P }));
 
             subMenu.AddToggle(
-                Strings.ClearAudioOn(), () => { AvatarOptimizer.hideVideoPlayers = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearAudioOff(), () => { AvatarOptimizer.hideVideoPlayers = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearAudioInfo(), () => AvatarOptimizer.hideVideoPlayers,
+                Strings.HideVideoPlayersOn(), () => { AvatarOptimizer.hideVideoPlayers = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HideVideoPlayersOff(), () => { AvatarOptimizer.hideVideoPlayers = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HideVideoPlayersInfo(), () => AvatarOptimizer.hideVideoPlayers,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.V }));
 
             subMenu.AddToggle(
-                Strings.ClearCollidersOn(), () => { AvatarOptimizer.hideStations = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearCollidersOff(), () => { AvatarOptimizer.hideStations = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearCollidersInfo(), () => AvatarOptimizer.hideStations,
+                Strings.HideStationsOn(), () => { AvatarOptimizer.hideStations = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HideStationsOff(), () => { AvatarOptimizer.hideStations = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HideStationsInfo(), () => AvatarOptimizer.hideStations,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.H }));
 
             subMenu.AddToggle(
-                Strings.ClearLightsOn(), () => { AvatarOptimizer.hideUdonObjects = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearLightsOff(), () => { AvatarOptimizer.hideUdonObjects = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
-                Strings.ClearLightsInfo(), () => AvatarOptimizer.hideUdonObjects,
+                Strings.HideUdonObjectsOn(), () => { AvatarOptimizer.hideUdonObjects = true; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HideUdonObjectsOff(), () => { AvatarOptimizer.hideUdonObjects = false; MelonCoroutines.Start(AvatarOptimizer.ScanScenesCoroutine()); },
+                Strings.HideUdonObjectsInfo(), () => AvatarOptimizer.hideUdonObjects,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.U }));
 
             // The URL filter and audio cleanup switches on AvatarOptimizer only set a flag. Unlike
@@ -220,9 +220,9 @@ namespace App.Menu
             // This follows the non-friend block switch: assign the flag, then call HideLocalAvatar
             // in both directions. It is bound to A with R.
             subMenu.AddToggle(
-                Strings.BlockFriendsOn(), () => { AvatarOptimizer.limitOwnAvatar = true; PlayerUtils.HideLocalAvatar(); },
-                Strings.BlockFriendsOff(), () => { AvatarOptimizer.limitOwnAvatar = false; PlayerUtils.HideLocalAvatar(); },
-                Strings.BlockFriendsInfo(), () => AvatarOptimizer.limitOwnAvatar,
+                Strings.LimitSelfOn(), () => { AvatarOptimizer.limitOwnAvatar = true; PlayerUtils.HideLocalAvatar(); },
+                Strings.LimitSelfOff(), () => { AvatarOptimizer.limitOwnAvatar = false; PlayerUtils.HideLocalAvatar(); },
+                Strings.LimitSelfInfo(), () => AvatarOptimizer.limitOwnAvatar,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.R }));
 
             // ModuleFour's on and off paths call two different methods, Activate and Deactivate.
@@ -369,9 +369,9 @@ namespace App.Menu
             // This follows the block-friends switch: set hideOwnTag, then call
             // HideLocalAvatar either way.
             subMenu.AddToggle(
-                Strings.HideFriendsOn(), () => { AvatarOptimizer.hideOwnTag = true; PlayerUtils.HideLocalAvatar(); },
-                Strings.HideFriendsOff(), () => { AvatarOptimizer.hideOwnTag = false; PlayerUtils.HideLocalAvatar(); },
-                Strings.HideFriendsInfo(), () => AvatarOptimizer.hideOwnTag,
+                Strings.HideOwnTagOn(), () => { AvatarOptimizer.hideOwnTag = true; PlayerUtils.HideLocalAvatar(); },
+                Strings.HideOwnTagOff(), () => { AvatarOptimizer.hideOwnTag = false; PlayerUtils.HideLocalAvatar(); },
+                Strings.HideOwnTagInfo(), () => AvatarOptimizer.hideOwnTag,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.H, KeyCode.M }));
 
             // UpdatePanelVisibility is called after panelEnabled changes, in both directions, like
@@ -496,9 +496,9 @@ namespace App.Menu
             // calls QuitWithSavedLocation with false. The info text also carries a note on a
             // second line.
             subMenu.AddToggle(
-                Strings.GroupEventsOn(), () => { NameplateManager.rejoinHereEnabled = true; PlayerUtils.SaveLocationAndPortal(); },
-                Strings.GroupEventsOff(), () => { NameplateManager.rejoinHereEnabled = false; PlayerUtils.QuitWithSavedLocation(false); },
-                Strings.GroupEventsInfo() + Environment.NewLine + Strings.GroupEventsNote(), () => NameplateManager.rejoinHereEnabled,
+                Strings.RejoinHereOn(), () => { NameplateManager.rejoinHereEnabled = true; PlayerUtils.SaveLocationAndPortal(); },
+                Strings.RejoinHereOff(), () => { NameplateManager.rejoinHereEnabled = false; PlayerUtils.QuitWithSavedLocation(false); },
+                Strings.RejoinHereInfo() + Environment.NewLine + Strings.RejoinHereNote(), () => NameplateManager.rejoinHereEnabled,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.C, KeyCode.N }));
 
             // Nameplates use a method in place of a field. Enabled(true) and Enabled(false) set
@@ -546,9 +546,9 @@ namespace App.Menu
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.A, KeyCode.E }));
 
             subMenu.AddToggle(
-                Strings.FriendLabelsOn(), () => NameplateManager.showMasterLabels = true,
-                Strings.FriendLabelsOff(), () => NameplateManager.showMasterLabels = false,
-                Strings.FriendLabelsInfo(), () => NameplateManager.showMasterLabels,
+                Strings.MasterLabelsOn(), () => NameplateManager.showMasterLabels = true,
+                Strings.MasterLabelsOff(), () => NameplateManager.showMasterLabels = false,
+                Strings.MasterLabelsInfo(), () => NameplateManager.showMasterLabels,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.S, KeyCode.M }));
 
             // ScheduleCameraApply is called with true in both directions after UseAltSettings is

@@ -854,7 +854,7 @@ namespace App.Menu
             // BaseColors value through the same conversion. GetColor reads .Value, so the key must
             // already hold a value when the entry is drawn. All twelve entries share the title fyb
             // and the description fyc.
-            a.AddKeybind(Strings.fxz(), Strings.fya(), new EntryDetails
+            a.AddColorPicker(Strings.fxz(), Strings.fya(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Local] = ColorUtil.CopyColor(s),
@@ -862,7 +862,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Local].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyd(), Strings.fye(), new EntryDetails
+            a.AddColorPicker(Strings.fyd(), Strings.fye(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Nuisance] = ColorUtil.CopyColor(s),
@@ -870,7 +870,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Nuisance].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyf(), Strings.fyg(), new EntryDetails
+            a.AddColorPicker(Strings.fyf(), Strings.fyg(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Visitor] = ColorUtil.CopyColor(s),
@@ -878,7 +878,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Visitor].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyh(), Strings.fyi(), new EntryDetails
+            a.AddColorPicker(Strings.fyh(), Strings.fyi(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.NewUser] = ColorUtil.CopyColor(s),
@@ -886,7 +886,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.NewUser].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyj(), Strings.fyk(), new EntryDetails
+            a.AddColorPicker(Strings.fyj(), Strings.fyk(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.User] = ColorUtil.CopyColor(s),
@@ -894,7 +894,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.User].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyl(), Strings.fym(), new EntryDetails
+            a.AddColorPicker(Strings.fyl(), Strings.fym(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Known] = ColorUtil.CopyColor(s),
@@ -909,7 +909,7 @@ namespace App.Menu
             // Trusted through Blocked follow the same shape. A new rank needs its key in both
             // ColorOverrides and BaseColors, since the entry indexes both, and it must sit before
             // the final FillPage to join this group.
-            a.AddKeybind(Strings.fyn(), Strings.fyo(), new EntryDetails
+            a.AddColorPicker(Strings.fyn(), Strings.fyo(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Trusted] = ColorUtil.CopyColor(s),
@@ -917,7 +917,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Trusted].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyp(), Strings.fyq(), new EntryDetails
+            a.AddColorPicker(Strings.fyp(), Strings.fyq(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Veteran] = ColorUtil.CopyColor(s),
@@ -925,7 +925,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Veteran].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyr(), Strings.fys(), new EntryDetails
+            a.AddColorPicker(Strings.fyr(), Strings.fys(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Legend] = ColorUtil.CopyColor(s),
@@ -933,7 +933,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Legend].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyt(), Strings.fyu(), new EntryDetails
+            a.AddColorPicker(Strings.fyt(), Strings.fyu(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Muted] = ColorUtil.CopyColor(s),
@@ -941,7 +941,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Muted].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyv(), Strings.fyw(), new EntryDetails
+            a.AddColorPicker(Strings.fyv(), Strings.fyw(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Friend] = ColorUtil.CopyColor(s),
@@ -949,7 +949,7 @@ namespace App.Menu
                 GetColor = () => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Friend].Value
             }, true, true);
 
-            a.AddKeybind(Strings.fyx(), Strings.fyy(), new EntryDetails
+            a.AddColorPicker(Strings.fyx(), Strings.fyy(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s => PlayerHighlights.ColorOverrides[SharedEnums.TrustRank.Blocked] = ColorUtil.CopyColor(s),
@@ -1067,7 +1067,7 @@ namespace App.Menu
             // Unlike the highlight entries, GetColor returns cursorColor directly with no .Value.
             // Each colour change also restarts UpdateCursorAnimation so the running animation uses
             // the new value.
-            a.AddKeybind(Strings.fzp(), Strings.fzq(), new EntryDetails
+            a.AddColorPicker(Strings.fzp(), Strings.fzq(), new EntryDetails
             {
                 Title = Strings.fyb(), Description = Strings.fyc(),
                 OnColorChanged = s =>
