@@ -62,36 +62,36 @@ namespace App.Core
             float r = a.r;
             float g = a.g;
             float b = a.b;
-            float num = Mathf.Max(r, Mathf.Max(g, b));
+            float max = Mathf.Max(r, Mathf.Max(g, b));
             // Black returns early with hue and saturation at 0, so the division by the maximum
             // below is never zero.
-            if (num <= 0f)
+            if (max <= 0f)
             {
                 return result;
             }
-            float num2 = Mathf.Min(r, Mathf.Min(g, b));
-            float num3 = num - num2;
+            float min = Mathf.Min(r, Mathf.Min(g, b));
+            float delta = max - min;
             // Equal maximum and minimum means a grey, whose hue is fixed at 0.
-            if (num > num2)
+            if (max > min)
             {
                 // The channel holding the maximum picks the 60-degree sector. Green wins a tie
                 // with red, and blue wins a tie with red. For example (1,1,0) takes this branch:
                 // (0-1)/1*60+120 = 60.
-                if (g == num)
+                if (g == max)
                 {
-                    result.Hue = (b - r) / num3 * 60f + 120f;
+                    result.Hue = (b - r) / delta * 60f + 120f;
                 }
-                else if (b == num)
+                else if (b == max)
                 {
-                    result.Hue = (r - g) / num3 * 60f + 240f;
+                    result.Hue = (r - g) / delta * 60f + 240f;
                 }
                 else if (b > g)
                 {
-                    result.Hue = (g - b) / num3 * 60f + 360f;
+                    result.Hue = (g - b) / delta * 60f + 360f;
                 }
                 else
                 {
-                    result.Hue = (g - b) / num3 * 60f;
+                    result.Hue = (g - b) / delta * 60f;
                 }
                 if (result.Hue < 0f)
                 {
@@ -104,73 +104,73 @@ namespace App.Core
             }
             // Converts degrees to a fraction of a turn by multiplying by 1/360.
             result.Hue *= 0.0027777778f;
-            result.Saturation = num3 / num * 1f;
-            result.Value = num;
+            result.Saturation = delta / max * 1f;
+            result.Value = max;
             return result;
         }
 
         public static Color ToRgbColor(HsvaColor a)
         {
-            float num = a.Value;
-            float num2 = a.Value;
-            float num3 = a.Value;
+            float red = a.Value;
+            float green = a.Value;
+            float blue = a.Value;
             // Zero saturation leaves all three channels at Value, which is a grey.
             if (a.Saturation != 0f)
             {
-                float num4 = a.Value;
-                // num5 is the chroma and num6 the smallest channel. Each branch sets one channel
-                // to Value and one to num6, and ramps the third linearly across its sector. For
-                // example hue 0.5 is 180 degrees, which the <240 branch turns into (num6, Value,
-                // Value), a cyan.
-                float num5 = a.Value * a.Saturation;
-                float num6 = a.Value - num5;
-                float num7 = a.Hue * 360f;
-                if (num7 < 60f)
+                float value = a.Value;
+                // minimum is the smallest channel. Each branch sets one channel to Value and one
+                // to minimum, and ramps the third linearly across its sector. For example hue 0.5
+                // is 180 degrees, which the <240 branch turns into (minimum, Value, Value), a
+                // cyan.
+                float chroma = a.Value * a.Saturation;
+                float minimum = a.Value - chroma;
+                float degrees = a.Hue * 360f;
+                if (degrees < 60f)
                 {
-                    num = num4;
-                    num2 = num7 * num5 / 60f + num6;
-                    num3 = num6;
+                    red = value;
+                    green = degrees * chroma / 60f + minimum;
+                    blue = minimum;
                 }
-                else if (num7 < 120f)
+                else if (degrees < 120f)
                 {
-                    num = -(num7 - 120f) * num5 / 60f + num6;
-                    num2 = num4;
-                    num3 = num6;
+                    red = -(degrees - 120f) * chroma / 60f + minimum;
+                    green = value;
+                    blue = minimum;
                 }
-                else if (num7 < 180f)
+                else if (degrees < 180f)
                 {
-                    num = num6;
-                    num2 = num4;
-                    num3 = (num7 - 120f) * num5 / 60f + num6;
+                    red = minimum;
+                    green = value;
+                    blue = (degrees - 120f) * chroma / 60f + minimum;
                 }
-                else if (num7 < 240f)
+                else if (degrees < 240f)
                 {
-                    num = num6;
-                    num2 = -(num7 - 240f) * num5 / 60f + num6;
-                    num3 = num4;
+                    red = minimum;
+                    green = -(degrees - 240f) * chroma / 60f + minimum;
+                    blue = value;
                 }
-                else if (num7 < 300f)
+                else if (degrees < 300f)
                 {
-                    num = (num7 - 240f) * num5 / 60f + num6;
-                    num2 = num6;
-                    num3 = num4;
+                    red = (degrees - 240f) * chroma / 60f + minimum;
+                    green = minimum;
+                    blue = value;
                 }
-                else if (num7 <= 360f)
+                else if (degrees <= 360f)
                 {
-                    num = num4;
-                    num2 = num6;
-                    num3 = -(num7 - 360f) * num5 / 60f + num6;
+                    red = value;
+                    green = minimum;
+                    blue = -(degrees - 360f) * chroma / 60f + minimum;
                 }
                 else
                 {
-                    num = 0f;
-                    num2 = 0f;
-                    num3 = 0f;
+                    red = 0f;
+                    green = 0f;
+                    blue = 0f;
                 }
             }
             // Clamping keeps out-of-range results, such as those from a negative hue or a Value
             // above 1, inside 0..1.
-            return new Color(Mathf.Clamp01(num), Mathf.Clamp01(num2), Mathf.Clamp01(num3), a.Alpha);
+            return new Color(Mathf.Clamp01(red), Mathf.Clamp01(green), Mathf.Clamp01(blue), a.Alpha);
         }
 
         public Color ToColor()
@@ -194,27 +194,27 @@ namespace App.Core
         /// </summary>
         public static HsvaColor Lerp(HsvaColor a, HsvaColor b, float t)
         {
-            float item;
-            float item2;
+            float hue;
+            float saturation;
             if (a.Value == 0f)
             {
-                item = b.Hue;
-                item2 = b.Saturation;
+                hue = b.Hue;
+                saturation = b.Saturation;
             }
             else if (b.Value == 0f)
             {
-                item = a.Hue;
-                item2 = a.Saturation;
+                hue = a.Hue;
+                saturation = a.Saturation;
             }
             else
             {
                 if (a.Saturation == 0f)
                 {
-                    item = b.Hue;
+                    hue = b.Hue;
                 }
                 else if (b.Saturation == 0f)
                 {
-                    item = a.Hue;
+                    hue = a.Hue;
                 }
                 else
                 {
@@ -222,20 +222,20 @@ namespace App.Core
                     // result into 0..360. Example: hues 0.9 and 0.1 at t = 0.5 give 324 + 36 =
                     // 360. That value is kept as 360 and stored as 1.0, which ToRgbColor renders
                     // as red.
-                    float num = Mathf.LerpAngle(a.Hue * 360f, b.Hue * 360f, t);
-                    while (num < 0f)
+                    float degrees = Mathf.LerpAngle(a.Hue * 360f, b.Hue * 360f, t);
+                    while (degrees < 0f)
                     {
-                        num += 360f;
+                        degrees += 360f;
                     }
-                    while (num > 360f)
+                    while (degrees > 360f)
                     {
-                        num -= 360f;
+                        degrees -= 360f;
                     }
-                    item = num / 360f;
+                    hue = degrees / 360f;
                 }
-                item2 = Mathf.Lerp(a.Saturation, b.Saturation, t);
+                saturation = Mathf.Lerp(a.Saturation, b.Saturation, t);
             }
-            return new HsvaColor(item, item2, Mathf.Lerp(a.Value, b.Value, t), Mathf.Lerp(a.Alpha, b.Alpha, t));
+            return new HsvaColor(hue, saturation, Mathf.Lerp(a.Value, b.Value, t), Mathf.Lerp(a.Alpha, b.Alpha, t));
         }
     }
 }
