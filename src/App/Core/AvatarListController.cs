@@ -25,8 +25,7 @@ namespace App.Core
 		public static void LayoutAvatarItems()
 		{
 			Transform transform = QuickMenuNavigator.GetAvatarListContent();
-			bool flag = transform == null;
-			if (!flag)
+			if (transform != null)
 			{
 				foreach (UiAvatarList uiAvatarList in transform.GetComponentsInChildren<UiAvatarList>(true))
 				{
@@ -45,8 +44,7 @@ namespace App.Core
 			avatarList.field_Private_Dictionary_2_String_ApiAvatar_0.Clear();
 			foreach (string text in ids)
 			{
-				bool flag = !avatarList.field_Private_Dictionary_2_String_ApiAvatar_0.ContainsKey(text);
-				if (flag)
+				if (!avatarList.field_Private_Dictionary_2_String_ApiAvatar_0.ContainsKey(text))
 				{
 					avatarList.field_Private_Dictionary_2_String_ApiAvatar_0.Add(text, null);
 				}
@@ -62,11 +60,9 @@ namespace App.Core
 			// Null avatars are ignored. So is an avatar whose lowered release status equals this
 			// string, unless the local user is its author. In both cases the store is neither
 			// changed nor saved.
-			bool flag = apiAvatar == null || (apiAvatar.releaseStatus.ToLower() == Strings.ewn() && !(apiAvatar.authorId == PlayerUtils.GetLocalUserId()));
-			if (!flag)
+			if (!(apiAvatar == null || (apiAvatar.releaseStatus.ToLower() == Strings.ewn() && !(apiAvatar.authorId == PlayerUtils.GetLocalUserId()))))
 			{
-				bool flag2 = !AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == apiAvatar.id);
-				if (flag2)
+				if (!AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == apiAvatar.id))
 				{
 					avatar_struct item = new avatar_struct
 					{
@@ -93,26 +89,22 @@ namespace App.Core
 			// false.
 			bool hideAvatars = !NameplateManager.uiHidden && AvatarListController.hideAvatarsEnabled;
 			Transform transform = QuickMenuNavigator.GetAvatarListContent()?.transform;
-			bool flag = transform == null;
-			if (!flag)
+			if (transform != null)
 			{
 				foreach (string name in AvatarListController.hiddenObjectPaths)
 				{
 					GameObject gameObject = transform.Find(name)?.gameObject;
-					bool flag2 = gameObject == null;
-					if (!flag2)
+					if (gameObject != null)
 					{
 						gameObject.SetActive(!hideAvatars);
 					}
 				}
-				bool flag3 = hideAvatars;
-				if (flag3)
+				if (hideAvatars)
 				{
 					AvatarListController.LayoutAvatarItems();
 				}
 				GameObject panelObject = QuickMenuNavigator.GetAvatarPreviewBase();
-				bool flag4 = panelObject != null;
-				if (flag4)
+				if (panelObject != null)
 				{
 					ColorUtil.RunAfter(delegate
 					{
@@ -129,14 +121,12 @@ namespace App.Core
 			// click.
 			Action onClick = new Action(AvatarListController.OnButtonClicked);
 			Button button = QuickMenuNavigator.GetAvatarScreen()?.transform?.Find(Strings.ewo())?.GetComponent<Button>();
-			bool flag = button != null;
-			if (flag)
+			if (button != null)
 			{
 				button.onClick.AddListener(DelegateSupport.ConvertDelegate<UnityAction>(onClick));
 			}
 			Button button2 = QuickMenuNavigator.GetAvatarScreen()?.transform?.Find(Strings.ewp())?.GetComponent<Button>();
-			bool flag2 = button2 != null;
-			if (flag2)
+			if (button2 != null)
 			{
 				button2.onClick.AddListener(DelegateSupport.ConvertDelegate<UnityAction>(onClick));
 			}

@@ -35,8 +35,7 @@ namespace App.Core
 				userId = QuickMenuNavigator.GetUserInfoScreen().GetComponentInChildren<PageUserInfo>()?.field_Public_APIUser_0?.id;
 			}
 			VRC.Player player = PlayerUtils.FindPlayerById(userId);
-			bool flag = player == null;
-			if (flag)
+			if (player == null)
 			{
 				MelonLogger.Msg(Strings.eww());
 				return;
@@ -48,11 +47,9 @@ namespace App.Core
 			// Only an avatar whose lowered release status equals this string is added; any other
 			// status, or no avatar yet, is logged as an error. An avatar that is already stored is
 			// left alone, so this path adds but never removes.
-			bool flag2 = lastSelectAvatar?.releaseStatus?.ToLower() == Strings.ewy();
-			if (flag2)
+			if (lastSelectAvatar?.releaseStatus?.ToLower() == Strings.ewy())
 			{
-				bool flag3 = !AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == lastSelectAvatar.id);
-				if (flag3)
+				if (!AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == lastSelectAvatar.id))
 				{
 					AvatarListController.ToggleAvatarFavorite(lastSelectAvatar);
 					AvatarListController.PopulateAvatarList(from i in AvatarStore.Avatars
@@ -67,24 +64,20 @@ namespace App.Core
 		public static void ShowCurrentPlayerAvatar()
 		{
 			VRC.Player player = AvatarPanel.GetCurrentPlayer();
-			bool flag = player == null;
-			if (!flag)
+			if (player != null)
 			{
 				ApiAvatar lastSelectAvatar = player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0();
 				// Same rule as ShowPlayerAvatarInfo, applied to the user picked in the quick menu.
 				// The check below repeats ToggleAvatarFavorite's own filter.
-				bool flag2 = lastSelectAvatar?.releaseStatus?.ToLower() != Strings.ewy();
-				if (flag2)
+				if (lastSelectAvatar?.releaseStatus?.ToLower() != Strings.ewy())
 				{
 					MelonLogger.Error(Strings.exa() + player._vrcplayer.Method_Public_get_VRCAvatarManager_0()?.Method_Public_get_ApiAvatar_0()?.releaseStatus + Strings.emq());
 				}
 				else
 				{
-					bool flag3 = lastSelectAvatar == null || (lastSelectAvatar.releaseStatus.ToLower() == Strings.ewn() && lastSelectAvatar.authorId != PlayerUtils.GetLocalUserId());
-					if (!flag3)
+					if (!(lastSelectAvatar == null || (lastSelectAvatar.releaseStatus.ToLower() == Strings.ewn() && lastSelectAvatar.authorId != PlayerUtils.GetLocalUserId())))
 					{
-						bool flag4 = !AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == lastSelectAvatar.id);
-						if (flag4)
+						if (!AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == lastSelectAvatar.id))
 						{
 							AvatarListController.ToggleAvatarFavorite(lastSelectAvatar);
 							AvatarListController.PopulateAvatarList(from i in AvatarStore.Avatars
@@ -146,8 +139,7 @@ namespace App.Core
 		{
 			// Tests whether the avatar now on the pedestal is in the store, and sets the button
 			// label to one of its two texts. The count text is set the same way in both branches.
-			bool flag = AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_ApiAvatar_0.id);
-			if (flag)
+			if (AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_ApiAvatar_0.id))
 			{
 				AvatarPanel.avatarPopup.LabelText.text = Strings.fms();
 				AvatarPanel.avatarPanel.NameText.text = Strings.fmt() + AvatarStore.Avatars.Count.ToString() + Strings.emq();
@@ -165,8 +157,7 @@ namespace App.Core
 			// No avatar on the pedestal, an avatar with no release status, or one that
 			// ToggleAvatarFavorite's rule excludes, is removed from the store. The row and count
 			// are then refreshed, without calling AvatarStore.Save, and nothing else happens.
-			bool flag = AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_ApiAvatar_0 == null || apiAvatar.releaseStatus == null || (apiAvatar.releaseStatus.ToLower() == Strings.ewn() && apiAvatar.authorId != PlayerUtils.GetLocalUserId());
-			if (flag)
+			if (AvatarPanel.avatarPanel.AvatarList.field_Public_SimpleAvatarPedestal_0.field_Internal_ApiAvatar_0 == null || apiAvatar.releaseStatus == null || (apiAvatar.releaseStatus.ToLower() == Strings.ewn() && apiAvatar.authorId != PlayerUtils.GetLocalUserId()))
 			{
 				AvatarStore.Avatars.RemoveAll((avatar_struct i) => i.avatar_ident == apiAvatar?.id);
 				AvatarListController.PopulateAvatarList(from i in AvatarStore.Avatars
@@ -177,11 +168,9 @@ namespace App.Core
 			// Past that, only an avatar with the matching release status or one authored by the
 			// local user goes on. ToggleAvatarFavorite then adds it if absent or removes it if
 			// present, and the label is set to match.
-			bool flag2 = apiAvatar.releaseStatus.ToLower() != Strings.ewy() && apiAvatar.authorId != PlayerUtils.GetLocalUserId();
-			if (!flag2)
+			if (!(apiAvatar.releaseStatus.ToLower() != Strings.ewy() && apiAvatar.authorId != PlayerUtils.GetLocalUserId()))
 			{
-				bool flag3 = !AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == apiAvatar.id);
-				if (flag3)
+				if (!AvatarStore.Avatars.Any((avatar_struct i) => i.avatar_ident == apiAvatar.id))
 				{
 					AvatarListController.ToggleAvatarFavorite(apiAvatar);
 					AvatarListController.PopulateAvatarList(from i in AvatarStore.Avatars

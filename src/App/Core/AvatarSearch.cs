@@ -144,8 +144,7 @@ namespace App.Core
 
 		private static void OnRefreshClicked()
 		{
-			bool flag = Time.time > AvatarSearch.searchCooldownEnd;
-			if (flag)
+			if (Time.time > AvatarSearch.searchCooldownEnd)
 			{
 				// Example: a click at Time.time 100 allows the next search at 115. A click at 107
 				// then reports floor(115 - 107) = 8 seconds left.
@@ -166,14 +165,12 @@ namespace App.Core
 				// case-insensitive substring test on the avatar name, the avatar id, and each
 				// wearer's display name and user id. For example, "abc" matches the name
 				// "MyABCavatar".
-				bool flag = string.IsNullOrWhiteSpace(searchQuery) || entry.AvatarName.ToLower().Contains(searchQuery) || entry.AvatarId.ToLower().Contains(searchQuery) || entry.Authors.Any((AvatarSearch.AvatarAuthorInfo f) => f.DisplayName.ToLower().Contains(searchQuery)) || entry.Authors.Any((AvatarSearch.AvatarAuthorInfo f) => f.UserId.ToLower().Contains(searchQuery));
-				if (flag)
+				if (string.IsNullOrWhiteSpace(searchQuery) || entry.AvatarName.ToLower().Contains(searchQuery) || entry.AvatarId.ToLower().Contains(searchQuery) || entry.Authors.Any((AvatarSearch.AvatarAuthorInfo f) => f.DisplayName.ToLower().Contains(searchQuery)) || entry.Authors.Any((AvatarSearch.AvatarAuthorInfo f) => f.UserId.ToLower().Contains(searchQuery)))
 				{
 					list.Add(entry);
 				}
 			}
-			bool flag2 = list.Count > 0;
-			if (flag2)
+			if (list.Count > 0)
 			{
 				AvatarSearch.ShowSearchResults(list, Strings.fmw() + query.ToLower() + Strings.fmx() + list.Count.ToString() + Strings.emq());
 			}
@@ -192,8 +189,7 @@ namespace App.Core
 			// Does nothing when no avatar is on the pedestal or its authorId equals this string.
 			// Otherwise the author's id and name go to PlayerCommands.AvatarListCoroutine, run as
 			// a MelonLoader coroutine.
-			bool flag = avatar == null || avatar.authorId == Strings.elj();
-			if (!flag)
+			if (!(avatar == null || avatar.authorId == Strings.elj()))
 			{
 				MelonCoroutines.Start(PlayerCommands.AvatarListCoroutine(avatar.authorId, avatar.authorName));
 			}

@@ -10,18 +10,15 @@ namespace App.Core
 	{
 		public static void ApplyFrameRateSettings()
 		{
-			bool flag = !originalVSyncCount.HasValue;
-			if (flag)
+			if (!originalVSyncCount.HasValue)
 			{
 				originalVSyncCount = new int?(QualitySettings.vSyncCount);
 			}
-			bool flag2 = !originalTargetFrameRate.HasValue;
-			if (flag2)
+			if (!originalTargetFrameRate.HasValue)
 			{
 				originalTargetFrameRate = new int?(Application.targetFrameRate);
 			}
-			bool flag3 = limitFrameRate;
-			if (flag3)
+			if (limitFrameRate)
 			{
 				Application.targetFrameRate = cappedFrameRate;
 				QualitySettings.vSyncCount = 0;
