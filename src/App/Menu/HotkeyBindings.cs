@@ -366,7 +366,7 @@ namespace App.Menu
                 Strings.CameraAdjustInfo(), () => CameraSwitcher.AdjustMode,
                 true, true, null, null, MergeKeys(new List<KeyCode> { KeyCode.T, KeyCode.P }));
 
-            // This follows the block-friends switch: set hideOwnTag, then call
+            // This follows the limit-self switch: set hideOwnTag, then call
             // HideLocalAvatar either way.
             subMenu.AddToggle(
                 Strings.HideOwnTagOn(), () => { AvatarOptimizer.hideOwnTag = true; PlayerUtils.HideLocalAvatar(); },
